@@ -7,7 +7,6 @@ using Tekla.Structures.Geometry3d;
 using System.Collections.Generic;
 using Tekla.Structures.Catalogs;
 using System.Linq;
-using Tekla.Structures.Datatype;
 using Tekla.Structures;
 using System.Runtime.ConstrainedExecution;
 using Microsoft.CSharp;
@@ -50,7 +49,7 @@ internal partial class PlateConverter
 		// The cutting plane passes through the three points with X equal to center, so it is
 		// perpendicular to the beam axis halfway between the outline end points and yields the
 		// cross-section outline.
-		List<List<Point>> intersectList = intersect.PlaneIntersect(part, new Point(center, 1, 0), new Point(center, 1, 1), new Point(center, 0, 0), Solid.SolidCreationTypeEnum.PLANECUTTED).ToArray().Select(x => (List<Point>)x).ToList<List<Point>>();
+		List<List<Point>> intersectList = intersect.PlaneIntersect(part, new Point(center, 1, 0), new Point(center, 1, 1), new Point(center, 0, 0), Solid.SolidCreationTypeEnum.PLANECUTTED).ToArray().Select(x => ((System.Collections.ArrayList)x).Cast<Point>().ToList()).ToList<List<Point>>();
 		
 		List<Point> intersectPoints = new List<Point>();
 		if (intersectList.Count > 0)
@@ -152,11 +151,11 @@ internal partial class PlateConverter
 			{
 				switch ((PlacingMode2)pluginData.placing)
 				{
-					case PlacingMode2._Up:
+					case PlacingMode2.SingleProfile:
 						polyBeam.Position.Depth = Tekla.Structures.Model.Position.DepthEnum.FRONT;
 						polyBeam.Position.Plane = Tekla.Structures.Model.Position.PlaneEnum.MIDDLE;
 						break;
-					case PlacingMode2._Down:
+					case PlacingMode2.MultipleProfiles:
 						polyBeam.Position.Depth = Tekla.Structures.Model.Position.DepthEnum.BEHIND;
 						polyBeam.Position.Plane = Tekla.Structures.Model.Position.PlaneEnum.MIDDLE;
 						break;
@@ -171,11 +170,11 @@ internal partial class PlateConverter
 			{
 				switch ((PlacingMode2)pluginData.placing)
 				{
-					case PlacingMode2._Up:
+					case PlacingMode2.SingleProfile:
 						polyBeam.Position.Depth = Tekla.Structures.Model.Position.DepthEnum.BEHIND;
 						polyBeam.Position.Plane = Tekla.Structures.Model.Position.PlaneEnum.MIDDLE;
 						break;
-					case PlacingMode2._Down:
+					case PlacingMode2.MultipleProfiles:
 						polyBeam.Position.Depth = Tekla.Structures.Model.Position.DepthEnum.FRONT;
 						polyBeam.Position.Plane = Tekla.Structures.Model.Position.PlaneEnum.MIDDLE;
 						break;
@@ -190,11 +189,11 @@ internal partial class PlateConverter
 			{
 				switch ((PlacingMode2)pluginData.placing)
 				{
-				case PlacingMode2._Up:
+				case PlacingMode2.SingleProfile:
 					polyBeam.Position.Depth = Tekla.Structures.Model.Position.DepthEnum.MIDDLE;
 					polyBeam.Position.Plane = Tekla.Structures.Model.Position.PlaneEnum.RIGHT;
 					break;
-				case PlacingMode2._Down:
+				case PlacingMode2.MultipleProfiles:
 					polyBeam.Position.Depth = Tekla.Structures.Model.Position.DepthEnum.MIDDLE;
 					polyBeam.Position.Plane = Tekla.Structures.Model.Position.PlaneEnum.LEFT;
 					break;

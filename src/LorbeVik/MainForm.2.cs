@@ -10,7 +10,7 @@ namespace LorbeVik
         /// Copies the coordinates of a picked model point into the three position attributes of the
         /// dialog.
         /// </summary>
-        private void pb_PositionByClick_Click()
+        private void PickPointToFields()
 		{
 			Thread.CurrentThread.IsBackground = true;
 
@@ -18,16 +18,16 @@ namespace LorbeVik
 
 			try
 			{
-				var picked = picker.PickPoint(this.azi.GetText("albl_Pick_position"));
+				var picked = picker.PickPoint(this.localization.GetText("albl_Pick_position"));
 
 				// Commas are replaced with dots so the stored value has a dot decimal separator
 				// under any culture.
 				var x = picked.X.ToString(StringResolver.GetString(71385)).Replace(',', '.');
-				this.SetAttributeValue(this.bgv, x);
+				this.SetAttributeValue(this.positionXTextBox, x);
 				var y = picked.Y.ToString(StringResolver.GetString(71385)).Replace(',', '.');
-				this.SetAttributeValue(this.bgz, y);
+				this.SetAttributeValue(this.positionYTextBox, y);
 				var z = picked.Z.ToString(StringResolver.GetString(71385)).Replace(',', '.');
-				this.SetAttributeValue(this.bhb, z);
+				this.SetAttributeValue(this.positionZTextBox, z);
 			}
 			catch
 			{

@@ -3,10 +3,9 @@ using System.Collections;
 using System.Collections.Generic;
 using Tekla.Structures.Model;
 using pelnovel;
-using pelnovel.Intersect;
+using static pelnovel.Intersect;
+using LorbeVik;
 
-namespace LorbeVik
-{
     internal partial class PlateConverter
     {
         /// <summary>
@@ -571,4 +570,3 @@ namespace LorbeVik
             return flag;
         }
     }
-}

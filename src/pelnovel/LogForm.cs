@@ -5,7 +5,7 @@ using Tekla.Structures.Model;
 using Tekla.Structures.Model.UI;
 using Tekla.Structures.Geometry3d;
 using System.Drawing;
-using Log;
+using static pelnovel.Log;
 using Color = System.Drawing.Color;
 using Point = Tekla.Structures.Geometry3d.Point;
 using Boolean = Tekla.Structures.Model.Boolean;
