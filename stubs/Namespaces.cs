@@ -1,12 +1,2 @@
-namespace Tekla.Structures { class _N {} }
-namespace Tekla.Structures.Model { class _N {} }
-namespace Tekla.Structures.Model.UI { class _N {} }
-namespace Tekla.Structures.Model.Operations { class _N {} }
 namespace Tekla.Structures.Geometry3d { class _N {} }
-namespace Tekla.Structures.Plugins { class _N {} }
-namespace Tekla.Structures.Dialog { class _N {} }
-namespace Tekla.Structures.Dialog.UIControls { class _N {} }
-namespace Tekla.Structures.Catalogs { class _N {} }
 namespace Tekla.Structures.Solid { class _N {} }
-namespace Tekla.Structures.Drawing { class _N {} }
-namespace Microsoft.Office.Interop.Excel { class _N {} }

@@ -14,10 +14,6 @@ using Size = System.Drawing.Size;
 using System.IO;
 using Beam = Tekla.Structures.Model.Beam;
 using Part = Tekla.Structures.Model.Part;
-using Connection = Tekla.Structures.Model.Connection;
-using Detail = Tekla.Structures.Model.Detail;
-using ExcludeDefinition = Tekla.Structures.Model.ExcludeDefinition;
-using GroupBeam = Tekla.Structures.Model.GroupBeam;
 namespace pelnovel
 {
     public class Filter : UserControl
