@@ -6,7 +6,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
-using Tekla.Structures.Model;
 
 namespace Tekla.Structures.Dialog
 {
@@ -26,7 +25,7 @@ namespace Tekla.Structures.Dialog
         /// <summary>Folder of the saved attribute files; by default "attributes" in the model folder.</summary>
         public static string AttributesFolder
         {
-            get { return attributesFolder ?? Path.Combine(new Model().GetInfo().ModelPath ?? string.Empty, "attributes"); }
+            get { return attributesFolder ?? Path.Combine(new Model.Model().GetInfo().ModelPath ?? string.Empty, "attributes"); }
             set { attributesFolder = value; }
         }
 

@@ -16,7 +16,7 @@ namespace Tekla.Structures.Geometry3d
 
         public Point() { }
 
-        public Point(double x, double y, double z)
+        public Point(double x, double y, double z = 0.0)
         {
             X = x; Y = y; Z = z;
         }
@@ -197,38 +197,27 @@ namespace Tekla.Structures.Geometry3d
             MinPoint = new Point(minPoint);
             MaxPoint = new Point(maxPoint);
         }
+
+        /// <summary>True when the boxes overlap or touch.</summary>
+        public bool Collide(AABB other)
+        {
+            return MinPoint.X <= other.MaxPoint.X && other.MinPoint.X <= MaxPoint.X
+                && MinPoint.Y <= other.MaxPoint.Y && other.MinPoint.Y <= MaxPoint.Y
+                && MinPoint.Z <= other.MaxPoint.Z && other.MinPoint.Z <= MaxPoint.Z;
+        }
     }
 
     /// <summary>An affine transform of 4 rows and 3 columns: rows 0-2 hold the images of the axes, row 3 the translation.</summary>
     public class Matrix
     {
-        private readonly double[,] values = new double[4, 3];
-
-        public double this[int row, int column]
-        {
-            get { return values[row, column]; }
-            set { values[row, column] = value; }
-        }
+        internal readonly double[,] Values = new double[4, 3];
 
         public Point Transform(Point p)
         {
             double[] r = new double[3];
             for (int c = 0; c < 3; c++)
-                r[c] = p.X * values[0, c] + p.Y * values[1, c] + p.Z * values[2, c] + values[3, c];
+                r[c] = p.X * Values[0, c] + p.Y * Values[1, c] + p.Z * Values[2, c] + Values[3, c];
             return new Point(r[0], r[1], r[2]);
-        }
-
-        /// <summary>The transform that applies a first and then b.</summary>
-        public static Matrix operator *(Matrix a, Matrix b)
-        {
-            Matrix m = new Matrix();
-            for (int c = 0; c < 3; c++)
-            {
-                for (int r = 0; r < 4; r++)
-                    m[r, c] = a[r, 0] * b[0, c] + a[r, 1] * b[1, c] + a[r, 2] * b[2, c];
-                m[3, c] += b[3, c];
-            }
-            return m;
         }
     }
 
@@ -241,8 +230,8 @@ namespace Tekla.Structures.Geometry3d
             Matrix m = new Matrix();
             for (int c = 0; c < 3; c++)
             {
-                m[0, c] = axes[c].X; m[1, c] = axes[c].Y; m[2, c] = axes[c].Z;
-                m[3, c] = -axes[c].Dot(new Vector(cs.Origin));
+                m.Values[0, c] = axes[c].X; m.Values[1, c] = axes[c].Y; m.Values[2, c] = axes[c].Z;
+                m.Values[3, c] = -axes[c].Dot(new Vector(cs.Origin));
             }
             return m;
         }
@@ -255,15 +244,9 @@ namespace Tekla.Structures.Geometry3d
             Matrix m = new Matrix();
             for (int r = 0; r < 4; r++)
             {
-                m[r, 0] = rows[r].X; m[r, 1] = rows[r].Y; m[r, 2] = rows[r].Z;
+                m.Values[r, 0] = rows[r].X; m.Values[r, 1] = rows[r].Y; m.Values[r, 2] = rows[r].Z;
             }
             return m;
-        }
-
-        /// <summary>Maps local points of the first system into local points of the second.</summary>
-        public static Matrix ByCoordinateSystems(CoordinateSystem from, CoordinateSystem to)
-        {
-            return FromCoordinateSystem(from) * ToCoordinateSystem(to);
         }
 
         // Unit axes; Y is made square to X and Z completes the right-handed system.

@@ -36,7 +36,7 @@ using LorbeVik;
                 if (this.pluginData.bentCut == 0 || this.pluginData.bentPlate == 1)
                 {
                     Tekla.Structures.Geometry3d.CoordinateSystem coordinateSystem4 = beam.GetCoordinateSystem();
-                    coordinateSystem4.Origin = this.GetBeamOutlinePoints(beam, this.model, false)[0];
+                    coordinateSystem4.Origin = GetBeamOutlinePoints(beam, this.model, false)[0];
                     setPlane.Begin(coordinateSystem4);
                 }
                 ModelObjectEnumerator children = beam.GetChildren();

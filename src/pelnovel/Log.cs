@@ -438,8 +438,9 @@ namespace pelnovel
 		public void WriteLogFile()
 		{
 			// The Excel ProgID being registered is taken as the test for whether Excel is
-			// installed.
-			Type oExcelType = Type.GetTypeFromProgID("Excel.Application");
+			// installed; a runtime without ProgIDs (Mono throws NotImplementedException) has no Excel.
+			Type oExcelType = null;
+			try { oExcelType = Type.GetTypeFromProgID("Excel.Application"); } catch (NotImplementedException) { }
 			if (oExcelType == null)
 			{
 				//Here save as csv file, there is not Excel installed
