@@ -33,6 +33,9 @@ namespace Tekla.Structures.Model
             return stored == null ? null : Store.CopyOut(stored);
         }
 
+        /// <summary>Every object in the model, read in the current plane (the host example lists the parts with it).</summary>
+        public ModelObjectEnumerator GetAllObjects() { return Store.Where(o => true); }
+
         /// <summary>The store applies every change at once, so there is nothing left to send.</summary>
         public bool CommitChanges() { return true; }
     }

@@ -1,0 +1,8 @@
+namespace Library
+{
+    internal static class GeometryDemo
+    {
+        /// <summary>Filled by the issue on cut angles and unfolding.</summary>
+        public static void Run() { }
+    }
+}
