@@ -87,6 +87,20 @@ namespace Tekla.Structures.Model.UI
         }
     }
 
+    /// <summary>Temporary graphics in the model views; the stand-in has no views to draw in.</summary>
+    public class GraphicsDrawer
+    {
+        public bool DrawLineSegment(Point start, Point end, Color color)
+        {
+            return true;
+        }
+
+        public bool DrawText(Point location, string text, Color color)
+        {
+            return true;
+        }
+    }
+
     /// <summary>A colour of temporary graphics, each part 0 to 1.</summary>
     public class Color
     {
