@@ -23,7 +23,7 @@ namespace Tekla.Structures.Model
         public ArrayList RadiusValues = new ArrayList();
 
         /// <summary>One geometry per bar polygon, in the current plane; the stand-in adds no hooks.</summary>
-        public virtual ArrayList GetRebarGeometries(bool withHooks)
+        public ArrayList GetRebarGeometries(bool withHooks)
         {
             Reinforcement current = (Reinforcement)Store.Current(this);
             double diameter;
@@ -36,7 +36,7 @@ namespace Tekla.Structures.Model
                     points.Add(new Point(p));
                 RebarGeometry geometry = new RebarGeometry { Shape = new PolyLine(points), Diameter = diameter };
                 for (int i = 1; i < points.Count - 1; i++)
-                    geometry.BendingRadiuses.Add(current.RadiusValues.Count == 0 ? 0.0 : current.RadiusValues[Math.Min(i - 1, current.RadiusValues.Count - 1)]);
+                    geometry.BendingRadiuses.Add(current.RadiusValues.Count == 0 ? 0.0 : Convert.ToDouble(current.RadiusValues[Math.Min(i - 1, current.RadiusValues.Count - 1)], CultureInfo.InvariantCulture));
                 geometries.Add(geometry);
             }
             return geometries;

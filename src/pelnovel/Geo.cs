@@ -149,7 +149,7 @@ namespace pelnovel
 
         /// <summary>
         /// The path with each corner replaced by an arc of the bending radius plus half the
-        /// diameter (the bar axis), in steps of at most 5 degrees. A radius list shorter than the
+        /// diameter (the bar axis), in steps of at most 1 degree. A radius list shorter than the
         /// corner count reuses its last value.
         /// </summary>
         public static List<Point> RoundPath2D(List<Point> points, ArrayList radiuses, double diameter)
@@ -180,7 +180,7 @@ namespace pelnovel
                 double sweep = Math.Atan2(end.Y - center.Y, end.X - center.X) - startAngle;
                 if (sweep > Math.PI) sweep -= 2 * Math.PI;
                 if (sweep < -Math.PI) sweep += 2 * Math.PI;
-                int steps = Math.Max(1, (int)Math.Ceiling(Math.Abs(sweep) / (Math.PI / 36)));
+                int steps = Math.Max(1, (int)Math.Ceiling(Math.Abs(sweep) / (Math.PI / 180)));
                 for (int k = 0; k <= steps; k++)
                 {
                     double at = startAngle + sweep * k / steps;
