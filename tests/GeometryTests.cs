@@ -98,10 +98,10 @@ public class GeometryTests
         foreach (RebarMesh.RebarMeshCrossBarLocationEnum location in Enum.GetValues(typeof(RebarMesh.RebarMeshCrossBarLocationEnum)))
         {
             Store.Objects.Clear();
-            RebarMesh mesh = new RebarMesh { Polygon = Shape(0, 0, 0, 600, 0, 0, 600, 400, 0), Size = "10", CrossBarLocation = location, LeftOverhangCross = 50, RightOverhangCross = 50 };
+            RebarMesh mesh = new RebarMesh { Polygon = Shape(0, 0, 0, 400, 0, 0, 400, 600, 0), Size = "10", CrossBarLocation = location, LeftOverhangCross = 50, RightOverhangCross = 50 };
             mesh.RadiusValues.Add(40.0);
             mesh.CrossDistances.AddRange(new[] { 200.0, 200.0 });
-            mesh.LongitudinalDistances.AddRange(new[] { 200.0, 300.0 });
+            mesh.LongitudinalDistances.AddRange(new[] { 200.0, 150.0 });
             mesh.Insert();
 
             List<LineSegment> segments = Unfold.RebarMesh(mesh, false, model);
@@ -109,7 +109,7 @@ public class GeometryTests
             // Longitudinal bars first (last one first), then the cross bars, each from the top.
             Assert.Equal(6, segments.Count);
             double side = location == RebarMesh.RebarMeshCrossBarLocationEnum.LOCATION_TYPE_BELOW ? -10 : 10;
-            double[] at = { 500, 200, 0 };
+            double[] at = { 350, 200, 0 };
             for (int i = 0; i < 3; i++)
             {
                 Near(new Point(at[i], side, -50), segments[i].Point1);
@@ -117,6 +117,11 @@ public class GeometryTests
                 Near(new Point(0, 0, 400 - 200 * i), segments[3 + i].Point1);
                 Near(new Point(Rounded(1000, 1, 45), 0, 400 - 200 * i), segments[3 + i].Point2);
             }
+
+            // By the longest segment the cross bars run back along the second leg from its end.
+            segments = Unfold.RebarMesh(mesh, true, model);
+            Near(new Point(400, 600 - Rounded(1000, 1, 45), 0), segments[5].Point1);
+            Near(new Point(400, 600, 0), segments[5].Point2);
         }
     }
 

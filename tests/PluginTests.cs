@@ -22,10 +22,11 @@ public class PluginTests
     [Fact]
     public void RunAsTheHostDoesChangesNothingWhileTheLicenceRefuses()
     {
-        var plugin = NewPlugin("0 0 0\n1\n");
+        var plugin = NewPlugin("");
         var beam = new Beam(new Point(0, 0, 0), new Point(6000, 0, 0));
         beam.Profile.ProfileString = "HI400-10-20*300";
         Assert.True(beam.Insert());
+        Picker.Input = new StringReader("0 0 0\n" + beam.Identifier.ID + "\n");
 
         var input = plugin.DefineInput();
         Assert.Equal(2, input.Count);
