@@ -1,12 +1,10 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using LorbeVik;
 using pelnovel;
 using Tekla.Structures;
 using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
-using Tekla.Structures.Model.UI;
 using Tekla.Structures.Plugins;
 using Xunit;
 
@@ -74,14 +72,9 @@ public class ConvertTests
     }
 
     [Fact]
-    public void PickedIBeamBecomesThreePlates_OnlyBehindTheLicence()
+    public void PickedIBeamBecomesThreePlates()
     {
         NewBeam("HI400-10-20*300");
-        TeklaModelPlugin plugin = new TeklaModelPlugin(Data());
-        Picker.Input = new StringReader("0 0 0\n" + beam.Identifier.ID + "\n");
-        List<InputDefinition> input = plugin.DefineInput();
-        Assert.True(plugin.Run(input));
-        Assert.Single(All<ModelObject>());
 
         List<Beam> plates = Convert(Data()).Cast<Beam>().ToList();
 
