@@ -90,7 +90,7 @@ internal partial class PlateConverter
                         var minMaxPointCloneOfBoolPart = new AABB(ccsolid.MinimumPoint, ccsolid.MaximumPoint);
 
                         // Only BOOLEAN_CUT parts whose bounding box overlaps the beam's bounding
-                        // box are inserted against the original beam.
+                        // box are inserted on the temporary copy, as its cuts and fittings are.
                         if (cloneOfBoolPart.Type == BooleanPart.BooleanTypeEnum.BOOLEAN_CUT)
                         {
                             var minMaxPointFather = new AABB(beam.GetSolid().MinimumPoint,
@@ -98,7 +98,7 @@ internal partial class PlateConverter
 
                             if (minMaxPointFather.Collide(minMaxPointCloneOfBoolPart))
                             {
-                                cloneOfBoolPart.Father = beam;
+                                cloneOfBoolPart.Father = kopySubL;
                                 cloneOfBoolPart.Insert();
                             }
                         }

@@ -57,7 +57,7 @@ partial class PlateConverter
 
         // Half the member's length along local X. Bent-plate corner points use it as their X so
         // the section is drawn at mid-length; for a member 6000 long this is 3000.
-        double hypotenusa = (System.Math.Abs(beam.EndPoint.X - beam.StartPoint.X)) / 2;
+        double hypotenusa = Distance.PointToPoint(beam.EndPoint, beam.StartPoint) / 2;
         double cornerOverlap = 0;
         double cornerOverlapPlHt = 0;
         double plateZOffset = 0;

@@ -208,9 +208,8 @@ internal partial class PlateConverter
                 dist = Math.Min(dist, pelnovel.Geo.GetDistanceBeetveenTwoPoints3D(lpt, lowestPoint));
             }
 
-            // This loop always runs here, because reaching this branch with inVoid false means the
-            // point lay outside the outer polygon.
-            for (int v = 0; voidPts != null && v < voidPts.Count && !inVoid; v++)
+            // The void edges count too, so a point over a void gets its distance to the void's edge.
+            for (int v = 0; voidPts != null && v < voidPts.Count; v++)
             {
                 for (int i = 0; i < voidPts[v].Count; i++)
                 {
@@ -529,7 +528,7 @@ internal partial class PlateConverter
     public ArrayList GetPlaneIntersections(Part part, g3.Point origin, g3.Point plane_normal_1, g3.Point plane_normal_2, Model model, List<List<g3.Point>> voidPolygons)
     {
         // Tried in order: the void planes as given, then the plane shifted five times by a growing
-        // offset of 0.25 on each axis, then the part solid, then the solid once more. The first
+        // offset of 0.25 on each axis, then the part solid, then the solid with the plane shifted. The first
         // result holding a polygon of at least three points is returned.
         double extraNormalOffset = 0.25;
 
@@ -590,11 +589,11 @@ internal partial class PlateConverter
         goPolyline.Clear();
 
         dirOffset = new g3.Vector(extraNormalOffset, extraNormalOffset, extraNormalOffset);
-        // This retry calls IntersectAllFaces with the unshifted points each time and stops on any
-        // result, even one without a three point polygon.
+        // This retry shifts the plane as the first one does and stops on any result, even one
+        // without a three point polygon.
         for (int i = 0; i < 5; i++)
         {
-            sldEnumerator = sld.IntersectAllFaces(origin, plane_normal_1, plane_normal_2);
+            sldEnumerator = sld.IntersectAllFaces(origin + dirOffset, plane_normal_1 + dirOffset, plane_normal_2 + dirOffset);
             while (sldEnumerator.MoveNext())
             {
                 lst = sldEnumerator.Current as ArrayList;

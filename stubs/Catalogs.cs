@@ -1,6 +1,7 @@
 // Plain stand-in for the CAD host's profile catalog API (Tekla.Structures.Catalogs), written from how the plug-in's code calls it.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Text.RegularExpressions;
@@ -14,9 +15,10 @@ namespace Tekla.Structures.Catalogs
     }
 
     /// <summary>
-    /// A profile of the catalog. The stand-in reads the catalog from "profiles.cat" in the model folder, one
-    /// profile a line: "L;name;type;SYMBOL=value;..." for a library profile, "P;prefix;type;SYMBOL;..." for a
-    /// parametric one (its values are the numbers of the profile string in order). Without the file nothing is found.
+    /// A profile of the catalog. The stand-in reads the catalog from "profiles.cat" in the model folder, else from
+    /// the one next to this assembly; one profile a line: "L;name;type;SYMBOL=value;..." for a library profile,
+    /// "P;prefix;type;SYMBOL;..." for a parametric one (its values are the numbers of the profile string in order);
+    /// lines starting with '#' are comments. Without the file nothing is found.
     /// </summary>
     public abstract class ProfileItem
     {
@@ -25,16 +27,31 @@ namespace Tekla.Structures.Catalogs
         public ProfileItemTypeEnum ProfileItemType;
         public ArrayList aProfileItemParameters = new ArrayList();
 
+        /// <summary>All values in order: the numbers of a parametric profile string, the values of a library line.</summary>
+        internal double[] Values = new double[0];
+
+        /// <summary>The catalog entry of a profile string, a library profile first, or null when the catalog does not know it.</summary>
+        internal static ProfileItem Find(string profileString)
+        {
+            LibraryProfileItem library = new LibraryProfileItem();
+            if (library.Select(profileString))
+                return library;
+            ParametricProfileItem parametric = new ParametricProfileItem();
+            return parametric.Select(profileString) ? parametric : null;
+        }
+
         /// <summary>The catalog line of this kind ("L" or "P") whose name passes the test, split at ';', or null.</summary>
         internal static string[] FindLine(string kind, Func<string, bool> nameMatches)
         {
             string file = Path.Combine(new Tekla.Structures.Model.Model().GetInfo().ModelPath, "profiles.cat");
             if (!File.Exists(file))
+                file = Path.Combine(Path.GetDirectoryName(new Uri(typeof(ProfileItem).Assembly.CodeBase).LocalPath), "profiles.cat");
+            if (!File.Exists(file))
                 return null;
             foreach (string line in File.ReadAllLines(file))
             {
                 string[] fields = line.Split(';');
-                if (fields.Length >= 3 && fields[0].Trim() == kind && nameMatches(fields[1].Trim()))
+                if (!line.StartsWith("#") && fields.Length >= 3 && fields[0].Trim() == kind && nameMatches(fields[1].Trim()))
                     return fields;
             }
             return null;
@@ -45,6 +62,7 @@ namespace Tekla.Structures.Catalogs
             ProfileItemTypeEnum type;
             ProfileItemType = Enum.TryParse(fields[2].Trim(), out type) ? type : ProfileItemTypeEnum.PROFILE_UNKNOWN;
             aProfileItemParameters.Clear();
+            List<double> all = new List<double>();
             for (int i = 3; i < fields.Length; i++)
             {
                 string[] pair = fields[i].Split('=');
@@ -52,7 +70,9 @@ namespace Tekla.Structures.Catalogs
                 if (pair.Length > 1)
                     double.TryParse(pair[1], NumberStyles.Float, CultureInfo.InvariantCulture, out value);
                 aProfileItemParameters.Add(new ProfileItemParameter { Symbol = pair[0].Trim(), Value = value });
+                all.Add(value);
             }
+            Values = values ?? all.ToArray();
         }
     }
 

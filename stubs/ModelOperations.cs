@@ -32,11 +32,14 @@ namespace Tekla.Structures.Model
         public string Name = string.Empty;
         public int Number;
         internal string AttributeFile;
+        internal Dictionary<string, string> Attributes = new Dictionary<string, string>();
 
-        /// <summary>Keeps the name of the saved attributes the component is to be created with.</summary>
+        /// <summary>Loads the saved attributes (a file of FormBase.SaveValues) the component is to be created with.</summary>
         public bool LoadAttributesFromFile(string attributeFile)
         {
             AttributeFile = attributeFile;
+            if (!string.IsNullOrEmpty(attributeFile) && File.Exists(Path.Combine(Dialog.FormBase.AttributesFolder, attributeFile)))
+                Attributes = Dialog.FormBase.ReadValues(attributeFile);
             return !string.IsNullOrEmpty(attributeFile);
         }
     }
@@ -81,13 +84,16 @@ namespace Tekla.Structures.Model.Operations
         /// <summary>
         /// Tests the object against the selection filter file "name.SObjGrp" (any case) in the model folder or its
         /// "attributes" or "system" folder. The stand-in's filter file holds lines "PROPERTY=value" ('*' matches any
-        /// text, case is ignored); the object matches when it reports every property so. A missing filter matches nothing.
+        /// text, case is ignored); the object matches when it reports every property so. A missing filter matches nothing,
+        /// but for the host's own "standard" filter, which has no conditions. The file may also be "name.xml" (the filter
+        /// kind that CreatePluginOnSelectedAdv lists), in the model's "Temp" folder or in a folder of the XS_SYSTEM,
+        /// XS_FIRM, XS_PROJECT and XS_USER options.
         /// </summary>
         public static bool ObjectMatchesToFilter(ModelObject modelObject, string filterName)
         {
             string file = FindFilter(filterName);
             if (modelObject == null || file == null)
-                return false;
+                return modelObject != null && filterName == "standard";
             foreach (string line in File.ReadAllLines(file))
             {
                 int equals = line.IndexOf('=');
@@ -113,13 +119,23 @@ namespace Tekla.Structures.Model.Operations
             if (string.IsNullOrEmpty(filterName))
                 return null;
             string folder = new Model().GetInfo().ModelPath;
-            foreach (string dir in new[] { folder, Path.Combine(folder, "attributes"), Path.Combine(folder, "system") })
+            // The callers join the model folder and "\system" or "\Temp" with a '\': without MONO_IOMAP that is a folder
+            // of its own under Linux, so both spellings are searched.
+            List<string> dirs = new List<string> { folder, Path.Combine(folder, "attributes"), Path.Combine(folder, "system"), Path.Combine(folder, "Temp"), folder + @"\system", folder + @"\Temp" };
+            foreach (string option in new[] { "XS_SYSTEM", "XS_FIRM", "XS_PROJECT", "XS_USER" })
+            {
+                string paths = string.Empty;
+                if (TeklaStructuresSettings.GetAdvancedOption(option, ref paths))
+                    dirs.AddRange(paths.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries));
+            }
+            foreach (string dir in dirs)
             {
                 if (!Directory.Exists(dir))
                     continue;
                 foreach (string file in Directory.GetFiles(dir))
                 {
-                    if (string.Equals(Path.GetFileName(file), filterName + ".SObjGrp", StringComparison.OrdinalIgnoreCase))
+                    string name = Path.GetFileName(file);
+                    if (string.Equals(name, filterName + ".SObjGrp", StringComparison.OrdinalIgnoreCase) || string.Equals(name, filterName + ".xml", StringComparison.OrdinalIgnoreCase))
                         return file;
                 }
             }

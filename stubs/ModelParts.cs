@@ -68,6 +68,9 @@ namespace Tekla.Structures.Model
 
         public Solid GetSolid(Solid.SolidCreationTypeEnum type) { return new Solid(this, type); }
 
+        /// <summary>A part whose profile the catalog does not know is refused, as the host refuses it.</summary>
+        public override bool Insert() { return Tekla.Structures.Catalogs.ProfileItem.Find(Profile.ProfileString) != null && base.Insert(); }
+
         /// <summary>The part's cut planes, fittings and boolean parts.</summary>
         public ModelObjectEnumerator GetBooleans() { return GetChildren(); }
 

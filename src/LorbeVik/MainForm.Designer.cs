@@ -5,8 +5,9 @@ namespace LorbeVik
 	public partial class MainForm
 	{
 		/// <summary>
-		/// Creates the dialog's controls on two tab pages, binds the plug-in's attribute keys to
-		/// their controls and wires the event handlers. Handlers are wired last, so setting the
+		/// Creates the dialog's controls on its tab pages, binds each of the plug-in's attribute keys
+		/// (PluginData) to one control and wires the event handlers. Label and tab texts are keys of
+		/// the translation file. Handlers are wired last, so setting the
 		/// first values does not run them before every control exists.
 		/// </summary>
 		private void InitializeComponent()
@@ -40,7 +41,7 @@ namespace LorbeVik
 			this.cutTextBox = new TextBox();
 			this.invertCheck = new CheckBox();
 			this.invertLabel = new Label();
-			this.invertCombo = NewCombo(2);
+			this.invertCombo = NewCombo(4);
 			this.materialTextBox = new TextBox();
 			this.materialCatalog = new Tekla.Structures.Dialog.UIControls.MaterialCatalog();
 			this.elementFilter = new pelnovel.Filter();
@@ -63,57 +64,54 @@ namespace LorbeVik
 			this.offsetYTextBox = new TextBox();
 			this.offsetZTextBox = new TextBox();
 			this.pluginOnSelection = new pelnovel.CreatePluginOnSelectedAdv();
+			TextBox bentRadiusTextBox = new TextBox();
 
 			// general page: the conversion options
-			this.generalPage.Text = "General";
+			this.generalPage.Text = "albl_General";
 			this.generalPage.Name = "generalPage";
-			this.invertLabel.Text = "Invert";
+			this.invertLabel.Text = "placing";
 			this.invertLabel.AutoSize = true;
-			this.optionsPanel.Controls.Add(NewGrid(new Control[] { this.extraCheck, new Label { Text = "Extra", AutoSize = true }, this.extraCombo }));
+			this.optionsPanel.Controls.Add(NewGrid(new Control[] { this.extraCheck, NewLabel("BentRadius"), this.extraCombo, bentRadiusTextBox }));
 			this.optionsPanel.AutoSize = true;
-			this.optionsPanel.Dock = DockStyle.Fill;
 			TableLayoutPanel generalGrid = NewGrid(
-				new Control[] { null, new Label { Text = "Profile type", AutoSize = true }, this.profileTypeCombo, this.primaryTextBox, this.secondaryTextBox },
-				new Control[] { null, new Label { Text = "Options", AutoSize = true }, this.optionsModeCombo },
-				new Control[] { null, new Label { Text = "Source", AutoSize = true }, this.sourceCombo },
-				new Control[] { null, null, this.optionsPanel },
-				new Control[] { this.surfaceCheck, new Label { Text = "Surface", AutoSize = true }, this.surfaceCombo, this.surfaceTextBox, this.surfaceFlipCheck },
-				new Control[] { this.cutCheck, new Label { Text = "Cut", AutoSize = true }, this.cutCombo, this.cutTextBox, this.cutFlagCheck },
+				new Control[] { null, NewLabel("polyEdgeType"), this.profileTypeCombo, this.primaryTextBox, this.secondaryTextBox },
+				new Control[] { null, NewLabel("bent"), this.optionsModeCombo },
+				new Control[] { null, NewLabel("rectType"), this.sourceCombo },
+				new Control[] { this.optionsPanel },
+				new Control[] { this.surfaceCheck, NewLabel("cornerDetail"), this.surfaceCombo, this.surfaceTextBox, this.surfaceFlipCheck },
+				new Control[] { this.cutCheck, NewLabel("bentCut"), this.cutCombo, this.cutTextBox, this.cutFlagCheck },
 				new Control[] { this.invertCheck, this.invertLabel, this.invertCombo },
-				new Control[] { null, new Label { Text = "Material", AutoSize = true }, this.materialTextBox, this.materialCatalog },
-				new Control[] { null, null, this.elementFilter });
-			this.elementFilter.Width = 320;
+				new Control[] { null, NewLabel("Material"), this.materialTextBox, this.materialCatalog },
+				new Control[] { this.elementFilter });
 			this.generalPage.Controls.Add(generalGrid);
 
 			// offset page: where the plug-ins are created on the selected objects
-			this.offsetPage.Text = "Create on selected";
+			this.offsetPage.Text = "albl_Create_on_selected";
 			this.offsetPage.Name = "offsetPage";
 			this.offsetDirectionCombo.Items.AddRange(new object[] { "+X", "+Y", "+Z", "-X", "-Y", "-Z" });
-			this.runButton.Text = "Pick position";
+			this.runButton.Text = "albl_Pick_position";
 			this.runButton.AutoSize = true;
-			this.modeGroup.Text = "Step over";
-			this.modeGroup.AutoSize = true;
-			this.modeGroup.Dock = DockStyle.Fill;
+			this.modeGroup.Text = "albl_Step_over";
+			this.modeGroup.Size = new System.Drawing.Size(620, 130);
 			this.modeGroup.Controls.Add(NewGrid(
-				new Control[] { this.directionCheck, new Label { Text = "Direction", AutoSize = true }, this.offsetDirectionCombo },
-				new Control[] { this.stepOverCheck, new Label { Text = "Step over", AutoSize = true }, this.stepOverTextBox },
-				new Control[] { null, new Label { Text = "Position", AutoSize = true }, this.positionXTextBox, this.positionYTextBox, this.positionZTextBox, this.runButton }));
-			this.offsetGroup.Text = "Offset from part";
-			this.offsetGroup.AutoSize = true;
-			this.offsetGroup.Dock = DockStyle.Fill;
+				new Control[] { this.directionCheck, NewLabel("Direction"), this.offsetDirectionCombo },
+				new Control[] { this.stepOverCheck, NewLabel("DistanceOffset"), this.stepOverTextBox },
+				new Control[] { null, NewLabel("PositionX"), this.positionXTextBox, this.positionYTextBox, this.positionZTextBox, this.runButton }));
+			this.offsetGroup.Text = "albl_Offset_from_part";
+			this.offsetGroup.Size = new System.Drawing.Size(620, 110);
 			this.offsetGroup.Controls.Add(NewGrid(
-				new Control[] { this.offsetXCheck, new Label { Text = "X", AutoSize = true }, this.offsetXTextBox },
-				new Control[] { this.offsetYCheck, new Label { Text = "Y", AutoSize = true }, this.offsetYTextBox },
-				new Control[] { this.customOffsetCheck, new Label { Text = "Z", AutoSize = true }, this.offsetZTextBox }));
+				new Control[] { this.offsetXCheck, NewLabel("OffsetX"), this.offsetXTextBox },
+				new Control[] { this.offsetYCheck, NewLabel("OffsetY"), this.offsetYTextBox },
+				new Control[] { this.customOffsetCheck, NewLabel("OffsetZ"), this.offsetZTextBox }));
 			this.pluginOnSelection.PluginName = "LorbeVik";
 			this.pluginOnSelection.UsedOn = pelnovel.CreatePluginOnSelectedAdv.ModelObjectTypes.Beams;
-			this.pluginOnSelection.Width = 320;
 			TableLayoutPanel offsetGrid = NewGrid(
-				new Control[] { null, new Label { Text = "Mode", AutoSize = true }, this.offsetModeCombo },
-				new Control[] { null, null, this.modeGroup },
-				new Control[] { null, null, this.offsetGroup },
-				new Control[] { null, null, this.pluginOnSelection });
+				new Control[] { null, NewLabel("Position"), this.offsetModeCombo },
+				new Control[] { this.modeGroup },
+				new Control[] { this.offsetGroup },
+				new Control[] { this.pluginOnSelection });
 			this.offsetPage.Controls.Add(offsetGrid);
+			this.stepOverTextBox.Text = "500";
 
 			// attribute keys of PluginData bound to their controls
 			this.SetAttributeName(this.positionXTextBox, "PositionX");
@@ -124,10 +122,32 @@ namespace LorbeVik
 			this.SetAttributeName(this.offsetZTextBox, "OffsetZ");
 			this.SetAttributeName(this.materialTextBox, "Material");
 			this.SetAttributeName(this.elementFilter, "FilterData", "SaveLoadProperty");
+			this.SetAttributeName(this.profileTypeCombo, "polyEdgeType");
+			this.SetAttributeName(this.primaryTextBox, "chamferX");
+			this.SetAttributeName(this.secondaryTextBox, "chamferY");
+			this.SetAttributeName(this.optionsModeCombo, "bent");
+			this.SetAttributeName(this.sourceCombo, "rectType");
+			this.SetAttributeName(this.extraCombo, "BentRadius");
+			this.SetAttributeName(bentRadiusTextBox, "BentRadiusValue");
+			this.SetAttributeName(this.surfaceCombo, "cornerDetail");
+			this.SetAttributeName(this.surfaceTextBox, "cornerOverlap");
+			this.SetAttributeName(this.cutCombo, "bentCut");
+			this.SetAttributeName(this.invertCombo, "placing");
+			this.SetAttributeName(this.offsetModeCombo, "Position");
+			this.SetAttributeName(this.offsetDirectionCombo, "Direction");
+			this.SetAttributeName(this.stepOverTextBox, "DistanceOffset");
 
 			// the form: settings bar, tabs, then the buttons and the version
 			this.mainTabs.Controls.Add(this.generalPage);
 			this.mainTabs.Controls.Add(this.offsetPage);
+			// the other keys, each on a row of its own: "key" is a text box, "key:n" a list of n choices
+			this.mainTabs.Controls.Add(NewPage("albl_Parts", "PlatePrefix", "Name", "Class", "PartPref", "PartStNum", "AssemblyPref", "AssemblyStNum",
+				"copyOrEmptyP:2", "copyOrEmptyA:2", "copyWeldedP:2", "copyAttachedP:2", "CopyHoles:2", "CreateAsm:2", "Configuration"));
+			this.mainTabs.Controls.Add(NewPage("albl_Welds", "SizeAb", "SizeBel", "TypeAb", "TypeBel", "AngleAb", "AngleBel", "ContourAb", "ContourBel",
+				"FinishAb", "FinishBel", "LengthAb", "LengthBel", "PitchAb", "PitchBel", "PrefixAb", "PrefixBel", "Around:2", "Shop:2", "Stitch:2",
+				"RootFace", "RefText", "EffThroat", "RootOpen"));
+			this.mainTabs.Controls.Add(NewPage("albl_Attributes", "ProfileUDA", "PartPosUDA", "AsmPosUDA", "Par1UDA", "Par2UDA", "Par3UDA", "Par4UDA",
+				"Par5UDA", "Par6UDA", "Par7UDA", "Par8UDA", "Par9UDA", "Par10UDA"));
 			this.mainTabs.Dock = DockStyle.Fill;
 			this.saveLoad.Dock = DockStyle.Fill;
 			this.buttonBar.Dock = DockStyle.Fill;
@@ -150,7 +170,7 @@ namespace LorbeVik
 			this.mainLayout.Controls.Add(this.mainTabs, 0, 1);
 			this.mainLayout.Controls.Add(this.footerLayout, 0, 2);
 			this.Controls.Add(this.mainLayout);
-			this.ClientSize = new System.Drawing.Size(560, 600);
+			this.ClientSize = new System.Drawing.Size(660, 560);
 			this.Name = "MainForm";
 			this.Text = "LorbeVik";
 
@@ -180,6 +200,28 @@ namespace LorbeVik
 			this.runButton.Click += new System.EventHandler(this.RunClicked);
 		}
 
+		/// <summary>A page with one row a key: its label, and the control bound to it.</summary>
+		private TabPage NewPage(string text, params string[] keys)
+		{
+			var page = new TabPage(text);
+			var rows = new Control[keys.Length][];
+			for (int i = 0; i < keys.Length; i++)
+			{
+				string[] key = keys[i].Split(':');
+				Control control = key.Length > 1 ? (Control)NewCombo(int.Parse(key[1])) : new TextBox();
+				control.Name = key[0];
+				this.SetAttributeName(control, key[0]);
+				rows[i] = new Control[] { null, NewLabel(key[0]), control };
+			}
+			page.Controls.Add(NewGrid(rows));
+			return page;
+		}
+
+		private static Label NewLabel(string text)
+		{
+			return new Label { Text = text, AutoSize = true };
+		}
+
 		/// <summary>A drop-down list with numbered items, the first one selected.</summary>
 		private static ComboBox NewCombo(int count)
 		{
@@ -204,7 +246,9 @@ namespace LorbeVik
 		/// <summary>A grid with one row per array: a check box, a label, then the inputs.</summary>
 		private static TableLayoutPanel NewGrid(params Control[][] rows)
 		{
-			var grid = new TableLayoutPanel { Dock = DockStyle.Fill, AutoSize = true, ColumnCount = 6, RowCount = rows.Length };
+			var grid = new TableLayoutPanel { Dock = DockStyle.Fill, AutoSize = true, AutoScroll = true, ColumnCount = 6, RowCount = rows.Length };
+			for (int column = 0; column < 6; column++)
+				grid.ColumnStyles.Add(column == 0 ? new ColumnStyle(SizeType.Absolute, 24F) : new ColumnStyle(SizeType.AutoSize));
 			for (int row = 0; row < rows.Length; row++)
 			{
 				for (int column = 0; column < rows[row].Length; column++)

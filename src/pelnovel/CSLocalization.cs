@@ -19,7 +19,8 @@ namespace pelnovel
 
         public CSLocalization(string name)
         {
-            string folder = Path.GetDirectoryName(typeof(CSLocalization).Assembly.Location);
+            // The folder the library was loaded from: a shadow copy's Location lies elsewhere.
+            string folder = Path.GetDirectoryName(new Uri(typeof(CSLocalization).Assembly.CodeBase).LocalPath);
             if (string.IsNullOrEmpty(folder) || !Directory.Exists(folder))
                 return;
 
@@ -50,11 +51,16 @@ namespace pelnovel
             return GetText(key, key);
         }
 
-        /// <summary>The text of the key, or the fallback when it has no text.</summary>
-        public string GetText(string key, string fallback)
+        /// <summary>
+        /// The text of the key; without one, the key itself, or the Danish text that the callers
+        /// pair with it ({English, Danish}) when the user interface language is Danish.
+        /// </summary>
+        public string GetText(string key, string danish)
         {
             string text;
-            return key != null && texts.TryGetValue(key, out text) ? text : fallback;
+            if (key != null && texts.TryGetValue(key, out text))
+                return text;
+            return System.Globalization.CultureInfo.CurrentUICulture.TwoLetterISOLanguageName == "da" ? danish : key;
         }
 
         /// <summary>Translates the texts of the control and of all controls inside it that are keys.</summary>

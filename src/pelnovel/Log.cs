@@ -529,8 +529,9 @@ namespace pelnovel
 				_allowChanges = true;
 			}
 			// The filter is pushed to the log form on every selection change, including ones made
-			// while parsing the saved string.
+			// while parsing the saved string, and the rows shown are rebuilt with it.
 			_logForm.SetAllowedTypes = (EventType)comboBoxLogFormCultureInfo.SelectedIndex;
+			_logForm.RefreshLogFormText();
 		}
 
 		//Called when log file write mode selection changes
@@ -593,11 +594,12 @@ namespace pelnovel
 
 			if (numberOfEntries == 3)
 			{
-				// int.Parse throws on an empty or non-numeric field, so a string like "1;;" built
-				// by the handlers above is only safe while _allowChanges blocks this path.
-				comboBoxLogFormFile.SelectedIndex = int.Parse(parsedText[0]);
-				comboBoxLogFormCultureInfo.SelectedIndex = int.Parse(parsedText[1]);
-				comboBoxLogFormNumericFormat.SelectedIndex = int.Parse(parsedText[2]);
+				// An empty or non-numeric field, as in "1;;" built by the handlers above, reads as
+				// the default 0.
+				int index;
+				comboBoxLogFormFile.SelectedIndex = int.TryParse(parsedText[0], out index) ? index : 0;
+				comboBoxLogFormCultureInfo.SelectedIndex = int.TryParse(parsedText[1], out index) ? index : 0;
+				comboBoxLogFormNumericFormat.SelectedIndex = int.TryParse(parsedText[2], out index) ? index : 0;
 			}
 			else
 			{
