@@ -86,11 +86,11 @@ partial class PlateConverter
             AdjustPoint(ref insPt, beam, plDimsList[0], plDimsList[3], cutFromSideplates);
             doCreateP23 = false;
 
-            // plate points
-            p43 = new Point(insPt.X, insPt.Y, insPt.Z);
+            // plate points: the flange on top of the section, whose centre is insPt, as the web's are
+            p43 = new Point(insPt.X, insPt.Y + plDimsList[0] / 2 - plDimsList[2] / 2, insPt.Z);
             // The plate end is placed along +X by the distance between the two section ends, so it
             // runs the same way whichever end is larger.
-            p44 = new Point(insPt.X + System.Math.Abs(otherEnd.X - sectionEnd.X), insPt.Y, insPt.Z);
+            p44 = new Point(insPt.X + System.Math.Abs(otherEnd.X - sectionEnd.X), p43.Y, insPt.Z);
             partProf = BuildPlateName(plDimsList[3], plDimsList[2]);
 
             p33 = new Point(insPt.X, insPt.Y - plDimsList[2] / 2, insPt.Z);

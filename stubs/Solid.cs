@@ -61,7 +61,11 @@ namespace Tekla.Structures.Model
             Vector normal = new Vector(point2 - point1).Cross(new Vector(point3 - point1));
             if (normal.Normalize() > 0.0)
             {
-                foreach (List<List<Point>> piece in Body.Section(Local(), point1, normal))
+                List<List<List<Point>>> section = Body.Section(Local(), point1, normal);
+                // A plane on a face of the solid gives that face, whichever side of the plane the solid is on.
+                if (section.Count == 0)
+                    section = Body.Section(Local(), point1, normal * -1.0).Select(p => p.Select(l => Enumerable.Reverse(l).ToList()).ToList()).ToList();
+                foreach (List<List<Point>> piece in section)
                     pieces.Add(new ArrayList(piece.Select(l => new ArrayList(l)).ToList()));
             }
             return pieces.GetEnumerator();

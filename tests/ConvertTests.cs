@@ -111,19 +111,23 @@ public class ConvertTests
     }
 
     [Theory]
-    [InlineData("T300-10-20*200", "", "PL10x280 PL20x200")]
-    [InlineData("L100*80*10", "rectType=1 bent=1", "PL10x80 PL10x90")]
-    [InlineData("U200*100*10", "rectType=1 bent=1", "PL10x100 PL10x100 PL10x180")]
-    [InlineData("C200*100*10", "rectType=1 bent=1", "PL10x100 PL10x100 PL10x180")]
-    [InlineData("P200*100*8", "rectType=1", "PL8x100 PL8x100 PL8x184 PL8x184")]
-    [InlineData("HK400-10-20*300", "", "PL10x360 PL10x360 PL20x300 PL20x300")]
-    public void EachSectionTypeGivesItsFlatPlates(string profile, string options, string expected)
+    [InlineData("T300-10-20*200", "", "PL10x280 PL20x200", "-10 140")]
+    [InlineData("L100*80*10", "rectType=1 bent=1", "PL10x80 PL10x90", "-45 5")]
+    [InlineData("U200*100*10", "rectType=1 bent=1", "PL10x100 PL10x100 PL10x180", "-95 0 95")]
+    [InlineData("C200*100*10", "rectType=1 bent=1", "PL10x100 PL10x100 PL10x180", "-95 0 95")]
+    [InlineData("L100*80*10", "rectType=1 bent=1 cornerDetail=2 cornerOverlap=4", "PL10x76 PL10x90", "-45 5")]
+    [InlineData("P200*100*8", "rectType=1", "PL8x100 PL8x100 PL8x184 PL8x184", "-96 0 96")]
+    [InlineData("P200*100*8", "rectType=1 cornerDetail=3 cornerOverlap=5", "PL8x110 PL8x110 PL8x184 PL8x184", "-96 0 96")]
+    [InlineData("HK400-10-20*300", "", "PL10x360 PL10x360 PL20x300 PL20x300", "-190 0 190")]
+    public void EachSectionTypeGivesItsFlatPlates(string profile, string options, string expected, string heights)
     {
         NewBeam(profile);
 
         List<Part> plates = Convert(Data(options.Split(new[] { ' ', '=' }, System.StringSplitOptions.RemoveEmptyEntries)));
 
         Assert.Equal(expected.Split(' '), Profiles(plates));
+        // The plates' centres along the profile's height (global Z here).
+        Assert.Equal(heights, string.Join(" ", plates.Select(p => System.Math.Round(((Beam)p).StartPoint.Z, 3)).Distinct().OrderBy(z => z)));
         Assert.All(plates, p => Assert.Equal(6000, Distance.PointToPoint(((Beam)p).StartPoint, ((Beam)p).EndPoint), 3));
     }
 

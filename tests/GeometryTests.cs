@@ -46,6 +46,66 @@ public class GeometryTests
         Assert.True(Distance.PointToPoint(expected, actual) < tolerance, "expected " + expected + ", got " + actual);
     }
 
+    // A 200 by 100 bar from (0,0,0) to (3000,0,0), cut by a plane through (x,0,0).
+    private static CutAngles Angles(double x, Vector axisX, Vector axisY, bool fitting = false)
+    {
+        Beam beam = new Beam(new Point(0, 0, 0), new Point(3000, 0, 0));
+        beam.Profile.ProfileString = "PL200*100";
+        beam.Insert();
+        Plane plane = new Plane { Origin = new Point(x, 0, 0), AxisX = axisX, AxisY = axisY };
+        if (fitting)
+            new Fitting { Father = beam, Plane = plane }.Insert();
+        else
+            new CutPlane { Father = beam, Plane = plane }.Insert();
+        CutAngles angles = new CutAngles();
+        angles.GetAllPartCutAngles(beam);
+        return angles;
+    }
+
+    private static readonly double Cos60 = 0.5, Sin60 = Math.Sqrt(3) / 2;
+
+    [Fact]
+    public void SkewedEndGetsItsSawAnglesAndTheUncutStartStays90()
+    {
+        // A vertical plane at 60 degrees to the axis, its normal away from the beam.
+        CutAngles angles = Angles(2900, new Vector(Cos60, Sin60, 0), new Vector(0, 0, 1));
+
+        Assert.Equal(120, angles.EndTopSaw1, 6);
+        Assert.Equal(120, angles.EndTopSaw2, 6);
+        Assert.Equal(60, angles.EndBottomSaw1, 6);
+        Assert.Equal(90, angles.EndTopBevel1, 6);
+        Assert.Equal(90, angles.EndBottomBevel2, 6);
+        Assert.All(new[] { angles.StartTopSaw1, angles.StartTopSaw2, angles.StartBottomSaw1, angles.StartBottomSaw2,
+            angles.StartTopBevel1, angles.StartTopBevel2, angles.StartBottomBevel1, angles.StartBottomBevel2 }, a => Assert.Equal(90, a));
+    }
+
+    [Fact]
+    public void StartCutGoesToTheStartAndABevelSplitsTopFromBottom()
+    {
+        CutAngles start = Angles(100, new Vector(Cos60, Sin60, 0), new Vector(0, 0, 1), true);
+        Assert.Equal(60, start.StartTopSaw1, 6);
+        Assert.Equal(120, start.StartBottomSaw2, 6);
+        Assert.Equal(90, start.EndTopSaw1);
+        Assert.Equal(90, start.EndBottomSaw2);
+
+        Store.Objects.Clear();
+        // Square to the axis in plan, leaning 30 degrees from the vertical.
+        CutAngles bevel = Angles(2900, new Vector(0, 1, 0), new Vector(Cos60, 0, Sin60));
+        Assert.Equal(90, bevel.EndTopSaw1, 6);
+        Assert.Equal(60, bevel.EndTopBevel1, 6);
+        Assert.Equal(120, bevel.EndBottomBevel1, 6);
+    }
+
+    [Fact]
+    public void CutAcrossPartOfTheWidthSetsOnlyOneOfTheTwoValues()
+    {
+        CutAngles angles = Angles(3000, new Vector(Cos60, Sin60, 0), new Vector(0, 0, 1));
+
+        Assert.Equal(120, angles.EndTopSaw1, 6);
+        Assert.Equal(90, angles.EndTopSaw2);
+        Assert.Equal(90, angles.EndBottomSaw2);
+    }
+
     [Fact]
     public void BentSingleRebarUnfoldsIntoOneSegmentOfItsRoundedLength()
     {

@@ -2,6 +2,7 @@
 // shows the plug-in's dialog when asked, then runs the plug-in as the host does and prints the
 // model's parts. Model file: one part a line, "profile x1 y1 z1 x2 y2 z2" ('#' starts a comment).
 // Picks are read from standard input: a point as "x y z", a part by its id.
+// --select selects the model's parts for the dialog's "create on selected".
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -23,10 +24,11 @@ namespace Host
         {
             if (args.Length == 0)
             {
-                Console.Error.WriteLine("usage: Host.exe <model file> [--dialog]");
+                Console.Error.WriteLine("usage: Host.exe <model file> [--dialog] [--select]");
                 return 2;
             }
             Model model = new Model();
+            var parts = new System.Collections.ArrayList();
             foreach (string line in File.ReadAllLines(args[0]))
             {
                 string[] f = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
@@ -37,12 +39,16 @@ namespace Host
                 beam.Profile.ProfileString = f[0];
                 beam.Material.MaterialString = "S235JR";
                 beam.Insert();
+                parts.Add(beam);
             }
+            if (args.Contains("--select"))
+                new Tekla.Structures.Model.UI.ModelObjectSelector().Select(parts);
             model.CommitChanges();
 
             Type pluginType = typeof(LorbeVik.TeklaModelPlugin);
             if (args.Contains("--dialog"))
             {
+                Tekla.Structures.Dialog.UIControls.MaterialCatalog.Materials.AddRange(new[] { "S235JR", "S275JR", "S355J2" });
                 var ui = (PluginUserInterfaceAttribute)Attribute.GetCustomAttribute(pluginType, typeof(PluginUserInterfaceAttribute));
                 Form form = (Form)Activator.CreateInstance(pluginType.Assembly.GetType(ui.Description));
                 Application.Run(form);
@@ -57,10 +63,10 @@ namespace Host
             if (input != null)
                 plugin.Run(input);
 
-            ModelObjectEnumerator parts = model.GetAllObjects();
-            while (parts.MoveNext())
+            ModelObjectEnumerator all = model.GetAllObjects();
+            while (all.MoveNext())
             {
-                Part part = parts.Current as Part;
+                Part part = all.Current as Part;
                 if (part == null)
                     continue;
                 Console.Write("{0} {1} {2} {3}", part.Identifier.ID, part.GetType().Name, part.Profile.ProfileString, part.Material.MaterialString);

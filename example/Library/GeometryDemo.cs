@@ -16,9 +16,9 @@ namespace Library
             Beam beam = new Beam(new Point(0, 0, 0), new Point(3000, 0, 0));
             beam.Profile.ProfileString = "PL200*100";
             beam.Insert();
-            // A vertical plane through the end point at 60 degrees to the axis; its normal points away from the beam.
+            // A vertical plane at 60 degrees to the axis; its normal points away from the beam.
             CutPlane cut = new CutPlane { Father = beam };
-            cut.Plane.Origin = new Point(3000, 0, 0);
+            cut.Plane.Origin = new Point(2900, 0, 0);
             cut.Plane.AxisX = new Vector(Math.Cos(Math.PI / 3), Math.Sin(Math.PI / 3), 0);
             cut.Plane.AxisY = new Vector(0, 0, 1);
             cut.Insert();

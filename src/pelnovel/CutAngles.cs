@@ -615,7 +615,7 @@ namespace pelnovel
                 // Each polygon is compared with the next one, wrapping the last back to the first.
                 int ix = (i + 1) % allPolygons.Count;
 
-                if (ShouldPolysBeConnectedAsJoint(allPolygons[ix], allPolygons[i]))
+                if (ix != i && ShouldPolysBeConnectedAsJoint(allPolygons[ix], allPolygons[i]))
                 {
                     if(!IsAnyPointInOtherPoly(allPolygons[i], allPolygons[ix]))
                     {

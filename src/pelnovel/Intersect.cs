@@ -77,10 +77,9 @@ namespace pelnovel
                     {
                         Point a = face[i], b = face[(i + 1) % face.Count];
                         double da = normal.Dot(new Vector(a - p1)), db = normal.Dot(new Vector(b - p1));
-                        if (Compare.ZR(da))
-                            crossings.Add(new Point(a));
-                        else if (!Compare.ZR(db) && (da < 0) != (db < 0))
-                            crossings.Add(a + new Vector(b - a) * (da / (da - db)));
+                        // A vertex on the plane counts as above it, so a face that only touches the plane gives no piece.
+                        if (IsBelow(da) != IsBelow(db))
+                            crossings.Add(Compare.ZR(db) ? new Point(b) : Compare.ZR(da) ? new Point(a) : a + new Vector(b - a) * (da / (da - db)));
                     }
                     if (crossings.Count < 2)
                         continue;
@@ -108,6 +107,11 @@ namespace pelnovel
                     polygons.Add(chain);
                 }
                 return polygons;
+            }
+
+            private static bool IsBelow(double distance)
+            {
+                return distance < 0 && !Compare.ZR(distance);
             }
 
             private static int FindPiece(List<Point[]> pieces, Point end)
