@@ -66,11 +66,6 @@ public class ConvertTests
         Assert.True(Distance.PointToPoint(new Point(x, y, z), p) < 0.01, "expected (" + x + ", " + y + ", " + z + "), got " + p);
     }
 
-    private static T Child<T>(ModelObject father) where T : ModelObject
-    {
-        return father.GetChildren().Cast<ModelObject>().OfType<T>().Single();
-    }
-
     [Fact]
     public void PickedIBeamBecomesThreePlates()
     {

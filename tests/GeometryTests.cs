@@ -1,7 +1,5 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Linq;
 using pelnovel;
 using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
