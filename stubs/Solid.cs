@@ -131,6 +131,8 @@ namespace Tekla.Structures.Model
                 }
             }
             List<Point> points = part.ReferencePoints();
+            if (points.Count == 0)
+                return new List<Face>();
             Point centre = new Point(points.Average(p => p.X), points.Average(p => p.Y), points.Average(p => p.Z));
             List<Face> faces = new List<Face>();
             if (part is Beam)

@@ -167,13 +167,18 @@ public class ConvertTests
         fitting.Plane.AxisX = new Vector(0, 1, 0);
         fitting.Plane.AxisY = new Vector(0, 0, 1);
         fitting.Insert();
-        // A hole through the top flange into the web, and an added block 50 above the top flange.
+        // A hole through the top flange into the web, and a block added above the top flange.
         Beam hole = new Beam(new Point(2950, 0, 190), new Point(3050, 0, 190));
         hole.Profile.ProfileString = "PL40x100";
         new BooleanPart { Father = beam, OperativePart = hole, Type = BooleanPart.BooleanTypeEnum.BOOLEAN_CUT }.Insert();
         Beam block = new Beam(new Point(1000, 0, 270), new Point(1100, 0, 270));
         block.Profile.ProfileString = "PL40x100";
-        new BooleanPart { Father = beam, OperativePart = block, Type = BooleanPart.BooleanTypeEnum.BOOLEAN_ADD }.Insert();
+        BooleanPart add = new BooleanPart { Father = beam, OperativePart = block, Type = BooleanPart.BooleanTypeEnum.BOOLEAN_ADD };
+        add.Insert();
+        // A hole in the block: it goes with the block.
+        Beam blockHole = new Beam(new Point(1040, 0, 270), new Point(1060, 0, 270));
+        blockHole.Profile.ProfileString = "PL10x20";
+        new BooleanPart { Father = add, OperativePart = blockHole }.Insert();
 
         Assert.All(Convert(Data()), p => Assert.Empty(p.GetChildren().Cast<ModelObject>()));
 
@@ -195,7 +200,9 @@ public class ConvertTests
             // The hole goes to each plate it meets (once for each plate made); the block to the
             // nearest plate, with bent only.
             Assert.Equal(new[] { plates[1].Identifier.ID, plates[2].Identifier.ID }, booleans.Where(b => b.Type == BooleanPart.BooleanTypeEnum.BOOLEAN_CUT).Select(b => b.Father.Identifier.ID).Distinct());
-            Assert.Equal(option == "bent" ? new[] { plates[2].Identifier.ID } : new int[0], booleans.Where(b => b.Type == BooleanPart.BooleanTypeEnum.BOOLEAN_ADD).Select(b => b.Father.Identifier.ID));
+            List<BooleanPart> adds = booleans.Where(b => b.Type == BooleanPart.BooleanTypeEnum.BOOLEAN_ADD).ToList();
+            Assert.Equal(option == "bent" ? new[] { plates[2].Identifier.ID } : new int[0], adds.Select(b => b.Father.Identifier.ID));
+            Assert.All(adds, b => Assert.Equal(BooleanPart.BooleanTypeEnum.BOOLEAN_CUT, b.GetChildren().Cast<BooleanPart>().Single().Type));
         }
         // The beam keeps its own four.
         Assert.Equal(4, beam.GetChildren().GetSize());

@@ -232,15 +232,15 @@ using LorbeVik;
                                     {
                                         if (current7 is Tekla.Structures.Model.BooleanPart)
                                         {
-                                            Tekla.Structures.Model.Part operativePart2 = current6.Item1.OperativePart;
+                                            Tekla.Structures.Model.Part operativePart2 = ((Tekla.Structures.Model.BooleanPart)current7).OperativePart;
                                             operativePart2.Class = StringResolver.GetString(117983);
                                             operativePart2.Insert();
-                                            current6.Item1.OperativePart = operativePart2;
+                                            ((Tekla.Structures.Model.BooleanPart)current7).OperativePart = operativePart2;
                                             // A nested boolean is re-parented to the adding
                                             // boolean itself. Its temporary operative part is then
                                             // deleted, as with the outer boolean.
-                                            current6.Item1.Father = current6.Item1;
-                                            current6.Item1.Insert();
+                                            ((Tekla.Structures.Model.BooleanPart)current7).Father = current6.Item1;
+                                            ((Tekla.Structures.Model.BooleanPart)current7).Insert();
                                             operativePart2.Delete();
                                         }
                                         else if (current7 is Tekla.Structures.Model.CutPlane)
