@@ -1,5 +1,4 @@
 // Stand-in for the CAD host's drawing API (Tekla.Structures.Drawing): no drawing is ever open here, so nothing is selected in one.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace Tekla.Structures.Drawing
@@ -21,35 +20,9 @@ namespace Tekla.Structures.Drawing
         }
     }
 
-    public class DrawingObjectEnumerator : IEnumerator
+    public class DrawingObjectEnumerator : Tekla.Structures.Solid.ListEnumerator<DrawingObject>
     {
-        private readonly List<DrawingObject> objects;
-        private int index = -1;
-
-        public DrawingObjectEnumerator(List<DrawingObject> objects)
-        {
-            this.objects = objects;
-        }
-
-        public DrawingObject Current
-        {
-            get { return objects[index]; }
-        }
-
-        object IEnumerator.Current
-        {
-            get { return Current; }
-        }
-
-        public bool MoveNext()
-        {
-            return ++index < objects.Count;
-        }
-
-        public void Reset()
-        {
-            index = -1;
-        }
+        public DrawingObjectEnumerator(List<DrawingObject> objects) : base(objects) { }
     }
 
     public class ViewBase
