@@ -129,7 +129,7 @@ partial class PlateConverter
                 bend1 = new Point(hypotenusa, insPt.Y + spHt / 2, insPt.Z - plHtTemp / 2 + spWdTemp / 2);
                 bend2 = new Point(hypotenusa, insPt.Y - spHt / 2 + spWdTemp / 2, insPt.Z - plHtTemp / 2 + spWdTemp / 2);
                 bend3 = new Point(hypotenusa, insPt.Y - spHt / 2 + spWdTemp / 2, insPt.Z + plHtTemp / 2);
-                ban2prot = FormatSize(spWdTemp, System.Math.Abs(sectionEnd.X - otherEnd.X));
+                ban2prot = FormatSize(System.Math.Abs(sectionEnd.X - otherEnd.X), spWdTemp);
 
                 // The bend points are shifted in X by the insertion point and in Y so that the
                 // section sits beside the insertion point instead of on it. spWdS is still 0 in

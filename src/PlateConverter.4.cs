@@ -82,7 +82,7 @@ internal partial class PlateConverter
 			if (firstIntersectPointIndex != -1)
 			{
 				int left = firstIntersectPointIndex;
-				int right = firstIntersectPointIndex + 1;
+				int right = (firstIntersectPointIndex + 1) % firstIntersect.Count;
 				// Walk outward from the thickness edge in both directions at once and average each
 				// opposite pair of corners. An outline of 8 points gives 4 midline points. Indices
 				// wrap so the walk can pass the start of the list.
@@ -303,7 +303,9 @@ internal partial class PlateConverter
 		{
 			pelnovel.Filter.ModelObjectsByFilterFromPlugin(modelObjectList, pluginData.filterData);
 		}
-		foreach (ModelObject i in modelObjectList)
+		// Only beams become items; any other picked part (a contour plate, say) is left out. Every
+		// beam passes the profile test, as the branches for other sections need.
+		foreach (ModelObject i in modelObjectList.OfType<Beam>())
 		{
 			BeamItem item = new BeamItem(i as Beam);
 			if ((item.ProfileType == ProfileItem.ProfileItemTypeEnum.PROFILE_I && item.IsParametric == true)

@@ -82,7 +82,7 @@ partial class PlateConverter
         {
             pLast = (Point)result.Points[result.Points.Count - 1];
             pCurrent = (Point)p.Points[i];
-            pNext = (Point)p.Points[(i + 1) % result.Points.Count];
+            pNext = (Point)p.Points[(i + 1) % p.Points.Count];
 
             // The point is collinear when the two legs through it add up to the direct distance.
             if (Compare.EQ(Distance.PointToPoint(pLast, pCurrent) + Distance.PointToPoint(pCurrent, pNext),
@@ -106,8 +106,9 @@ partial class PlateConverter
             else
                 deletePoint = 0;
 
-            p.Points.Remove(result.Points.Count - deletePoint);
+            result.Points.RemoveRange(result.Points.Count - deletePoint, deletePoint);
         }
+        p = result;
         return delete;
 
     }

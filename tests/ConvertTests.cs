@@ -144,13 +144,22 @@ public class ConvertTests
     }
 
     [Fact]
-    public void UnknownProfileConvertsNothingAndThrowsNothing()
+    public void UnknownProfileOrAPickedPlateConvertsNothingAndThrowsNothing()
     {
         // The catalog no longer knows the profile of a beam in the model.
         NewBeam("HI400-10-20*300").Profile.ProfileString = "XYZ123";
         Assert.True(beam.Modify());
 
         Assert.Empty(Convert(Data()));
+
+        // A picked contour plate is no beam: it stays as it is.
+        ContourPlate plate = new ContourPlate();
+        foreach (Point p in new[] { new Point(0, 0, 0), new Point(100, 0, 0), new Point(100, 100, 0) })
+            plate.AddContourPoint(new ContourPoint(p, null));
+        plate.Profile.ProfileString = "PL10";
+        Assert.True(plate.Insert());
+        new PlateConverter(Data(), new Point(0, 0, 0), new Identifier(plate.Identifier.ID), false, false).ConvertBeamsToPlates(new CSLocalization("LorbeVik.ail"));
+        Assert.Equal(2, All<ModelObject>().Count);
     }
 
     [Fact]

@@ -106,6 +106,19 @@ public class SolidsTests
     }
 
     [Fact]
+    public void PointsOnAStraightRunAreDroppedFromThePolygon()
+    {
+        Polygon polygon = new Polygon();
+        foreach (Point p in new[] { new Point(0, 0, 0), new Point(500, 0, 0), new Point(1000, 0, 0), new Point(1000, 1000, 0), new Point(0, 1000, 0), new Point(0, 500, 0) })
+            polygon.Points.Add(p);
+        object[] args = { polygon };
+
+        Assert.True((bool)typeof(PlateConverter).GetMethod("RemoveCollinearPoints", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Converter(NewBeam("HI400-10-20*300")), args));
+
+        Assert.Equal(square, ((Polygon)args[0]).Points.Cast<Point>());
+    }
+
+    [Fact]
     public void SolidLoopsGiveEachFaceItsOuterLoopAndHoles()
     {
         Beam tube = NewBeam("P200*100*8");

@@ -458,7 +458,8 @@ using LorbeVik;
         /// </summary>
         private void CreateBentPlates(ref System.Collections.Generic.List<Tekla.Structures.Model.ContourPlate> plates, ref System.Collections.Generic.List<Tekla.Structures.Model.Part> parts, double radius)
         {
-            Tekla.Structures.Model.Part part = null;
+            // A single plate is itself the result.
+            Tekla.Structures.Model.Part part = plates.Count > 0 ? plates[0] : null;
             Tekla.Structures.Model.Part part2 = null;
             if (this.pluginData.bentPlate == 0)
             {
@@ -482,9 +483,9 @@ using LorbeVik;
                         ex.ToString();
                     }
                 }
-                // This runs even when plates has fewer than two items. In that case part is still
-                // null and null is appended.
-                parts.Add(part);
+                // With no plates there is no result to append.
+                if (part != null)
+                    parts.Add(part);
             }
         }
 

@@ -76,7 +76,7 @@ namespace LorbeVik
 		public override bool Run(List<InputDefinition> Input)
 		{
 			// The conversion runs only when the licence check grants permission, but Run returns
-			// true either way.
+			// true either way, unless the conversion throws.
 			var lcs = Security.GetInstance();
 			lcs.SecretProgramNameString = "DOTNET Plugins;Convert profile to plates m094";
 			lcs.SecretVersionNumberString = "1";
@@ -95,6 +95,7 @@ namespace LorbeVik
 				}
 				catch
 				{
+					return false;
 				}
 			return true;
 		}
