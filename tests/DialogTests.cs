@@ -309,9 +309,9 @@ public class DialogTests : IDisposable
             return string.Join(",", list.Select(b => b.Profile.ProfileString));
         };
         Assert.Equal("HEA200,IPE300,HEB300", run("0;hea"));
-        Assert.Equal("IPE300", run("1;hea"));
-        Assert.Equal("HEA200,HEB300", run("2;hea"));
-        Assert.Equal("", run("2;missing"));
+        Assert.Equal("HEA200,HEB300", run("1;hea"));
+        Assert.Equal("IPE300", run("2;hea"));
+        Assert.Equal("", run("1;missing"));
         Assert.Equal("HEA200,IPE300,HEB300", run("1;"));
         Assert.Equal("HEA200,IPE300,HEB300", run("1;hea;x"));
         Assert.Equal("HEA200,IPE300,HEB300", run("x;hea"));
@@ -341,8 +341,8 @@ public class DialogTests : IDisposable
             Assert.Equal(2, operation.SelectedIndex);
             Assert.Equal("hea", filters.Text);
             Assert.True(filters.Enabled);
-            Assert.True(filter.ObjectPassFilter(beams[0]));
-            Assert.False(filter.ObjectPassFilter(beams[1]));
+            Assert.False(filter.ObjectPassFilter(beams[0]));
+            Assert.True(filter.ObjectPassFilter(beams[1]));
 
             filters.SelectedItem = "ipe";
             Assert.Equal("2;ipe", filter.SaveLoadProperty);
@@ -350,7 +350,7 @@ public class DialogTests : IDisposable
             Assert.Equal("1;ipe", filter.SaveLoadProperty);
             var list = new List<Beam>(beams);
             filter.ModelObjectsByFilterFromApp(list);
-            Assert.Equal(new[] { beams[0].Identifier.ID }, list.Select(b => b.Identifier.ID));
+            Assert.Equal(new[] { beams[1].Identifier.ID }, list.Select(b => b.Identifier.ID));
             operation.SelectedIndex = 0;
             Assert.True(filter.ObjectPassFilter(beams[1]));
 

@@ -20,8 +20,8 @@ namespace pelnovel
     {
         #region Private Properties
 
-        private const int Inclusive = 0;
-        private const int Exclusive = 1;
+        private const int Inclusive = 1;
+        private const int Exclusive = 2;
         private bool _changePropertyValue;
         private string _defaultFilter;
         private const string DefaultFilterName = ".SOBJGRP";
@@ -154,7 +154,7 @@ namespace pelnovel
             // Sets DefaultFilter first, because SaveLoadProperty below is built from it. Setting
             // SaveLoadProperty fires saveLoadTextChanged, which selects the combos.
             DefaultFilter = StringResolver.GetString(37526);
-            SaveLoadProperty = Inclusive + ";" + DefaultFilter;
+            SaveLoadProperty = Off + ";" + DefaultFilter;
             OperationComboPosX = 137;
             OperationComboPosY = 6;
             FiltersComboPosX = 438;
@@ -219,13 +219,13 @@ namespace pelnovel
         {
             string[] filterInfo = filterData.Split(';');
             // filterData must have exactly two ';'-separated fields, operation then filter name,
-            // e.g. "1;walls" gives Exclusive with filter "walls". Any other field count, such as a
+            // e.g. "2;walls" gives Exclusive with filter "walls". Any other field count, such as a
             // name containing ';', leaves the list untouched.
             if (filterInfo.Length != AutoCorrectPropertyValueLenght) return;
             int operation;
             if (!int.TryParse(filterInfo[0], out operation)) return;
             // Operation 0 (Off) or an empty filter name leaves every object in place. Any number
-            // other than 0 or 1 is treated like Inclusive, because only Exclusive sets
+            // other than 0 or 2 is treated like Inclusive, because only Exclusive sets
             // changeOperation.
             if (operation == Off || string.IsNullOrEmpty(filterInfo[1])) return;
             bool changeOperation = false;
@@ -308,8 +308,7 @@ namespace pelnovel
             if (string.IsNullOrEmpty(FilterCombo.Text)) return;
             int operationIndex = OperationCombo.SelectedIndex;
             // OperationCombo index order must stay Off, Inclusive, Exclusive to match the
-            // constants 0, 1 and 2... Inclusive is 0 and Exclusive is 1 as constants, while index
-            // 1 is the second item. Only index 1 makes the filter exclusive.
+            // constants 0, 1 and 2. Only index 2 makes the filter exclusive.
             if (operationIndex == Off) return;
             bool changeOperation = false;
             if (OperationCombo.SelectedIndex == Exclusive)
@@ -410,8 +409,9 @@ namespace pelnovel
                 }
                 else
                 {
-                    // When no operation is stored yet, Inclusive is written as the prefix.
-                    saveLoad.Text = Inclusive + ";" + FilterCombo.Text;
+                    // When no operation is stored yet, the operation combo shows Off, so Off is
+                    // written as the prefix.
+                    saveLoad.Text = Off + ";" + FilterCombo.Text;
                 }
                 _changePropertyValue = true;
             }
