@@ -103,8 +103,9 @@ namespace pelnovel
                 // reset the coordinates to the surface points we got from polygon so angleA will be relative to the face angles
                 pPartWP.Begin(ConvertPolygonPointsToPartCs(Geo.ConvertPolygon(pgon)));
 
-                // Measured in part coordinates inside its own plane, so the result does not depend
-                // on the face plane active here.
+                // Measured in part coordinates inside its own plane and carried back into the face
+                // plane active here, so a face through the part's start edges gives set 2, any
+                // other set 1.
                 int setNb = GetPartFlangeDirection(selectedPart);
                 // Set 1 writes only the End properties and set 2 only the Start ones; a later
                 // polygon with the same set overwrites an earlier one.
@@ -625,7 +626,9 @@ namespace pelnovel
 
                     Polygon newPoly = new Polygon();
                     newPoly.Points.AddRange(allPolygons[i].Points);
-                    newPoly.Points.AddRange(allPolygons[ix].Points);
+                    // Wrapping back, the first polygon is taken as newPolygons holds it, which may
+                    // already be joined with the second.
+                    newPoly.Points.AddRange((ix == 0 ? newPolygons[0] : allPolygons[ix]).Points);
                     CorrectPointList(newPoly);
                     newPolygons.Add(newPoly);
 
