@@ -293,6 +293,18 @@ public class DialogTests : IDisposable
                 Assert.Equal(new[] { centre.X, centre.Y, centre.Z }, new[] { position.X, position.Y, position.Z });
                 Assert.Equal(4, created[i].Input.Inputs.Count);
             }
+
+            // A contour plate, and an assembly placed by its main part.
+            double assemblyX = ((Point)created[1].Input.Inputs[0]).X;
+            ContourPlate plate = new ContourPlate();
+            plate.Profile.ProfileString = "PL20";
+            foreach (Point p in new[] { new Point(0, 5000, 0), new Point(1000, 5000, 0), new Point(1000, 6000, 0) })
+                plate.AddContourPoint(new ContourPoint(p, null));
+            Assert.True(plate.Insert());
+            new ModelObjectSelector().Select(new ArrayList { plate, beams[1].GetAssembly() });
+            Get<CreatePluginOnSelectedAdv>(form, "pluginOnSelection").UsedOn = CreatePluginOnSelectedAdv.ModelObjectTypes.ModelObjects;
+            Solid plateSolid = plate.GetSolid();
+            Assert.Equal(new[] { (plateSolid.MinimumPoint.X + plateSolid.MaximumPoint.X) / 2 + 10, assemblyX }, Create(form).Select(c => ((Point)c.Input.Inputs[0]).X));
         }
     }
 

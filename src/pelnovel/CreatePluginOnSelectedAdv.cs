@@ -53,8 +53,8 @@ namespace pelnovel
         private Panel panel3;
 
         /// <summary>
-        /// Returns the model folder joined directly with the work folder name, with no separator
-        /// added. Returns an empty string if the model info cannot be read.
+        /// Returns the work folder inside the model folder. Returns an empty string if the model
+        /// info cannot be read.
         /// </summary>
         private string GetDictionaryPath()
         {
@@ -63,7 +63,7 @@ namespace pelnovel
             string modelDictionaryPath = string.Empty;
             try
             {
-                modelDictionaryPath = model.GetInfo().ModelPath + tempWorkDirName;
+                modelDictionaryPath = model.GetInfo().ModelPath + @"\" + tempWorkDirName;
 
             }
             catch (System.Exception ex)
@@ -183,9 +183,12 @@ namespace pelnovel
                                 assambly = FindTopAssemblyLoop((enumHideComponent.Current as Part).GetAssembly());
                                 assambly.Select();
                             }
+                            // Every stored assembly under this top assembly is covered, also a
+                            // sub-assembly reached through a selected part.
                             if (assambly != null)
-                                if (assemblReferences.ContainsKey(assambly.Identifier.GUID.ToString()))
-                                    assemblReferences.Remove(assambly.Identifier.GUID.ToString());
+                                foreach (ModelObject stored in new List<ModelObject>(assemblReferences.Values))
+                                    if (FindTopAssemblyLoop(stored as Assembly).Identifier.GUID == assambly.Identifier.GUID)
+                                        assemblReferences.Remove(stored.Identifier.GUID.ToString());
 
                         }
                     }
@@ -949,11 +952,14 @@ namespace pelnovel
                                 // With an offset, each plugin sits at the centre of the part's
                                 // solid bounding box plus the offset. For example, min (0,0,0),
                                 // max (1000,200,300) and offset (0,0,100) give (500,100,250). The
-                                // stepped position is not advanced in this mode.
-                                if (useOffset)
+                                // stepped position is not advanced in this mode. An assembly is
+                                // placed by its main part; an object with no part, such as a
+                                // component, takes the stepped position.
+                                Part solidPart = modelObject is Assembly ? (modelObject as Assembly).GetMainPart() as Part : modelObject as Part;
+                                if (useOffset && solidPart != null)
                                 {
                                     Point offset = new Point(deltaX, deltaY, deltaZ);
-                                    componentInput.AddOneInputPosition(Geo.GetCenterPoint3D(((modelObject as Beam).GetSolid()).MaximumPoint, (modelObject as Beam).GetSolid().MinimumPoint) + offset);
+                                    componentInput.AddOneInputPosition(Geo.GetCenterPoint3D((solidPart.GetSolid()).MaximumPoint, solidPart.GetSolid().MinimumPoint) + offset);
                                 }
                                 else
                                 {
