@@ -39,6 +39,7 @@ namespace Microsoft.Office.Interop.Excel
         Range Cells { get; }
         Range Columns { get; }
         Range Range { get; }
+        Range UsedRange { get; }
         void SaveAs(string fileName, params object[] options);
     }
 
@@ -50,6 +51,8 @@ namespace Microsoft.Office.Interop.Excel
         }
 
         public Font Font { get; private set; }
+        public Range Rows { get { return this; } }
+        public int Count { get { return 0; } }
         public object Value2 { get; set; }
 
         public object AutoFit()

@@ -145,6 +145,10 @@ public class LogTests
                 log.SaveLoadProperty = "0;0;0";
                 log.WriteLogFile();
                 Assert.Equal(5, File.ReadAllLines(file).Length);
+
+                // A file that can't be written is reported, not taken as written.
+                log.FilePath = Path.Combine(log.FilePath, Guid.NewGuid().ToString("N"));
+                Assert.ThrowsAny<IOException>(() => log.WriteLogFile());
             }
             finally
             {

@@ -748,7 +748,8 @@ namespace pelnovel
 			}
 			catch (Exception ex)
 			{
-				ex.ToString();
+				// The caller learns that the file was not written.
+				throw;
 			}
 		}
 
@@ -831,7 +832,9 @@ namespace pelnovel
 
 				string fileName = Path.Combine(_filePath, String.Format("{0}{1}", _fileName, ".xlsx"));
 				// Mode 0, or a missing file, starts a fresh workbook; otherwise the existing file
-				// is opened and its active sheet is overwritten from cell A1.
+				// is opened and its active sheet gets this block below its used rows, after one
+				// blank row.
+				int firstRow = 1;
 				if (_logFileMode == 0 || !File.Exists(fileName))
 				{
 					excelApp.Workbooks.Add(Type.Missing);
@@ -842,6 +845,7 @@ namespace pelnovel
 					excelApp.Workbooks.Open(fileName, Type.Missing, Type.Missing, 
 						Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, 
 						Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
+					firstRow = ((Excel._Worksheet)excelApp.ActiveSheet).UsedRange.Rows.Count + 2;
 				}
 
 				Excel._Worksheet sheet = (Excel._Worksheet)excelApp.ActiveSheet;
@@ -852,7 +856,7 @@ namespace pelnovel
 					// The summary column is taken to be the last visible one, because SUMMARY is
 					// always added last to the column lists.
 					sheet.Columns[_columnsOrder.Count, Type.Missing].Font.Color = System.Drawing.Color.Blue;
-					sheet.Cells[1, _columnsOrder.Count].Font.Color = Color.Black;
+					sheet.Cells[firstRow, _columnsOrder.Count].Font.Color = Color.Black;
 				}
 				// Row 0 holds headers and row i holds event i-1; the width of 7 covers every
 				// EventProperties value, and unused cells stay null.
@@ -872,23 +876,22 @@ namespace pelnovel
 					switch (_logEvents[logEventId - 1].Type)
 					{
 						case EventType.ERROR:
-							// Row offset +1 skips the header; Excel rows are 1-based, so event i
-							// lands on sheet row i+1.
-							sheet.Range[sheet.Cells[logEventId + 1, 1], sheet.Cells[logEventId + 1, 6]].Font.Color
+							// The header is on firstRow, so event i lands on sheet row firstRow+i.
+							sheet.Range[sheet.Cells[logEventId + firstRow, 1], sheet.Cells[logEventId + firstRow, 6]].Font.Color
 								= System.Drawing.Color.Red;
 							break;
 						case EventType.WARNING:
-							sheet.Range[sheet.Cells[logEventId + 1, 1], sheet.Cells[logEventId + 1, 6]].Font.Color
+							sheet.Range[sheet.Cells[logEventId + firstRow, 1], sheet.Cells[logEventId + firstRow, 6]].Font.Color
 								= System.Drawing.Color.Orange;
 							break;
 					}
 				}
 
 				//Write all values in range
-				Excel.Range excelRangeTop = sheet.Cells[1, 1];
+				Excel.Range excelRangeTop = sheet.Cells[firstRow, 1];
 				// The target range is exactly the array size, rows Count+1 by 7 columns, so Value2
 				// writes everything in one call.
-				Excel.Range excelRangeBottom = sheet.Cells[_logEvents.Count + 1, 7];
+				Excel.Range excelRangeBottom = sheet.Cells[_logEvents.Count + firstRow, 7];
 				sheet.Range[excelRangeTop, excelRangeBottom].Value2 = logArray;
 
 				//Set simple autofit, this has to be after cells are filled. Otherwise it does nothing.
@@ -899,7 +902,8 @@ namespace pelnovel
 			}
 			catch (Exception ex)
 			{
-				ex.ToString();
+				// The caller learns that the log was not saved.
+				throw;
 			}
 			finally
 			{
