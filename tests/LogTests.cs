@@ -184,6 +184,11 @@ public class LogTests
             Solid solid = beam.GetSolid();
             Assert.Equal(solid.MinimumPoint, ViewHandler.LastZoom.MinPoint);
             Assert.Equal(solid.MaximumPoint, ViewHandler.LastZoom.MaxPoint);
+
+            // The row of a plain part leaves the view as it was.
+            grid.ClearSelection();
+            grid.Rows[1].Selected = true;
+            Assert.Equal(solid.MaximumPoint, ViewHandler.LastZoom.MaxPoint);
         }
     }
 

@@ -220,6 +220,7 @@ namespace pelnovel
                 selectedCellRect.Height = row_height;
 
                 e.Graphics.DrawRectangle(blackPen, selectedCellRect);
+                blackPen.Dispose();
             }
         }
 
@@ -331,9 +332,10 @@ namespace pelnovel
                     }
                     partsList.Add(currPart);
                 }
-                // An empty parts list leaves min values at double.MaxValue and max values at
-                // double.MinValue, so the box is inverted.
-                ViewHandler.ZoomToBoundingBox(GetBoundingBox(partsList));
+                // An empty parts list would leave min values at double.MaxValue and max values at
+                // double.MinValue, an inverted box, so the view is then left as it is.
+                if (partsList.Count > 0)
+                    ViewHandler.ZoomToBoundingBox(GetBoundingBox(partsList));
             }
 
             private static AABB GetBoundingBox(List<Part> partsList)
