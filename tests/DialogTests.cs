@@ -293,6 +293,18 @@ public class DialogTests : IDisposable
                 Assert.Equal(new[] { centre.X, centre.Y, centre.Z }, new[] { position.X, position.Y, position.Z });
                 Assert.Equal(4, created[i].Input.Inputs.Count);
             }
+
+            // A contour plate, and an assembly placed by its main part.
+            double assemblyX = ((Point)created[1].Input.Inputs[0]).X;
+            ContourPlate plate = new ContourPlate();
+            plate.Profile.ProfileString = "PL20";
+            foreach (Point p in new[] { new Point(0, 5000, 0), new Point(1000, 5000, 0), new Point(1000, 6000, 0) })
+                plate.AddContourPoint(new ContourPoint(p, null));
+            Assert.True(plate.Insert());
+            new ModelObjectSelector().Select(new ArrayList { plate, beams[1].GetAssembly() });
+            Get<CreatePluginOnSelectedAdv>(form, "pluginOnSelection").UsedOn = CreatePluginOnSelectedAdv.ModelObjectTypes.ModelObjects;
+            Solid plateSolid = plate.GetSolid();
+            Assert.Equal(new[] { (plateSolid.MinimumPoint.X + plateSolid.MaximumPoint.X) / 2 + 10, assemblyX }, Create(form).Select(c => ((Point)c.Input.Inputs[0]).X));
         }
     }
 
@@ -309,9 +321,9 @@ public class DialogTests : IDisposable
             return string.Join(",", list.Select(b => b.Profile.ProfileString));
         };
         Assert.Equal("HEA200,IPE300,HEB300", run("0;hea"));
-        Assert.Equal("IPE300", run("1;hea"));
-        Assert.Equal("HEA200,HEB300", run("2;hea"));
-        Assert.Equal("", run("2;missing"));
+        Assert.Equal("HEA200,HEB300", run("1;hea"));
+        Assert.Equal("IPE300", run("2;hea"));
+        Assert.Equal("", run("1;missing"));
         Assert.Equal("HEA200,IPE300,HEB300", run("1;"));
         Assert.Equal("HEA200,IPE300,HEB300", run("1;hea;x"));
         Assert.Equal("HEA200,IPE300,HEB300", run("x;hea"));
@@ -341,8 +353,8 @@ public class DialogTests : IDisposable
             Assert.Equal(2, operation.SelectedIndex);
             Assert.Equal("hea", filters.Text);
             Assert.True(filters.Enabled);
-            Assert.True(filter.ObjectPassFilter(beams[0]));
-            Assert.False(filter.ObjectPassFilter(beams[1]));
+            Assert.False(filter.ObjectPassFilter(beams[0]));
+            Assert.True(filter.ObjectPassFilter(beams[1]));
 
             filters.SelectedItem = "ipe";
             Assert.Equal("2;ipe", filter.SaveLoadProperty);
@@ -350,7 +362,7 @@ public class DialogTests : IDisposable
             Assert.Equal("1;ipe", filter.SaveLoadProperty);
             var list = new List<Beam>(beams);
             filter.ModelObjectsByFilterFromApp(list);
-            Assert.Equal(new[] { beams[0].Identifier.ID }, list.Select(b => b.Identifier.ID));
+            Assert.Equal(new[] { beams[1].Identifier.ID }, list.Select(b => b.Identifier.ID));
             operation.SelectedIndex = 0;
             Assert.True(filter.ObjectPassFilter(beams[1]));
 

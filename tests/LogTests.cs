@@ -145,6 +145,10 @@ public class LogTests
                 log.SaveLoadProperty = "0;0;0";
                 log.WriteLogFile();
                 Assert.Equal(5, File.ReadAllLines(file).Length);
+
+                // A file that can't be written is reported, not taken as written.
+                log.FilePath = Path.Combine(log.FilePath, Guid.NewGuid().ToString("N"));
+                Assert.ThrowsAny<IOException>(() => log.WriteLogFile());
             }
             finally
             {
@@ -179,6 +183,11 @@ public class LogTests
             Assert.Contains(selected, o => o is CutPlane && o.Identifier.GUID == cut.Identifier.GUID);
             Solid solid = beam.GetSolid();
             Assert.Equal(solid.MinimumPoint, ViewHandler.LastZoom.MinPoint);
+            Assert.Equal(solid.MaximumPoint, ViewHandler.LastZoom.MaxPoint);
+
+            // The row of a plain part leaves the view as it was.
+            grid.ClearSelection();
+            grid.Rows[1].Selected = true;
             Assert.Equal(solid.MaximumPoint, ViewHandler.LastZoom.MaxPoint);
         }
     }
