@@ -95,7 +95,7 @@ public class DialogTests : IDisposable
             Assert.NotEqual(string.Empty, Get<Label>(form, "versionLabel").Text);
 
             Get<TabControl>(form, "mainTabs").SelectedTab = Get<TabPage>(form, "offsetPage");
-            Get<Button>(form, "runButton").PerformClick();
+            Get<Button>(form, "pickPositionButton").PerformClick();
             var z = Get<TextBox>(form, "positionZTextBox");
             for (int i = 0; i < 200 && z.Text.Length == 0; i++)
             {
@@ -114,7 +114,7 @@ public class DialogTests : IDisposable
             typeof(ComboBox).GetMethod("OnSelectionChangeCommitted", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(materials, new object[] { EventArgs.Empty });
             Find<TextBox>(form, "Name").Text = "PLATE";
             Find<ComboBox>(form, "CreateAsm").SelectedIndex = 1;
-            Get<ComboBox>(form, "profileTypeCombo").SelectedIndex = 5;
+            Get<ComboBox>(form, "polyEdgeTypeCombo").SelectedIndex = 5;
 
             Find<Button>(Get<Control>(form, "buttonBar"), "Apply").PerformClick();
         }
@@ -148,36 +148,36 @@ public class DialogTests : IDisposable
             Assert.False(Get<ComboBox>(form, "offsetDirectionCombo").Enabled);
             Assert.True(plugin.UseOffset);
 
-            var profile = Get<ComboBox>(form, "profileTypeCombo");
-            var primary = Get<TextBox>(form, "primaryTextBox");
-            var secondary = Get<TextBox>(form, "secondaryTextBox");
+            var edgeType = Get<ComboBox>(form, "polyEdgeTypeCombo");
+            var chamferX = Get<TextBox>(form, "chamferXTextBox");
+            var chamferY = Get<TextBox>(form, "chamferYTextBox");
             var states = new List<string>();
             for (int i = 0; i < 7; i++)
             {
-                profile.SelectedIndex = i;
-                states.Add((primary.Enabled ? "1" : "0") + (secondary.Enabled ? "1" : "0"));
+                edgeType.SelectedIndex = i;
+                states.Add((chamferX.Enabled ? "1" : "0") + (chamferY.Enabled ? "1" : "0"));
             }
             Assert.Equal(new[] { "00", "11", "10", "10", "00", "11", "11" }, states);
 
-            var options = Get<ComboBox>(form, "optionsModeCombo");
-            var source = Get<ComboBox>(form, "sourceCombo");
-            var surface = Get<ComboBox>(form, "surfaceCombo");
-            var surfaceText = Get<TextBox>(form, "surfaceTextBox");
-            Assert.True(Get<ComboBox>(form, "cutCombo").Enabled);
-            Assert.False(source.Enabled);
-            options.SelectedIndex = 1;
-            Assert.False(Get<ComboBox>(form, "cutCombo").Enabled);
-            Assert.False(Get<ComboBox>(form, "invertCombo").Enabled);
-            Assert.True(source.Enabled);
-            Assert.True(Get<Panel>(form, "optionsPanel").Visible);
-            Assert.True(Get<ComboBox>(form, "extraCombo").Enabled);
-            Assert.False(surface.Enabled);
-            source.SelectedIndex = 1;
-            Assert.False(Get<Panel>(form, "optionsPanel").Visible);
-            Assert.True(surface.Enabled);
-            Assert.False(surfaceText.Enabled);
-            surface.SelectedIndex = 2;
-            Assert.True(surfaceText.Enabled);
+            var bent = Get<ComboBox>(form, "bentCombo");
+            var rectangularType = Get<ComboBox>(form, "rectangularTypeCombo");
+            var cornerDetail = Get<ComboBox>(form, "cornerDetailCombo");
+            var cornerOverlap = Get<TextBox>(form, "cornerOverlapTextBox");
+            Assert.True(Get<ComboBox>(form, "bentCutCombo").Enabled);
+            Assert.False(rectangularType.Enabled);
+            bent.SelectedIndex = 1;
+            Assert.False(Get<ComboBox>(form, "bentCutCombo").Enabled);
+            Assert.False(Get<ComboBox>(form, "placingCombo").Enabled);
+            Assert.True(rectangularType.Enabled);
+            Assert.True(Get<Panel>(form, "bentRadiusPanel").Visible);
+            Assert.True(Get<ComboBox>(form, "bentRadiusModeCombo").Enabled);
+            Assert.False(cornerDetail.Enabled);
+            rectangularType.SelectedIndex = 1;
+            Assert.False(Get<Panel>(form, "bentRadiusPanel").Visible);
+            Assert.True(cornerDetail.Enabled);
+            Assert.False(cornerOverlap.Enabled);
+            cornerDetail.SelectedIndex = 2;
+            Assert.True(cornerOverlap.Enabled);
             Assert.True(Get<CheckBox>(form, "surfaceFlipCheck").Enabled);
         }
     }
@@ -211,7 +211,7 @@ public class DialogTests : IDisposable
         {
             var saveLoad = Get<SaveLoad>(form, "saveLoad");
             Find<TextBox>(form, "RefText").Text = "ref";
-            Get<ComboBox>(form, "surfaceCombo").SelectedIndex = 3;
+            Get<ComboBox>(form, "cornerDetailCombo").SelectedIndex = 3;
             Get<Filter>(form, "elementFilter").SaveLoadProperty = "1;beams";
             Get<TextBox>(form, "positionYTextBox").Text = "42";
             Dictionary<string, string> saved = form.GetAttributeValues();
@@ -225,7 +225,7 @@ public class DialogTests : IDisposable
             Assert.True(modified);
 
             Find<TextBox>(form, "RefText").Text = "";
-            Get<ComboBox>(form, "surfaceCombo").SelectedIndex = 0;
+            Get<ComboBox>(form, "cornerDetailCombo").SelectedIndex = 0;
             Get<Filter>(form, "elementFilter").SaveLoadProperty = "0;";
             Get<TextBox>(form, "positionYTextBox").Text = "1";
             Find<Button>(Get<Control>(form, "buttonBar"), "Get").PerformClick();

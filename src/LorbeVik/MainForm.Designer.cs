@@ -23,25 +23,25 @@ namespace LorbeVik
 			this.buttonBar = new Tekla.Structures.Dialog.UIControls.OkApplyModifyGetOnOffCancel();
 			this.versionLabel = new Label();
 
-			this.profileTypeCombo = NewImageCombo(7);
-			this.primaryTextBox = new TextBox();
-			this.secondaryTextBox = new TextBox();
-			this.optionsModeCombo = NewCombo(2);
-			this.sourceCombo = NewImageCombo(2);
-			this.optionsPanel = new Panel();
-			this.extraCheck = new CheckBox();
-			this.extraCombo = NewCombo(2);
-			this.surfaceCombo = NewImageCombo(4);
-			this.surfaceCheck = new CheckBox();
+			this.polyEdgeTypeCombo = NewImageCombo(7);
+			this.chamferXTextBox = new TextBox();
+			this.chamferYTextBox = new TextBox();
+			this.bentCombo = NewCombo(2);
+			this.rectangularTypeCombo = NewImageCombo(2);
+			this.bentRadiusPanel = new Panel();
+			this.bentRadiusCheck = new CheckBox();
+			this.bentRadiusModeCombo = NewCombo(2);
+			this.cornerDetailCombo = NewImageCombo(4);
+			this.cornerDetailCheck = new CheckBox();
 			this.surfaceFlipCheck = new CheckBox();
-			this.surfaceTextBox = new TextBox();
-			this.cutCheck = new CheckBox();
-			this.cutCombo = NewCombo(2);
+			this.cornerOverlapTextBox = new TextBox();
+			this.bentCutCheck = new CheckBox();
+			this.bentCutCombo = NewCombo(2);
 			this.cutFlagCheck = new CheckBox();
 			this.cutTextBox = new TextBox();
-			this.invertCheck = new CheckBox();
-			this.invertLabel = new Label();
-			this.invertCombo = NewCombo(4);
+			this.placingCheck = new CheckBox();
+			this.placingLabel = new Label();
+			this.placingCombo = NewCombo(4);
 			this.materialTextBox = new TextBox();
 			this.materialCatalog = new Tekla.Structures.Dialog.UIControls.MaterialCatalog();
 			this.elementFilter = new pelnovel.Filter();
@@ -55,7 +55,7 @@ namespace LorbeVik
 			this.positionXTextBox = new TextBox();
 			this.positionYTextBox = new TextBox();
 			this.positionZTextBox = new TextBox();
-			this.runButton = new Button();
+			this.pickPositionButton = new Button();
 			this.offsetGroup = new GroupBox();
 			this.offsetXCheck = new CheckBox();
 			this.offsetYCheck = new CheckBox();
@@ -69,18 +69,18 @@ namespace LorbeVik
 			// general page: the conversion options
 			this.generalPage.Text = "albl_General";
 			this.generalPage.Name = "generalPage";
-			this.invertLabel.Text = "placing";
-			this.invertLabel.AutoSize = true;
-			this.optionsPanel.Controls.Add(NewGrid(new Control[] { this.extraCheck, NewLabel("BentRadius"), this.extraCombo, bentRadiusTextBox }));
-			this.optionsPanel.AutoSize = true;
+			this.placingLabel.Text = "placing";
+			this.placingLabel.AutoSize = true;
+			this.bentRadiusPanel.Controls.Add(NewGrid(new Control[] { this.bentRadiusCheck, NewLabel("BentRadius"), this.bentRadiusModeCombo, bentRadiusTextBox }));
+			this.bentRadiusPanel.AutoSize = true;
 			TableLayoutPanel generalGrid = NewGrid(
-				new Control[] { null, NewLabel("polyEdgeType"), this.profileTypeCombo, this.primaryTextBox, this.secondaryTextBox },
-				new Control[] { null, NewLabel("bent"), this.optionsModeCombo },
-				new Control[] { null, NewLabel("rectType"), this.sourceCombo },
-				new Control[] { this.optionsPanel },
-				new Control[] { this.surfaceCheck, NewLabel("cornerDetail"), this.surfaceCombo, this.surfaceTextBox, this.surfaceFlipCheck },
-				new Control[] { this.cutCheck, NewLabel("bentCut"), this.cutCombo, this.cutTextBox, this.cutFlagCheck },
-				new Control[] { this.invertCheck, this.invertLabel, this.invertCombo },
+				new Control[] { null, NewLabel("polyEdgeType"), this.polyEdgeTypeCombo, this.chamferXTextBox, this.chamferYTextBox },
+				new Control[] { null, NewLabel("bent"), this.bentCombo },
+				new Control[] { null, NewLabel("rectType"), this.rectangularTypeCombo },
+				new Control[] { this.bentRadiusPanel },
+				new Control[] { this.cornerDetailCheck, NewLabel("cornerDetail"), this.cornerDetailCombo, this.cornerOverlapTextBox, this.surfaceFlipCheck },
+				new Control[] { this.bentCutCheck, NewLabel("bentCut"), this.bentCutCombo, this.cutTextBox, this.cutFlagCheck },
+				new Control[] { this.placingCheck, this.placingLabel, this.placingCombo },
 				new Control[] { null, NewLabel("Material"), this.materialTextBox, this.materialCatalog },
 				new Control[] { this.elementFilter });
 			this.generalPage.Controls.Add(generalGrid);
@@ -89,14 +89,14 @@ namespace LorbeVik
 			this.offsetPage.Text = "albl_Create_on_selected";
 			this.offsetPage.Name = "offsetPage";
 			this.offsetDirectionCombo.Items.AddRange(new object[] { "+X", "+Y", "+Z", "-X", "-Y", "-Z" });
-			this.runButton.Text = "albl_Pick_position";
-			this.runButton.AutoSize = true;
+			this.pickPositionButton.Text = "albl_Pick_position";
+			this.pickPositionButton.AutoSize = true;
 			this.modeGroup.Text = "albl_Step_over";
 			this.modeGroup.Size = new System.Drawing.Size(620, 130);
 			this.modeGroup.Controls.Add(NewGrid(
 				new Control[] { this.directionCheck, NewLabel("Direction"), this.offsetDirectionCombo },
 				new Control[] { this.stepOverCheck, NewLabel("DistanceOffset"), this.stepOverTextBox },
-				new Control[] { null, NewLabel("PositionX"), this.positionXTextBox, this.positionYTextBox, this.positionZTextBox, this.runButton }));
+				new Control[] { null, NewLabel("PositionX"), this.positionXTextBox, this.positionYTextBox, this.positionZTextBox, this.pickPositionButton }));
 			this.offsetGroup.Text = "albl_Offset_from_part";
 			this.offsetGroup.Size = new System.Drawing.Size(620, 110);
 			this.offsetGroup.Controls.Add(NewGrid(
@@ -122,17 +122,17 @@ namespace LorbeVik
 			this.SetAttributeName(this.offsetZTextBox, "OffsetZ");
 			this.SetAttributeName(this.materialTextBox, "Material");
 			this.SetAttributeName(this.elementFilter, "FilterData", "SaveLoadProperty");
-			this.SetAttributeName(this.profileTypeCombo, "polyEdgeType");
-			this.SetAttributeName(this.primaryTextBox, "chamferX");
-			this.SetAttributeName(this.secondaryTextBox, "chamferY");
-			this.SetAttributeName(this.optionsModeCombo, "bent");
-			this.SetAttributeName(this.sourceCombo, "rectType");
-			this.SetAttributeName(this.extraCombo, "BentRadius");
+			this.SetAttributeName(this.polyEdgeTypeCombo, "polyEdgeType");
+			this.SetAttributeName(this.chamferXTextBox, "chamferX");
+			this.SetAttributeName(this.chamferYTextBox, "chamferY");
+			this.SetAttributeName(this.bentCombo, "bent");
+			this.SetAttributeName(this.rectangularTypeCombo, "rectType");
+			this.SetAttributeName(this.bentRadiusModeCombo, "BentRadius");
 			this.SetAttributeName(bentRadiusTextBox, "BentRadiusValue");
-			this.SetAttributeName(this.surfaceCombo, "cornerDetail");
-			this.SetAttributeName(this.surfaceTextBox, "cornerOverlap");
-			this.SetAttributeName(this.cutCombo, "bentCut");
-			this.SetAttributeName(this.invertCombo, "placing");
+			this.SetAttributeName(this.cornerDetailCombo, "cornerDetail");
+			this.SetAttributeName(this.cornerOverlapTextBox, "cornerOverlap");
+			this.SetAttributeName(this.bentCutCombo, "bentCut");
+			this.SetAttributeName(this.placingCombo, "placing");
 			this.SetAttributeName(this.offsetModeCombo, "Position");
 			this.SetAttributeName(this.offsetDirectionCombo, "Direction");
 			this.SetAttributeName(this.stepOverTextBox, "DistanceOffset");
@@ -182,12 +182,12 @@ namespace LorbeVik
 			this.buttonBar.OnOffClicked += new System.EventHandler(this.ToggleSelectionClicked);
 			this.buttonBar.CancelClicked += new System.EventHandler(this.CloseClicked);
 			this.materialCatalog.SelectionDone += new System.EventHandler(this.MaterialSelected);
-			this.profileTypeCombo.SelectedIndexChanged += new System.EventHandler(this.ThicknessChanged);
-			this.optionsModeCombo.SelectedIndexChanged += new System.EventHandler(this.OptionsChanged);
-			this.sourceCombo.SelectedIndexChanged += new System.EventHandler(this.SourceChanged);
-			this.surfaceCombo.SelectedIndexChanged += new System.EventHandler(this.SurfaceChanged);
-			this.cutCombo.SelectedIndexChanged += new System.EventHandler(this.CutChanged);
-			this.invertCombo.SelectedIndexChanged += new System.EventHandler(this.MirrorChanged);
+			this.polyEdgeTypeCombo.SelectedIndexChanged += new System.EventHandler(this.PolyEdgeTypeChanged);
+			this.bentCombo.SelectedIndexChanged += new System.EventHandler(this.BentChanged);
+			this.rectangularTypeCombo.SelectedIndexChanged += new System.EventHandler(this.RectangularTypeChanged);
+			this.cornerDetailCombo.SelectedIndexChanged += new System.EventHandler(this.CornerDetailChanged);
+			this.bentCutCombo.SelectedIndexChanged += new System.EventHandler(this.BentCutChanged);
+			this.placingCombo.SelectedIndexChanged += new System.EventHandler(this.PlacingChanged);
 			this.offsetModeCombo.SelectedIndexChanged += new System.EventHandler(this.OffsetModeChanged);
 			this.offsetDirectionCombo.SelectedIndexChanged += new System.EventHandler(this.OffsetDirectionChanged);
 			this.stepOverTextBox.TextChanged += new System.EventHandler(this.StepOverDistanceChanged);
@@ -197,7 +197,7 @@ namespace LorbeVik
 			this.offsetXTextBox.TextChanged += new System.EventHandler(this.OffsetXChanged);
 			this.offsetYTextBox.TextChanged += new System.EventHandler(this.OffsetYChanged);
 			this.offsetZTextBox.TextChanged += new System.EventHandler(this.OffsetZChanged);
-			this.runButton.Click += new System.EventHandler(this.RunClicked);
+			this.pickPositionButton.Click += new System.EventHandler(this.PickPositionClicked);
 		}
 
 		/// <summary>A page with one row a key: its label, and the control bound to it.</summary>

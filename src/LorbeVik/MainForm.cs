@@ -161,13 +161,13 @@ namespace LorbeVik
 		private ImageListComboBox eighthImageCombo;
 		private Tekla.Structures.Dialog.UIControls.SaveLoad saveLoad;
 		private System.Windows.Forms.HelpProvider helpProvider;
-		private ImageListComboBox sourceCombo;
+		private ImageListComboBox rectangularTypeCombo;
 		private System.Windows.Forms.ImageList sourceImageList;
 		private System.Windows.Forms.ImageList surfaceImageList;
-		private CheckBox surfaceCheck;
+		private CheckBox cornerDetailCheck;
 		private CheckBox surfaceFlipCheck;
-		private TextBox surfaceTextBox;
-		private ImageListComboBox surfaceCombo;
+		private TextBox cornerOverlapTextBox;
+		private ImageListComboBox cornerDetailCombo;
 		private ComboBox surfaceModeCombo;
 		private ComboBox surfaceSideCombo;
 		private CheckBox surfaceCheckTwo;
@@ -203,13 +203,13 @@ namespace LorbeVik
 		private TextBox materialTextBoxTwo;
 		private Label materialLabelTwo;
 		private pelnovel.Filter elementFilter;
-		private CheckBox extraCheck;
-		private ComboBox extraCombo;
+		private CheckBox bentRadiusCheck;
+		private ComboBox bentRadiusModeCombo;
 		private Label extraLabel;
-		private ComboBox optionsModeCombo;
+		private ComboBox bentCombo;
 		private CheckBox optionsCheck;
 		private Label optionsLabel;
-		private Button runButton;
+		private Button pickPositionButton;
 		private GroupBox modeGroup;
 		private TextBox positionXTextBox;
 		private Label positionXLabel;
@@ -223,24 +223,24 @@ namespace LorbeVik
 		private GroupBox offsetGroup;
 		private CreatePluginOnSelectedAdv pluginOnSelection;
 		private GroupBox stepGroup;
-		private CheckBox cutCheck;
-		private ComboBox cutCombo;
+		private CheckBox bentCutCheck;
+		private ComboBox bentCutCombo;
 		private TextBox cutTextBox;
 		private CheckBox cutFlagCheck;
 		private Label cutLabel;
-		private Panel optionsPanel;
+		private Panel bentRadiusPanel;
 		private CheckBox panelCheck;
 		private ImageList panelImageList;
 		private Label panelLabelOne;
 		private Label panelLabelTwo;
-		private ImageListComboBox profileTypeCombo;
-		private TextBox primaryTextBox;
-		private TextBox secondaryTextBox;
+		private ImageListComboBox polyEdgeTypeCombo;
+		private TextBox chamferXTextBox;
+		private TextBox chamferYTextBox;
 		private CheckBox primaryCheck;
 		private CheckBox secondaryCheck;
-		private ComboBox invertCombo;
-		private CheckBox invertCheck;
-		private Label invertLabel;
+		private ComboBox placingCombo;
+		private CheckBox placingCheck;
+		private Label placingLabel;
 
 		public MainForm()
 		{
@@ -310,14 +310,13 @@ namespace LorbeVik
 		/// </summary>
 		private void UpdateControlStates()
         {
-			// The primary value is enabled only for profile types 1, 2, 3, 5 and 6. The secondary
-			// value is enabled only for the subset 1, 5 and 6, so it is never enabled without the
-			// primary one.
-			primaryTextBox.Enabled = new List<int> { 1, 2, 3, 5, 6 }.Contains(profileTypeCombo.SelectedIndex);
-			secondaryTextBox.Enabled = new List<int> { 1, 5, 6 }.Contains(profileTypeCombo.SelectedIndex);
-			// This is only a first value. When the options mode is not 0, the source check further
+			// Chamfer X is enabled only for edge types 1, 2, 3, 5 and 6. Chamfer Y is enabled only
+			// for the subset 1, 5 and 6, so it is never enabled without chamfer X.
+			chamferXTextBox.Enabled = new List<int> { 1, 2, 3, 5, 6 }.Contains(polyEdgeTypeCombo.SelectedIndex);
+			chamferYTextBox.Enabled = new List<int> { 1, 5, 6 }.Contains(polyEdgeTypeCombo.SelectedIndex);
+			// This is only a first value. When bent is not 0, the rectangular type check further
 			// down overwrites both Enabled and Visible of this panel.
-			optionsPanel.Enabled = optionsModeCombo.SelectedIndex != 0;
+			bentRadiusPanel.Enabled = bentCombo.SelectedIndex != 0;
 			// Offset mode 1 switches to explicit X/Y/Z offsets and turns off the step-over input.
 			// Every other mode does the reverse. Together with the block at the end of this
 			// method, these two blocks decide which offset inputs are usable.
@@ -343,68 +342,68 @@ namespace LorbeVik
 				stepOverCheck.Enabled = true;
 				stepOverTextBox.Enabled = true;
 			}
-			// Options mode 0 enables the cut and invert controls and disables every source and
-			// surface control. Any other mode swaps the two sets.
-			if (optionsModeCombo.SelectedIndex == 0)
+			// Bent 0 enables the bent cut and placing controls and disables every rectangular type
+			// and corner detail control. Any other value swaps the two sets.
+			if (bentCombo.SelectedIndex == 0)
             {
-				extraCheck.Enabled = false;
-				extraCombo.Enabled = false;
-				cutCheck.Enabled = true;
-				cutCombo.Enabled = true;
+				bentRadiusCheck.Enabled = false;
+				bentRadiusModeCombo.Enabled = false;
+				bentCutCheck.Enabled = true;
+				bentCutCombo.Enabled = true;
 				cutFlagCheck.Enabled = true;
 				cutTextBox.Enabled = true;
-				surfaceCombo.Enabled = false;
-				sourceCombo.Enabled = false;
-				surfaceTextBox.Enabled = false;
-				surfaceCheck.Enabled = false;
+				cornerDetailCombo.Enabled = false;
+				rectangularTypeCombo.Enabled = false;
+				cornerOverlapTextBox.Enabled = false;
+				cornerDetailCheck.Enabled = false;
 				surfaceFlipCheck.Enabled = false;
-				invertCheck.Enabled = true;
-				invertLabel.Enabled = true;
-				invertCombo.Enabled = true;
+				placingCheck.Enabled = true;
+				placingLabel.Enabled = true;
+				placingCombo.Enabled = true;
 			}
             else
             {
-				invertCheck.Enabled = false;
-				invertLabel.Enabled = false;
-				invertCombo.Enabled = false;
+				placingCheck.Enabled = false;
+				placingLabel.Enabled = false;
+				placingCombo.Enabled = false;
 
-				cutCheck.Enabled = false;
-				cutCombo.Enabled = false;
+				bentCutCheck.Enabled = false;
+				bentCutCombo.Enabled = false;
 				cutFlagCheck.Enabled = false;
 				cutTextBox.Enabled = false;
-				// Source index 0 shows and enables the options panel and the extra setting. Any
-				// other source hides and disables them.
-				if(sourceCombo.SelectedIndex == 0)
+				// Rectangular type 0 shows and enables the bent radius panel and mode. Any other
+				// type hides and disables them.
+				if(rectangularTypeCombo.SelectedIndex == 0)
                 {
-					extraCheck.Enabled = true;
-					extraCombo.Enabled = true;
-					optionsPanel.Visible = true;
-					optionsPanel.Enabled = true;
+					bentRadiusCheck.Enabled = true;
+					bentRadiusModeCombo.Enabled = true;
+					bentRadiusPanel.Visible = true;
+					bentRadiusPanel.Enabled = true;
 				}
                 else
                 {
-					extraCheck.Enabled = false;
-					extraCombo.Enabled = false;
-					optionsPanel.Visible = false;
-					optionsPanel.Enabled = false;
+					bentRadiusCheck.Enabled = false;
+					bentRadiusModeCombo.Enabled = false;
+					bentRadiusPanel.Visible = false;
+					bentRadiusPanel.Enabled = false;
 				}
-				sourceCombo.Enabled = true;
-				// This is overwritten a few lines below, so the surface combo state decides the
-				// final value.
+				rectangularTypeCombo.Enabled = true;
+				// This is overwritten a few lines below, so the corner detail combo state decides
+				// the final value.
 				surfaceFlipCheck.Enabled = true;
-				// The surface choice only applies when the source is not index 0.
-				surfaceCombo.Enabled = sourceCombo.SelectedIndex != 0;
-				// The flip and distance inputs are enabled only when the surface combo is enabled
+				// The corner detail only applies when the rectangular type is not index 0.
+				cornerDetailCombo.Enabled = rectangularTypeCombo.SelectedIndex != 0;
+				// The flip and overlap inputs are enabled only when the corner detail combo is enabled
 				// and its index is 2 or higher. Indexes 0 and 1 take no extra input.
-				if (surfaceCombo.SelectedIndex == 0 || surfaceCombo.SelectedIndex == 1 || !surfaceCombo.Enabled)
+				if (cornerDetailCombo.SelectedIndex == 0 || cornerDetailCombo.SelectedIndex == 1 || !cornerDetailCombo.Enabled)
 				{
 					surfaceFlipCheck.Enabled = false;
-					surfaceTextBox.Enabled = false;
+					cornerOverlapTextBox.Enabled = false;
 				}
 				else
 				{
 					surfaceFlipCheck.Enabled = true;
-					surfaceTextBox.Enabled = true;
+					cornerOverlapTextBox.Enabled = true;
 				}
 			}
 			// Mode 0 uses the direction picker and mode group. Any other mode uses the offset
@@ -436,7 +435,7 @@ namespace LorbeVik
 			materialTextBox.Select();
 		}
 
-        private void SourceChanged(object sender, EventArgs e)
+        private void RectangularTypeChanged(object sender, EventArgs e)
         {
 			UpdateControlStates();
 		}
@@ -447,12 +446,12 @@ namespace LorbeVik
 			pluginOnSelection.UseOffset = (offsetModeCombo.SelectedIndex == 1);
             UpdateControlStates();
 		}
-		private void OptionsChanged(object sender, EventArgs e)
+		private void BentChanged(object sender, EventArgs e)
 		{
 			UpdateControlStates();
 		}
 
-		private void MirrorChanged(object sender, EventArgs e)
+		private void PlacingChanged(object sender, EventArgs e)
 		{
 			UpdateControlStates();
 		}
@@ -462,7 +461,7 @@ namespace LorbeVik
 		/// Picking runs on a new thread so this click handler returns immediately and does not
 		/// block the dialog while the pick runs.
 		/// </summary>
-		private void RunClicked(object sender, EventArgs e)
+		private void PickPositionClicked(object sender, EventArgs e)
 		{
 			new System.Threading.Thread(PickPointToFields).Start();
 		}
@@ -581,17 +580,17 @@ namespace LorbeVik
 			catch { }
 		}
 
-		private void CutChanged(object sender, EventArgs e)
+		private void BentCutChanged(object sender, EventArgs e)
         {
 			UpdateControlStates();
         }
 
-        private void SurfaceChanged(object sender, EventArgs e)
+        private void CornerDetailChanged(object sender, EventArgs e)
         {
 			UpdateControlStates();
 		}
 
-        private void ThicknessChanged(object sender, EventArgs e)
+        private void PolyEdgeTypeChanged(object sender, EventArgs e)
         {
 			UpdateControlStates();
         }
