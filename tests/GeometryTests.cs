@@ -5,7 +5,7 @@ using Tekla.Structures.Geometry3d;
 using Tekla.Structures.Model;
 using Xunit;
 
-// Jobs 8 and 9: the cut angles of a part's ends, and unfolding reinforcement into axis segments.
+// The cut angles of a part's ends, and unfolding reinforcement into axis segments.
 public class GeometryTests
 {
     private readonly Model model = new Model();
