@@ -28,7 +28,7 @@ namespace pelnovel
         /// <summary>
         /// Expected field count of the stored "operation;filter" value.
         /// </summary>
-        private const int AutoCorrectPropertyValueLenght = 2;
+        private const int PropertyValueFieldCount = 2;
         private const int Off = 0;
 
         private IContainer components;
@@ -221,30 +221,30 @@ namespace pelnovel
             // filterData must have exactly two ';'-separated fields, operation then filter name,
             // e.g. "2;walls" gives Exclusive with filter "walls". Any other field count, such as a
             // name containing ';', leaves the list untouched.
-            if (filterInfo.Length != AutoCorrectPropertyValueLenght) return;
+            if (filterInfo.Length != PropertyValueFieldCount) return;
             int operation;
             if (!int.TryParse(filterInfo[0], out operation)) return;
             // Operation 0 (Off) or an empty filter name leaves every object in place. Any number
             // other than 0 or 2 is treated like Inclusive, because only Exclusive sets
-            // changeOperation.
+            // excludeMatches.
             if (operation == Off || string.IsNullOrEmpty(filterInfo[1])) return;
-            bool changeOperation = false;
+            bool excludeMatches = false;
             if (operation == Exclusive)
             {
-                changeOperation = true;
+                excludeMatches = true;
             }
             // Walks from the end so RemoveAt(x) never shifts an index not yet visited. Inclusive
             // keeps only matching objects; Exclusive removes only matching ones. An empty list is
             // left unchanged.
             for (var x = modelObjects.Count - 1; x > -1; x--)
             {
-                if (Operation.ObjectMatchesToFilter(modelObjects[x], filterInfo[1]) && changeOperation)
+                if (Operation.ObjectMatchesToFilter(modelObjects[x], filterInfo[1]) && excludeMatches)
                 {
                     modelObjects.RemoveAt(x);
                     continue;
                 }
                 if (Operation.ObjectMatchesToFilter(modelObjects[x], filterInfo[1])) { continue; }
-                if (changeOperation) { continue; }
+                if (excludeMatches) { continue; }
                 modelObjects.RemoveAt(x);
             }
         }
@@ -310,20 +310,20 @@ namespace pelnovel
             // OperationCombo index order must stay Off, Inclusive, Exclusive to match the
             // constants 0, 1 and 2. Only index 2 makes the filter exclusive.
             if (operationIndex == Off) return;
-            bool changeOperation = false;
+            bool excludeMatches = false;
             if (OperationCombo.SelectedIndex == Exclusive)
             {
-                changeOperation = true;
+                excludeMatches = true;
             }
             for (var x = modelObjects.Count - 1; x > -1; x--)
             {
-                if (Operation.ObjectMatchesToFilter(modelObjects[x], FilterCombo.Text) && changeOperation)
+                if (Operation.ObjectMatchesToFilter(modelObjects[x], FilterCombo.Text) && excludeMatches)
                 {
                     modelObjects.RemoveAt(x);
                     continue;
                 }
                 if (Operation.ObjectMatchesToFilter(modelObjects[x], FilterCombo.Text)) continue;
-                if (changeOperation) continue;
+                if (excludeMatches) continue;
                 modelObjects.RemoveAt(x);
             }
         }
@@ -344,13 +344,13 @@ namespace pelnovel
                 return result;
             }
             if (string.IsNullOrEmpty(FilterCombo.Text) || OperationCombo.SelectedIndex == Off) return result;
-            bool changeOperation = false;
+            bool excludeMatches = false;
             if (OperationCombo.SelectedIndex == Exclusive)
             {
-                changeOperation = true;
+                excludeMatches = true;
             }
-            if (Operation.ObjectMatchesToFilter(modelObject, FilterCombo.Text) && changeOperation) result = false;
-            if (!Operation.ObjectMatchesToFilter(modelObject, FilterCombo.Text) && !changeOperation) result = false;
+            if (Operation.ObjectMatchesToFilter(modelObject, FilterCombo.Text) && excludeMatches) result = false;
+            if (!Operation.ObjectMatchesToFilter(modelObject, FilterCombo.Text) && !excludeMatches) result = false;
             return result;
         }
 
@@ -376,12 +376,12 @@ namespace pelnovel
         /// </summary>
         private void operationComboSelectedIndexChanged(object sender, EventArgs e)
         {
-            occDisable();
+            updateFilterComboEnabled();
             if (_changePropertyValue)
             {
                 _changePropertyValue = false;
                 string[] filterInfoSplit = saveLoad.Text.Split(';');
-                if(filterInfoSplit.Length == AutoCorrectPropertyValueLenght) 
+                if(filterInfoSplit.Length == PropertyValueFieldCount) 
                 {
                     filterInfoSplit[0] = OperationCombo.SelectedIndex.ToString();
                     updatingPropertyValue(filterInfoSplit);
@@ -401,10 +401,10 @@ namespace pelnovel
             {
                 _changePropertyValue = false;
                 string[] filterInfo = saveLoad.Text.Split(';');
-                if (filterInfo.Length == AutoCorrectPropertyValueLenght) 
+                if (filterInfo.Length == PropertyValueFieldCount) 
                 {
-                    const int filerDataIndex = 1;
-                    filterInfo[filerDataIndex] = FilterCombo.Text;
+                    const int filterNameIndex = 1;
+                    filterInfo[filterNameIndex] = FilterCombo.Text;
                     updatingPropertyValue(filterInfo);
                 }
                 else
@@ -425,10 +425,10 @@ namespace pelnovel
         private void updatingPropertyValue(string[] filterInfo)
         {
             string propertyValue = string.Empty;
-            bool unnecessaryName = true;
+            bool isFirst = true;
             foreach (var s in filterInfo)
             {
-                if (unnecessaryName) { propertyValue = s; unnecessaryName = false; }
+                if (isFirst) { propertyValue = s; isFirst = false; }
                 else { propertyValue += ";" + s; }
             }
             saveLoad.Text = propertyValue;
@@ -440,9 +440,7 @@ namespace pelnovel
         /// </summary>
         private void changingPropertyValue(string[] propertyValueSplit)
         {
-            int valuesCount = propertyValueSplit.Length;
-            const int correctValuesCount = AutoCorrectPropertyValueLenght;
-            if (valuesCount == correctValuesCount)
+            if (propertyValueSplit.Length == PropertyValueFieldCount)
             {
                 OperationCombo.SelectedIndex = int.Parse(propertyValueSplit[0]);
                 FilterCombo.Text = propertyValueSplit[1];
@@ -453,7 +451,7 @@ namespace pelnovel
                 FilterCombo.Text = string.Empty;
             }
         }
-        private void occDisable()
+        private void updateFilterComboEnabled()
         {
             if (OperationCombo.SelectedIndex == Off)
             {
@@ -464,19 +462,19 @@ namespace pelnovel
         }
         private void outerLoad(object sender, EventArgs e)
         {
-            occDisable();
+            updateFilterComboEnabled();
             filtersLoad();
         }
         private void dropDownFiltersSize()
         {
             // Widens the drop-down to the longest measured item plus 15 px when that item is wider
             // than the combo. Otherwise the drop-down matches the combo width.
-            if (getFiltersTextLength(FilterCombo) > FilterCombo.Size.Width)
-                FilterCombo.DropDownWidth = getFiltersTextLength(FilterCombo) + 15;
+            if (getWidestItemWidth(FilterCombo) > FilterCombo.Size.Width)
+                FilterCombo.DropDownWidth = getWidestItemWidth(FilterCombo) + 15;
             else
                 FilterCombo.DropDownWidth = FilterCombo.Size.Width;
         }
-        private int getFiltersTextLength(ComboBox combo)
+        private int getWidestItemWidth(ComboBox combo)
         {
             var maxWidth = 0;
             foreach (var fil in combo.Items)
@@ -497,7 +495,7 @@ namespace pelnovel
         private void filtersLoad()
         {
             var model = new Model();
-            var filNames = new List<string>();
+            var directories = new List<string>();
             if (model.GetConnectionStatus())
             {
                 string modelPath = model.GetInfo().ModelPath;
@@ -507,12 +505,12 @@ namespace pelnovel
                 TeklaStructuresSettings.GetAdvancedOption("XS_FIRM", ref filtersDirectoryAppSettings);
                 TeklaStructuresSettings.GetAdvancedOption("XS_PROJECT", ref environmentsDirectoriesAppSettings);
                 TeklaStructuresSettings.GetAdvancedOption(StringResolver.GetString(37443), ref filtersDirectoryModel);
-                filNames.AddRange(filtersDirectoryAppSettings.Split(';'));
-                filNames.AddRange(environmentsDirectoriesAppSettings.Split(';'));
-                filNames.AddRange(filtersDirectoryModel.Split(';'));
+                directories.AddRange(filtersDirectoryAppSettings.Split(';'));
+                directories.AddRange(environmentsDirectoriesAppSettings.Split(';'));
+                directories.AddRange(filtersDirectoryModel.Split(';'));
                 FilterCombo.Items.Clear();
                 FilterCombo.Items.Add(DefaultFilter);
-                var comboValues = filesInDirectories(filNames, model);
+                var comboValues = filesInDirectories(directories, model);
                 // Removes the default from the found names so it is not listed twice.
                 comboValues.Remove(DefaultFilter);
                 FilterCombo.Items.AddRange(comboValues.ToArray());
@@ -526,25 +524,25 @@ namespace pelnovel
         /// returns their names without extension, sorted and unique. A directory that cannot be
         /// read, including an empty entry produced by a trailing ';', is skipped through the catch.
         /// </summary>
-        private List<string> filesInDirectories(List<string> filNames, Model model)
+        private List<string> filesInDirectories(List<string> directories, Model model)
         {
             string modelPath = model.GetInfo().ModelPath;
-            var filesInDirectories = new List<string>();
+            var filterNames = new List<string>();
             // The directory list is sorted and de-duplicated in place, so each folder is scanned
             // once.
-            filNames.Sort();
-            var distinctNames = filNames.Distinct().ToList();
-            filNames.Clear();
-            filNames.AddRange(distinctNames);
-            foreach (string fnames in filNames)
+            directories.Sort();
+            var distinctNames = directories.Distinct().ToList();
+            directories.Clear();
+            directories.AddRange(distinctNames);
+            foreach (string directory in directories)
             {
                 try
                 {
-                    foreach (string filterFile in Directory.GetFiles(fnames))
+                    foreach (string filterFile in Directory.GetFiles(directory))
                     {
                         if (Path.GetExtension(filterFile).ToUpper() == DefaultFilterName)
                         {
-                            filesInDirectories.Add(Path.GetFileNameWithoutExtension(filterFile));
+                            filterNames.Add(Path.GetFileNameWithoutExtension(filterFile));
                         }
                     }
                 }
@@ -559,7 +557,7 @@ namespace pelnovel
                 {
                     if (Path.GetExtension(file).ToUpper() == DefaultFilterName)
                     {
-                        filesInDirectories.Add(Path.GetFileNameWithoutExtension(file));
+                        filterNames.Add(Path.GetFileNameWithoutExtension(file));
                     }
                 }
             }
@@ -567,8 +565,8 @@ namespace pelnovel
             {
                 exception.ToString();
             }
-            filesInDirectories.Sort();
-            return filesInDirectories.Distinct().ToList();
+            filterNames.Sort();
+            return filterNames.Distinct().ToList();
         }
         #endregion
 
