@@ -33,10 +33,10 @@ namespace pelnovel
 
         const string tempWorkDirName = "CS_temp";
         private CSLocalization localizer;
-        private string addendum = "standard";
+        private string selectedFilterName = "standard";
         private Model model;
         private string modelPath = string.Empty;
-        private List<string> tempDirList = new List<string>();
+        private List<string> filterFolders = new List<string>();
 
         // Private flags
         private bool useNameFilter = true, showProgress = true;
@@ -56,23 +56,23 @@ namespace pelnovel
         /// Returns the work folder inside the model folder. Returns an empty string if the model
         /// info cannot be read.
         /// </summary>
-        private string GetDictionaryPath()
+        private string GetModelWorkFolder()
         {
 
 
-            string modelDictionaryPath = string.Empty;
+            string workFolderPath = string.Empty;
             try
             {
-                modelDictionaryPath = model.GetInfo().ModelPath + @"\" + tempWorkDirName;
+                workFolderPath = model.GetInfo().ModelPath + @"\" + tempWorkDirName;
 
             }
             catch (System.Exception ex)
             {
-                modelDictionaryPath = string.Empty;
+                workFolderPath = string.Empty;
 
             }
 
-            return modelDictionaryPath;
+            return workFolderPath;
         }
 
 
@@ -296,30 +296,30 @@ namespace pelnovel
         /// any folder already present. If the option is missing or empty, the list is left
         /// unchanged.
         /// </summary>
-        private void FindAllPluginFilterByExtensionInPath(List<string> drawingPath, string pathToFind)
+        private void AddFoldersFromOption(List<string> folders, string optionName)
         {
 
-            string currentDrawingPath = string.Empty;
+            string optionValue = string.Empty;
 
-            if (TeklaStructuresSettings.GetAdvancedOption(pathToFind, ref currentDrawingPath) == false)
+            if (TeklaStructuresSettings.GetAdvancedOption(optionName, ref optionValue) == false)
                 return;
 
-            if (currentDrawingPath == string.Empty)
+            if (optionValue == string.Empty)
                 return;
 
             // The option's own path separator is turned into ';' so there is a single split
             // character. Empty pieces are dropped.
-            currentDrawingPath = currentDrawingPath.Replace(StringResolver.GetString(37423), ";");
-            string[] currentDrawingPathArray = currentDrawingPath.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+            optionValue = optionValue.Replace(StringResolver.GetString(37423), ";");
+            string[] optionFolders = optionValue.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
 
-            for (int i = 0; i < currentDrawingPathArray.Length; i++)
+            for (int i = 0; i < optionFolders.Length; i++)
             {
-                string cheekPath = currentDrawingPathArray[i];
+                string folder = optionFolders[i];
 
-                if (drawingPath.Contains(cheekPath))
+                if (folders.Contains(folder))
                     continue;
 
-                drawingPath.Add(cheekPath);
+                folders.Add(folder);
             }
         }
 
@@ -329,7 +329,7 @@ namespace pelnovel
         /// the selection to "standard". With false, reuses the folder list and keeps the current
         /// selection.
         /// </summary>
-        private void UpdatePluginDataList(bool reloadModelDictionaryPath)
+        private void UpdatePluginDataList(bool reloadFolders)
         {
             model = new Model();
             bool isModelConected = model.GetConnectionStatus();
@@ -341,26 +341,26 @@ namespace pelnovel
             // folder.
             modelPath = model.GetInfo().ModelPath;
 
-            if (reloadModelDictionaryPath)
+            if (reloadFolders)
             {
-                string currentParth = string.Empty;
-                string cisItemPathDraw = string.Empty;
-                string cisItemPathModel = string.Empty;
+                string systemFolders = string.Empty;
+                string firmFolders = string.Empty;
+                string userFolders = string.Empty;
 
-                TeklaStructuresSettings.GetAdvancedOption("XS_SYSTEM", ref currentParth);
-                TeklaStructuresSettings.GetAdvancedOption("XS_FIRM", ref cisItemPathDraw);
-                TeklaStructuresSettings.GetAdvancedOption("XS_USER", ref cisItemPathModel);
+                TeklaStructuresSettings.GetAdvancedOption("XS_SYSTEM", ref systemFolders);
+                TeklaStructuresSettings.GetAdvancedOption("XS_FIRM", ref firmFolders);
+                TeklaStructuresSettings.GetAdvancedOption("XS_USER", ref userFolders);
 
-                tempDirList.Clear();
+                filterFolders.Clear();
                 // Split keeps empty pieces. Unreadable or empty folders are skipped later by the
                 // try around Directory.GetFiles.
-                tempDirList.AddRange(currentParth.Split(new[] { ';' }));
-                tempDirList.AddRange(cisItemPathDraw.Split(new[] { ';' }));
-                tempDirList.AddRange(cisItemPathModel.Split(new[] { ';' }));
+                filterFolders.AddRange(systemFolders.Split(new[] { ';' }));
+                filterFolders.AddRange(firmFolders.Split(new[] { ';' }));
+                filterFolders.AddRange(userFolders.Split(new[] { ';' }));
 
                 cbFilterSelection.Items.Clear();
 
-                cbFilterSelection.Items.AddRange(GetValidFilterNames(tempDirList).ToArray());
+                cbFilterSelection.Items.AddRange(GetValidFilterNames(filterFolders).ToArray());
                 SetSelectedFilterName("standard");
                 return;
             }
@@ -375,7 +375,7 @@ namespace pelnovel
             }
 
             // Reached only on the false path; the true path returns after filling the list.
-            cbFilterSelection.Items.AddRange(GetValidFilterNames(tempDirList).ToArray());
+            cbFilterSelection.Items.AddRange(GetValidFilterNames(filterFolders).ToArray());
             SetSelectedFilterName(FilterName);
 
 
@@ -387,16 +387,16 @@ namespace pelnovel
         /// given folders and in the model's Temp folder. It also sorts and deduplicates the
         /// caller's folder list in place.
         /// </summary>
-        private List<string> GetValidFilterNames(List<string> tempDirList)
+        private List<string> GetValidFilterNames(List<string> filterFolders)
         {
             List<string> fileHolder = new List<string>();
 
             // After sorting, duplicates sit next to each other, so comparing each entry with the
             // next one is enough. For example, ["b","a","a"] becomes ["a","a","b"] and then
             // ["a","b"].
-            tempDirList.Sort();
+            filterFolders.Sort();
 
-            List<string> allWorkFolder = tempDirList;
+            List<string> allWorkFolder = filterFolders;
 
             for (int i = 0; i < allWorkFolder.Count; i++)
             {
@@ -504,17 +504,17 @@ namespace pelnovel
                 {
                     case null:
                     case "":
-                        addendum = "standard";
+                        selectedFilterName = "standard";
                         break;
                     default:
-                        addendum = value;
+                        selectedFilterName = value;
                         break;
                 }
-                SetSelectedFilterName(addendum);
+                SetSelectedFilterName(selectedFilterName);
             }
             get
             {
-                return addendum;
+                return selectedFilterName;
             }
         }
         [Description("Plugin name"), Category("pelnovel")]
@@ -527,12 +527,12 @@ namespace pelnovel
             {
                 // The layout is recomputed immediately, because the control's height depends on
                 // this flag.
-                isProgressbarOnSepateLine = value;
+                progressBarOnSeparateLine = value;
                 UpdatePluginPanelVisability();
             }
             get
             {
-                return isProgressbarOnSepateLine;
+                return progressBarOnSeparateLine;
             }
         }
 
@@ -623,7 +623,7 @@ namespace pelnovel
         private double deltaY;
         private double deltaZ;
 
-        private int offsetingDirrection;
+        private int offsetDirection;
 
         [Description("Base position of part"), Category("Adv"), DefaultValue(0.0)]
         public double PositionX
@@ -723,11 +723,11 @@ namespace pelnovel
         {
             set
             {
-                offsetingDirrection = value;
+                offsetDirection = value;
             }
             get
             {
-                return offsetingDirrection;
+                return offsetDirection;
             }
         }
         #endregion
@@ -744,12 +744,12 @@ namespace pelnovel
             UsedOn = ModelObjectTypes.ModelObjects;
             localizer = new CSLocalization(string.Empty);
 
-            addendum = "standard";
+            selectedFilterName = "standard";
 
-            tempDirList = new List<string>();
+            filterFolders = new List<string>();
             showProgress = true;
             useNameFilter = true;
-            isProgressbarOnSepateLine = false;
+            progressBarOnSeparateLine = false;
             UpdatePluginPanelVisability();
         }
         #endregion
@@ -784,7 +784,7 @@ namespace pelnovel
 
             // This block must run after the filter block, because it derives its heights from the
             // MaximumSize set there.
-            if (showProgress && isProgressbarOnSepateLine)
+            if (showProgress && progressBarOnSeparateLine)
             {
                 // panel1 moves between the second row of the outer table and the cell beside the
                 // Create button. It is removed from one table before being added to the other.
@@ -810,7 +810,7 @@ namespace pelnovel
             try
             {
                 cbFilterSelection.SelectedItem = filterName;
-                addendum = filterName;
+                selectedFilterName = filterName;
 
             }
             catch
@@ -818,7 +818,7 @@ namespace pelnovel
                 try
                 {
                     cbFilterSelection.SelectedItem = "standard";
-                    addendum = "standard";
+                    selectedFilterName = "standard";
                 }
                 catch
                 {
@@ -911,7 +911,7 @@ namespace pelnovel
                         // 150, 100 and 50.
                         Point currentCorrectionPosition = new Point(cordX, cordY, cordZ);
 
-                        switch (offsetingDirrection)
+                        switch (offsetDirection)
                         {
                             case 0:
                                 currentCorrectionPosition.X = currentCorrectionPosition.X - StepOverDistance;
@@ -969,7 +969,7 @@ namespace pelnovel
                                     componentInput.AddOneInputPosition(currentCorrectionPosition);
 
                                     #region AddStepOverDistance
-                                    switch (offsetingDirrection)
+                                    switch (offsetDirection)
                                     {
                                         case 0:
                                             currentCorrectionPosition.X = currentCorrectionPosition.X + stepOverDist;
@@ -1249,10 +1249,10 @@ namespace pelnovel
         private List<string> GetValidWorkFolders()
         {
             List<string> validDirectoryList = new List<string>();
-            validDirectoryList.Add(GetDictionaryPath());
-            FindAllPluginFilterByExtensionInPath(validDirectoryList, "XS_SYSTEM");
-            FindAllPluginFilterByExtensionInPath(validDirectoryList, "XS_FIRM");
-            FindAllPluginFilterByExtensionInPath(validDirectoryList, "XS_USER");
+            validDirectoryList.Add(GetModelWorkFolder());
+            AddFoldersFromOption(validDirectoryList, "XS_SYSTEM");
+            AddFoldersFromOption(validDirectoryList, "XS_FIRM");
+            AddFoldersFromOption(validDirectoryList, "XS_USER");
 
             return validDirectoryList;
         }
@@ -1260,7 +1260,7 @@ namespace pelnovel
         #region Variables
 
         // Private helpers
-        private bool isProgressbarOnSepateLine = false;
+        private bool progressBarOnSeparateLine = false;
 
 
         #endregion
