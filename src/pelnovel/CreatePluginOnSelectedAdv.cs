@@ -219,15 +219,15 @@ namespace pelnovel
         private List<Tekla.Structures.Drawing.ModelObject> GetDrawingObjects()
         {
             DrawingHandler handler = new DrawingHandler();
-            DrawingObjectEnumerator enumertor = handler.GetDrawingObjectSelector().GetSelected();
+            DrawingObjectEnumerator enumerator = handler.GetDrawingObjectSelector().GetSelected();
             List<Tekla.Structures.Drawing.ModelObject> drawingObjects = new List<Tekla.Structures.Drawing.ModelObject>();
 
 
-            while (enumertor.MoveNext())
+            while (enumerator.MoveNext())
             {
                 // droping some request drawing object types
-                if (enumertor.Current is Tekla.Structures.Drawing.ModelObject)
-                    drawingObjects.Add(enumertor.Current as Tekla.Structures.Drawing.ModelObject);
+                if (enumerator.Current is Tekla.Structures.Drawing.ModelObject)
+                    drawingObjects.Add(enumerator.Current as Tekla.Structures.Drawing.ModelObject);
 
             }
 
@@ -843,7 +843,7 @@ namespace pelnovel
         void btnCreate_Click(object sender, EventArgs e)
         {
             // check if parent is FormBase
-            Form parent = this.ParentForm as Form;
+            Form parent = this.ParentForm;
             if (parent != null)
             {
                 FormBase parentForm = parent as FormBase;
@@ -854,7 +854,7 @@ namespace pelnovel
                     // Must run before any plugin is created. Every plugin below loads its
                     // attributes from this file.
                     parentForm.SaveValues(".FormData");
-                    int procesedPart = 0;
+                    int createdCount = 0;
                     ArrayList pluginDataList = new ArrayList();
 
 
@@ -870,11 +870,11 @@ namespace pelnovel
                         progressPartsProcess.Maximum = drawList.Count;
                         progressPartsProcess.Visible = showProgress;
 
-                        int drawProcesedCount = 0;
+                        int processedCount = 0;
 
                         foreach (DrawingObject drawingObject in drawList)
                         {
-                            progressPartsProcess.Value = ++drawProcesedCount;
+                            progressPartsProcess.Value = ++processedCount;
                             progressPartsProcess.Update();
 
                             if (drawingObject != null)
@@ -889,7 +889,7 @@ namespace pelnovel
                                 plugin.LoadStandardValues(".FormData");
                                 plugin.Insert();
 
-                                procesedPart++;
+                                createdCount++;
 
                                 pluginDataList.Add(plugin);
                                 if (PluginCreated != null)
@@ -903,7 +903,7 @@ namespace pelnovel
                         progressPartsProcess.Maximum = modelObjectsList.Count;
                         progressPartsProcess.Visible = showProgress;
 
-                        int drawProcesedCount = 0;
+                        int processedCount = 0;
 
                         // The start point is moved one step against the stepping direction. The
                         // loop adds one step after each insert, so for example PositionX 100, step
@@ -937,7 +937,7 @@ namespace pelnovel
 
                         foreach (ModelObject modelObject in modelObjectsList)
                         {
-                            progressPartsProcess.Value = ++drawProcesedCount;
+                            progressPartsProcess.Value = ++processedCount;
                             progressPartsProcess.Update();
 
                             if (modelObject != null)
@@ -997,7 +997,7 @@ namespace pelnovel
                                 // The input order is: position, then the object, then one empty
                                 // point, then a second empty point only in offset mode. The plugin
                                 // reads its inputs in this order.
-                                componentInput.AddInputObject(modelObject as ModelObject);
+                                componentInput.AddInputObject(modelObject);
 
                                 componentInput.AddOneInputPosition(new Point());
                                 if (useOffset)
@@ -1011,7 +1011,7 @@ namespace pelnovel
 
                                 plugin.Insert();
 
-                                procesedPart++;
+                                createdCount++;
 
                                 pluginDataList.Add(plugin);
                                 if (PluginCreated != null)
@@ -1023,7 +1023,7 @@ namespace pelnovel
                     // changes are committed once, after all objects.
                     progressPartsProcess.Visible = false;
 
-                    lblPartsProcesed.Text = localizer.GetText("$CS_CreatePluginSelectedOutput").Replace("{0}", procesedPart.ToString());
+                    lblPartsProcesed.Text = localizer.GetText("$CS_CreatePluginSelectedOutput").Replace("{0}", createdCount.ToString());
                     lblPartsProcesed.Visible = showProgress;
                     model.CommitChanges();
                     // The temporary ".FormData" file is removed only after every plugin has loaded
@@ -1215,15 +1215,15 @@ namespace pelnovel
         /// contains the extension, then stops. At most one file is removed per call. A folder that
         /// fails is skipped.
         /// </summary>
-        private void RemoveExtentionFiles(string directory, string targetExtention)
+        private void RemoveExtentionFiles(string fileNameSuffix, string targetExtention)
         {
             foreach (string folder in GetValidWorkFolders())
             {
                 try
                 {
-                    DirectoryInfo dictionaryInfo = new DirectoryInfo(folder);
-                    if (dictionaryInfo.Exists)
-                        foreach (FileInfo file in dictionaryInfo.GetFiles("*" + directory))
+                    DirectoryInfo directoryInfo = new DirectoryInfo(folder);
+                    if (directoryInfo.Exists)
+                        foreach (FileInfo file in directoryInfo.GetFiles("*" + fileNameSuffix))
                         {
                             if (file.Name.Contains(targetExtention))
                             {
