@@ -100,7 +100,7 @@ namespace pelnovel
                 // coordinate system and back, so FindPolyPlaneCutAngles receives them in face
                 // coordinates.
                 pPartWP.Add(new[] { maxPW, minPW });
-                // reset the coordinates to the surface points we got from polygon so angleA will be relative to the face angles
+                // reset the coordinates to the surface points we got from polygon so pointOnX will be relative to the face angles
                 pPartWP.Begin(ConvertPolygonPointsToPartCs(Geo.ConvertPolygon(pgon)));
 
                 // Measured in part coordinates inside its own plane and carried back into the face
@@ -131,24 +131,24 @@ namespace pelnovel
             // These three points span the XY plane of the current face coordinate system; once
             // added to pPartAngles they are converted into part coordinates by Begin below, so the
             // plane built from them is the face plane seen in part space.
-            Point pointA = new Point();
-            Point angleA = new Point(100.0, 0, 0);
-            Point angleB = new Point(0.0, 100.0, 0);
+            Point origin = new Point();
+            Point pointOnX = new Point(100.0, 0, 0);
+            Point pointOnY = new Point(0.0, 100.0, 0);
 
             SetPlane pPartAngles = new SetPlane(new Model());
 
             // minPW and maxPW are converted together, so the box planes below are in part
             // coordinates too.
-            Point[] pointsAngles = { pointA, angleA, angleB, minPW, maxPW };
+            Point[] pointsAngles = { origin, pointOnX, pointOnY, minPW, maxPW };
 
             pPartAngles.Add(pointsAngles);
 
             pPartAngles.Begin(part.GetCoordinateSystem());
 
-            Vector vecA = new Vector(angleA - pointA);
-            Vector vecB = new Vector(angleB - pointA);
+            Vector vecA = new Vector(pointOnX - origin);
+            Vector vecB = new Vector(pointOnY - origin);
 
-            GeometricPlane planeCut = new GeometricPlane(pointA, vecA, vecB);
+            GeometricPlane planeCut = new GeometricPlane(origin, vecA, vecB);
             Vector cutNormal = planeCut.Normal;
             cutNormal.Normalize(1.0);
 
@@ -156,8 +156,8 @@ namespace pelnovel
 
             // The face plane is shifted 1 unit each way along its normal; the angles are only
             // worked out if either shifted plane cuts the solid.
-            ArrayList listOfFacePoints = Intersect.IntersectAllFaces(solid, (pointA + cutNormal), (angleA + cutNormal), (angleB + cutNormal));
-            ArrayList listOfFacePoints2 = Intersect.IntersectAllFaces(solid, (pointA - cutNormal), (angleA - cutNormal), (angleB - cutNormal));
+            ArrayList listOfFacePoints = Intersect.IntersectAllFaces(solid, (origin + cutNormal), (pointOnX + cutNormal), (pointOnY + cutNormal));
+            ArrayList listOfFacePoints2 = Intersect.IntersectAllFaces(solid, (origin - cutNormal), (pointOnX - cutNormal), (pointOnY - cutNormal));
 
             if (listOfFacePoints.Count > 0 || listOfFacePoints2.Count > 0)
             {
@@ -166,60 +166,60 @@ namespace pelnovel
                 Point p3d3 = null;
                 Point p3d4 = null;
 
-                Vector d = new Vector(100, 0, 0);
-                Vector f = new Vector(0, 100, 0);
-                Vector g = new Vector(0, 0, 100);
+                Vector axisX = new Vector(100, 0, 0);
+                Vector axisY = new Vector(0, 100, 0);
+                Vector axisZ = new Vector(0, 0, 100);
 
-                // minZ is built through maxPW and maxZ through minPW; both are XZ planes, and
+                // maxYPlane is built through maxPW and minYPlane through minPW; both are XZ planes, and
                 // their intersection with the cut plane gives the cut line on each side of the raw
                 // box.
-                GeometricPlane minZ = new GeometricPlane(maxPW, d, g);
-                GeometricPlane maxZ = new GeometricPlane(minPW, d, g);
+                GeometricPlane maxYPlane = new GeometricPlane(maxPW, axisX, axisZ);
+                GeometricPlane minYPlane = new GeometricPlane(minPW, axisX, axisZ);
 
                 // get intersection line of bevel plane to part (Line p3d1, p3d2)
-                Line iLine = Intersection.PlaneToPlane(planeCut, minZ);
+                Line maxYLine = Intersection.PlaneToPlane(planeCut, maxYPlane);
                 // get intersection line of solid part original bottom to bevel plane (Line p3d3, p3d4)
-                Line maxLine = Intersection.PlaneToPlane(planeCut, maxZ);
+                Line minYLine = Intersection.PlaneToPlane(planeCut, minYPlane);
 
-                if (iLine != null && maxLine != null)
+                if (maxYLine != null && minYLine != null)
                 {
                     try
                     {
-                        GeometricPlane maxPlane = new GeometricPlane(maxPW, d, f);
+                        GeometricPlane maxZPlane = new GeometricPlane(maxPW, axisX, axisY);
 
-                        GeometricPlane minPlane = new GeometricPlane(minPW, d, f);
+                        GeometricPlane minZPlane = new GeometricPlane(minPW, axisX, axisY);
 
-                        GeometricPlane sideFace = new GeometricPlane(minPW, g, f);
-                        GeometricPlane sideFace2 = new GeometricPlane(maxPW, g, f);
+                        GeometricPlane minXPlane = new GeometricPlane(minPW, axisZ, axisY);
+                        GeometricPlane maxXPlane = new GeometricPlane(maxPW, axisZ, axisY);
 
                         // Each cut line is clipped to the XY planes of the raw box; a line
                         // parallel to those planes yields null, so the YZ side planes are used
                         // instead.
-                        p3d1 = Intersection.LineToPlane(iLine, maxPlane);
-                        p3d2 = Intersection.LineToPlane(iLine, minPlane);
+                        p3d1 = Intersection.LineToPlane(maxYLine, maxZPlane);
+                        p3d2 = Intersection.LineToPlane(maxYLine, minZPlane);
 
-                        p3d3 = Intersection.LineToPlane(maxLine, minPlane); 
-                        p3d4 = Intersection.LineToPlane(maxLine, maxPlane);                      
+                        p3d3 = Intersection.LineToPlane(minYLine, minZPlane); 
+                        p3d4 = Intersection.LineToPlane(minYLine, maxZPlane);                      
 
 
                         if (p3d1 == null)
                         {
-                            p3d1 = Intersection.LineToPlane(iLine, sideFace);
+                            p3d1 = Intersection.LineToPlane(maxYLine, minXPlane);
                         }
 
                         if (p3d2 == null)
                         {
-                            p3d2 = Intersection.LineToPlane(iLine, sideFace2);
+                            p3d2 = Intersection.LineToPlane(maxYLine, maxXPlane);
                         }
 
                         if (p3d3 == null)
                         {
-                            p3d3 = Intersection.LineToPlane(maxLine, sideFace2);
+                            p3d3 = Intersection.LineToPlane(minYLine, maxXPlane);
                         }
 
                         if (p3d4 == null)
                         {
-                            p3d4 = Intersection.LineToPlane(maxLine, sideFace);
+                            p3d4 = Intersection.LineToPlane(minYLine, minXPlane);
                         }
 
 
@@ -241,11 +241,11 @@ namespace pelnovel
                     Vector bevelCut = new Vector(p3d4 - p3d1).GetNormal();
                     Vector cutDistanceVector = pelnovel.Geo.GetNormalVectorInPlane(vecOne, bevelCut);
                     // correct directions in case they are inverted
-                    if (Compare.GT(surfaceDistanceVector.X, 0) && setNb == 1)
+                    if (Compare.GT(surfaceDistanceVector.X, 0) && setNb == FirstSet)
                     {
                         surfaceDistanceVector *= -1;
                     }
-                    else if (Compare.LT(surfaceDistanceVector.X, 0) && setNb == 2)
+                    else if (Compare.LT(surfaceDistanceVector.X, 0) && setNb == SecondSet)
                     {
                         surfaceDistanceVector *= -1;
                     }
@@ -253,14 +253,14 @@ namespace pelnovel
                     // Saw angle is the angle between the part X axis and the cut line, in degrees;
                     // for example a cut line at 60 degrees gives 60 at the start and 180 - 60 =
                     // 120 at the end.
-                    double lineEndAngle = RadToDeg(d.GetAngleBetween(vecOne));                    
+                    double lineEndAngle = RadToDeg(axisX.GetAngleBetween(vecOne));                    
                     double bevelSlope = getBevelSlope(cutDistanceVector, surfaceDistanceVector);
 
-                    if (setNb == 1)
+                    if (setNb == FirstSet)
                     {
                         lineEndAngle = 180 - lineEndAngle;
 
-                        if (getPointRelationToPartCords(p3d1, p3d2, p3d3, setNb) == 1)
+                        if (getPointRelationToPartCords(p3d1, p3d2, p3d3, setNb) == FirstSet)
                         {
                             EndTopSaw1 = lineEndAngle;
                             EndTopBevel1 = bevelSlope;
@@ -299,7 +299,7 @@ namespace pelnovel
 
                     else
                     {
-                        if (getPointRelationToPartCords(p3d1, p3d2, p3d3, setNb) == 1)
+                        if (getPointRelationToPartCords(p3d1, p3d2, p3d3, setNb) == FirstSet)
                         {
                             StartTopSaw1 = lineEndAngle;
                             StartTopBevel1 = bevelSlope;
