@@ -818,35 +818,34 @@ namespace pelnovel
 
             
             pPart.Begin(part.GetCoordinateSystem());
-            // The names are swapped: max holds the minimum point and min the maximum.
-            Point max = part.GetSolid().MinimumPoint;
-            Point min = part.GetSolid().MaximumPoint;
-            Point maxX = new Point(max.X, max.Y, min.Z);
-            Point maxZ = new Point(max.X, min.Y, max.Z);
-            LineSegment lsMaxX = new LineSegment(new Point(max), maxX);
-            LineSegment lsMaxZ = new LineSegment(new Point(max), maxZ);
+            Point min = part.GetSolid().MinimumPoint;
+            Point max = part.GetSolid().MaximumPoint;
+            Point endAlongZ = new Point(min.X, min.Y, max.Z);
+            Point endAlongY = new Point(min.X, max.Y, min.Z);
+            LineSegment lsAlongZ = new LineSegment(new Point(min), endAlongZ);
+            LineSegment lsAlongY = new LineSegment(new Point(min), endAlongY);
 
             // The segment points are added to pPart so End converts them back to model
             // coordinates; the checks below are on those model values.
-            pPart.Add(new[]{lsMaxX.Point1, lsMaxX.Point2, lsMaxZ.Point1, lsMaxZ.Point2});
+            pPart.Add(new[]{lsAlongZ.Point1, lsAlongZ.Point2, lsAlongY.Point1, lsAlongY.Point2});
 
             pPart.End();
 
             // Set 2 is chosen when a segment crosses the XY plane at the origin or one of its
             // points has zero Z; otherwise set 1.
-            if (Intersection.LineSegmentToPlane(lsMaxZ, gPlane) != null
-                || Intersection.LineSegmentToPlane(lsMaxX, gPlane) != null
-                || (Compare.ZR(lsMaxX.Point1.Z) || Compare.ZR(lsMaxX.Point2.Z)))
+            if (Intersection.LineSegmentToPlane(lsAlongY, gPlane) != null
+                || Intersection.LineSegmentToPlane(lsAlongZ, gPlane) != null
+                || (Compare.ZR(lsAlongZ.Point1.Z) || Compare.ZR(lsAlongZ.Point2.Z)))
             {
                 setNb = SecondSet;
             }
 
-            else if (Compare.ZR(lsMaxZ.Point1.Z))
+            else if (Compare.ZR(lsAlongY.Point1.Z))
             {
                 setNb = SecondSet;
             }
 
-            else if (Compare.ZR(lsMaxZ.Point2.Z))
+            else if (Compare.ZR(lsAlongY.Point2.Z))
             {
                 setNb = SecondSet;
             }
