@@ -145,7 +145,7 @@ namespace pelnovel
 
 			int firstIndexingNr = 1;
 			double heightY = 0, leftOverhang, upperYLast, lowerYLast;
-			double crossRadiuses;
+			double upperChamferX;
 			double Xo = 0, startX = 0;
 			double crossChamferX;
 
@@ -180,18 +180,18 @@ namespace pelnovel
 			setPlane.End();
 
 			crossPoints = roundedPath;
-			double crossLength  = FindLongestLineListLength(roundedPath);					//Total cross length
+			double crossLength  = FindLineListLength(roundedPath);					//Total cross length
 			// Both ends use the same offset, the sum of the radii of the first cross bar and the
 			// first longitudinal bar. RoundPoint skips any segment that is closer than this
 			// offset.
-			crossRadiuses = RoundPoint(crossPoints.ToArray(), allPoints[longitudinalIds[0]][0], allPoints[longitudinalIds[0]][1], out upperYLast, allDiameters[crossIds[0]] / 2 + allDiameters[longitudinalIds[0]] / 2);
+			upperChamferX = RoundPoint(crossPoints.ToArray(), allPoints[longitudinalIds[0]][0], allPoints[longitudinalIds[0]][1], out upperYLast, allDiameters[crossIds[0]] / 2 + allDiameters[longitudinalIds[0]] / 2);
 			crossChamferX = RoundPoint(crossPoints.ToArray(), allPoints[longitudinalIds[longitudinalIds.Count - 1]][0], allPoints[longitudinalIds[longitudinalIds.Count - 1]][1], out lowerYLast, allDiameters[crossIds[0]] / 2 + allDiameters[longitudinalIds[0]] / 2);
 			
 			//Smaller offset of the first and last element!
-			crossChamferX = Math.Min(crossRadiuses, crossChamferX);
+			crossChamferX = Math.Min(upperChamferX, crossChamferX);
 
 			//Set up cross Y position (for inverted one it is at the bottom and for second case it must inverted!)
-			heightY = FindHigherDouble(Math.Max(upperYLast, allDiameters[crossIds[0]] / 2 + allDiameters[longitudinalIds[0]] / 2), Math.Max(lowerYLast, allDiameters[crossIds[0]] / 2 + allDiameters[longitudinalIds[0]] / 2));
+			heightY = FindSmallerAbsolute(Math.Max(upperYLast, allDiameters[crossIds[0]] / 2 + allDiameters[longitudinalIds[0]] / 2), Math.Max(lowerYLast, allDiameters[crossIds[0]] / 2 + allDiameters[longitudinalIds[0]] / 2));
 			if(rebarMesh.CrossBarLocation == Tekla.Structures.Model.RebarMesh.RebarMeshCrossBarLocationEnum.LOCATION_TYPE_ABOVE) heightY *= -1.0;
 
 			SetPlane planeReference = new SetPlane(model);
@@ -222,11 +222,11 @@ namespace pelnovel
 			}
 
 			firstPLG = null; lastPLG = null;
-			foreach (int lastId in crossIds)
+			foreach (int crossId in crossIds)
 			{
 				LineSegment leftLS;
 				leftLS = new LineSegment();
-				leftLS.Point1 = (Point) ((RebarGeometry) crossRebarGeometries[lastId]).Shape.Points[firstIndexingNr - 1];
+				leftLS.Point1 = (Point) ((RebarGeometry) crossRebarGeometries[crossId]).Shape.Points[firstIndexingNr - 1];
 				// The start point moves back by the rounded length up to the reference segment,
 				// and the segment is laid out flat with the full rounded cross length. In place,
 				// this changes the point that was taken from the shape.
@@ -245,12 +245,12 @@ namespace pelnovel
 				}
 
 				planeReference.Add(new Point[] { leftLS.Point1, leftLS.Point2 });
-				rebarGeometryLS.Add(new object[] { leftLS, lastId });
+				rebarGeometryLS.Add(new object[] { leftLS, crossId });
 			}
 
 
 			//Reset checkers!
-			int nL = 0, totalVerticalCount = rebarMesh.CrossDistances.Count - 1;
+			int distanceIndex = 0, totalVerticalCount = rebarMesh.CrossDistances.Count - 1;
 			ArrayList crossDistances = rebarMesh.CrossDistances;
 			List<double> calculatedCrossDistances = new List<double>();
 			// The two distance lists can only be compared when they have the same count. Otherwise
@@ -281,10 +281,10 @@ namespace pelnovel
 			}
 
 			//CrossLine segemnts Calculation 
-			foreach (int firstId in longitudinalIds)
+			foreach (int longitudinalId in longitudinalIds)
 			{
-				Point p1 = (Point) ((RebarGeometry) crossRebarGeometries[firstId]).Shape.Points[0];
-				Point p2 = (Point) ((RebarGeometry) crossRebarGeometries[firstId]).Shape.Points[1];
+				Point p1 = (Point) ((RebarGeometry) crossRebarGeometries[longitudinalId]).Shape.Points[0];
+				Point p2 = (Point) ((RebarGeometry) crossRebarGeometries[longitudinalId]).Shape.Points[1];
 
 				//Project first and last point into master longitudinal plane (To create parallel cross segments)
 				Point p  = Intersect.IntersectionPointBetweenTwoLinesegments3D(p1, p2, firstPLG, lastPLG, true);
@@ -311,23 +311,23 @@ namespace pelnovel
 				// the plane is defined even when the other two points lie close to it.
 				ls.Point2.Y += 1;
 				plane.Begin(closestPoint[0], ls.Point2, closestPoint[1]);
-				Point leftLS  = new Point(-leftOverhang, 0, 0);
+				Point leftPoint  = new Point(-leftOverhang, 0, 0);
 				// The segment runs from -leftOverhang and covers the bar's real length, so its end
 				// is at distance - leftOverhang.
-				Point rightLS = new Point(distance + leftLS.X, 0, 0);
-				plane.Add(new Point[] { leftLS, rightLS });
+				Point rightPoint = new Point(distance + leftPoint.X, 0, 0);
+				plane.Add(new Point[] { leftPoint, rightPoint });
 				plane.End();
 
-				ls.Point1 = leftLS;
-				ls.Point2 = rightLS;
+				ls.Point1 = leftPoint;
+				ls.Point2 = rightPoint;
 
 				//Move left based on actual mesh coordinates! (Look plugin - left side length)
-				Xo += (double) crossDistances[FindHigherInt(0, totalVerticalCount, nL++)];
+				Xo += (double) crossDistances[Clamp(0, totalVerticalCount, distanceIndex++)];
 
 				//IF is set to unfold by the longet line, set all the lines to the longest line position!
 				if (unfoldByLongest) planeLongest.Add(new Point[] { ls.Point1, ls.Point2 });
 				planeReference.Add(new Point[] { ls.Point1, ls.Point2 });
-				rebarGeometryLS.Add(new object[] { ls, firstId });
+				rebarGeometryLS.Add(new object[] { ls, longitudinalId });
 			}
 
 
@@ -357,7 +357,7 @@ namespace pelnovel
 		//Private functions!
 		#region Private helpers!
 		//Value with the smaller absolute value of two doubles
-		private static double FindHigherDouble(double a, double b)
+		private static double FindSmallerAbsolute(double a, double b)
 		{
 			if (Compare.LT(Math.Abs(a),  Math.Abs(b))) return a;
 			else                                       return b;
@@ -424,7 +424,7 @@ namespace pelnovel
 					// The effective radius is the bending radius plus half the diameter, so the
 					// arc follows the bar axis. The index is clamped, so a radius list shorter
 					// than the corner count reuses its last value.
-					double radius = (double)radiuses[FindHigherInt(0, radiuses.Count - 1, i - 1)] + diameter / 2;
+					double radius = (double)radiuses[Clamp(0, radiuses.Count - 1, i - 1)] + diameter / 2;
 					double angle = Geo.VectorAngle(p1, p0, p1, p2);
 					// Removes the straight part that the bend replaces, r/tan(angle/2). For a 90
 					// degree corner with r = 10, tan(PI/4) = 1, so 10 is taken off the straight
@@ -440,7 +440,7 @@ namespace pelnovel
 				if (i + 2 < rebarGeometry.Shape.Points.Count)
 				{
 					Point p3 = (Point)rebarGeometry.Shape.Points[i + 2];
-					double radius = (double)radiuses[FindHigherInt(0, radiuses.Count - 1, i)] + diameter / 2;
+					double radius = (double)radiuses[Clamp(0, radiuses.Count - 1, i)] + diameter / 2;
 					double angle = Geo.VectorAngle(p2, p1, p2, p3);
 					length -= radius / Math.Tan(angle / 2);
 					length += 2 * Math.PI * radius * ((Math.PI / 2 - angle / 2) / (2 * Math.PI));
@@ -450,7 +450,7 @@ namespace pelnovel
 			//Corner at the start of the requested segment
 			if (id - 1 > 0)
 			{
-				double radius = (double)radiuses[FindHigherInt(0, radiuses.Count - 1, id - 2)] + diameter / 2;
+				double radius = (double)radiuses[Clamp(0, radiuses.Count - 1, id - 2)] + diameter / 2;
 				double angle = Geo.VectorAngle((Point)rebarGeometry.Shape.Points[id - 1], (Point)rebarGeometry.Shape.Points[id - 2], (Point)rebarGeometry.Shape.Points[id - 1], (Point)rebarGeometry.Shape.Points[id]);
 				length -= radius / Math.Tan(angle / 2);
 				length += 2 * Math.PI * radius * ((Math.PI / 2 - angle / 2) / (2 * Math.PI));
@@ -473,7 +473,7 @@ namespace pelnovel
 		}
 
 		//Get the full length of all of the line segments in the list
-		private static double FindLongestLineListLength(List<Point> points)
+		private static double FindLineListLength(List<Point> points)
 		{
 			double length = 0;
 			for (int i = 0; i < points.Count - 1; i++)
@@ -493,7 +493,7 @@ namespace pelnovel
 		}
 
 		//Make sure that the required id is working!
-		private static int FindHigherInt(int a, int b, int id)
+		private static int Clamp(int a, int b, int id)
 		{
 			// Clamps id into the range [a, b]. This keeps list indexes valid.
 			if (id < a) return a;
@@ -553,7 +553,7 @@ namespace pelnovel
 
 			//Bent line - convert from 2D representation back to normal 3D!
 			LineSegment out3D = new LineSegment();		//3D Line needed for reference
-			double rc = 0;								//Output
+			double roundedLength = 0;								//Rounded length
 			double leftOverhang;
 
 			//Go from 2D representation back to 3D representation!
@@ -570,7 +570,7 @@ namespace pelnovel
 			plane.RemoveAllPoints();
 
 			//First cross length
-			rc = Unfold.FindLongestLineListLength(Geo.RoundPath2D(points, rebarGeometry.BendingRadiuses, rebarGeometry.Diameter));
+			roundedLength = Unfold.FindLineListLength(Geo.RoundPath2D(points, rebarGeometry.BendingRadiuses, rebarGeometry.Diameter));
 
 			//See if the option is selected for longest line, get it!
 			if (unfoldByLongest)
@@ -593,7 +593,7 @@ namespace pelnovel
 			// rounded length before it, and its total length equals the rounded bar length.
 			out3D.Point1 = new Point(0, points[id - 1].Y, points[id].Z);
 			out3D.Point1.X -= leftOverhang;
-			out3D.Point2 = new Point(rc - leftOverhang, out3D.Point1.Y, out3D.Point1.Z);
+			out3D.Point2 = new Point(roundedLength - leftOverhang, out3D.Point1.Y, out3D.Point1.Z);
 
 			innerPlane.RemoveAllPoints();
 			innerPlane.Add(new Point[] { out3D.Point1, out3D.Point2 });
