@@ -95,13 +95,13 @@ namespace pelnovel
                 // plane is set.
                 bool isInner = getSideOfPart(pgon, max, min);
 
-                SetPlane pPartWP = new SetPlane(new Model());
+                SetPlane facePlane = new SetPlane(new Model());
                 // Registering these points with the plane makes them follow into the face
                 // coordinate system and back, so FindPolyPlaneCutAngles receives them in face
                 // coordinates.
-                pPartWP.Add(new[] { maxPW, minPW });
+                facePlane.Add(new[] { maxPW, minPW });
                 // reset the coordinates to the surface points we got from polygon so pointOnX will be relative to the face angles
-                pPartWP.Begin(ConvertPolygonPointsToPartCs(Geo.ConvertPolygon(pgon)));
+                facePlane.Begin(ConvertPolygonPointsToPartCs(Geo.ConvertPolygon(pgon)));
 
                 // Measured in part coordinates inside its own plane and carried back into the face
                 // plane active here, so a face through the part's start edges gives set 2, any
@@ -111,7 +111,7 @@ namespace pelnovel
                 // polygon with the same set overwrites an earlier one.
                 FindPolyPlaneCutAngles(selectedPart, setNb, maxPW, minPW, isInner);
 
-                pPartWP.End();
+                facePlane.End();
 
             }
             pPart.End();
@@ -361,10 +361,7 @@ namespace pelnovel
 
                 candidatePolys.Add(poly);
 
-                Point minZ = min;
-                Point maxZ = max;
-
-                Get2PolygonsEnds(ref candidatePolys, ref copyPolygons, minZ, maxZ);
+                Get2PolygonsEnds(ref candidatePolys, ref copyPolygons, min, max);
 
                 // A polygon with no joined neighbour is an end face on its own.
                 if (candidatePolys.Count <= 1)
@@ -530,25 +527,23 @@ namespace pelnovel
         List<Polygon> Get3DCutPolygons(List<Polygon> selectedPolygons, List<Polygon> boundPlanes, Part selectedPart)
         {
             List<Polygon> polyRet = new List<Polygon>();
-            foreach (Polygon poly in selectedPolygons)
+            foreach (Polygon pgon in selectedPolygons)
             {
-                Polygon pgon = poly;
-                
-                bool isPlane = false;
+                bool onBoundPlane = false;
                 GeometricPlane currentGPlane = getGeometricPlaneFromPolygon(pgon);
 
                 foreach (Polygon pgonCheck in boundPlanes)
                 {
-                    GeometricPlane newGPlane = getGeometricPlaneFromPolygon(pgonCheck);
+                    GeometricPlane boundPlane = getGeometricPlaneFromPolygon(pgonCheck);
                     // polygons lying on the bounding box planes are not cut faces
-                    if (Tekla.Structures.Geometry3d.Parallel.PlaneToPlane(currentGPlane, newGPlane)
-                        && Compare.ZR(Distance.PointToPlane(pgon.Points[0] as Point, newGPlane)))
+                    if (Tekla.Structures.Geometry3d.Parallel.PlaneToPlane(currentGPlane, boundPlane)
+                        && Compare.ZR(Distance.PointToPlane(pgon.Points[0] as Point, boundPlane)))
                     {
-                        isPlane = true;
+                        onBoundPlane = true;
                     }
                 }
 
-                if (isPlane)
+                if (onBoundPlane)
                 {
                     continue;
                 }
@@ -671,7 +666,7 @@ namespace pelnovel
 
         private bool IsAnyPointInOtherPoly(Polygon pgon1, Polygon pgon2)
         {
-            bool isSameValue = false;
+            bool anyShared = false;
 
             foreach (Point p in pgon2.Points)
             {
@@ -679,32 +674,32 @@ namespace pelnovel
                 // values.
                 if (pgon1.Points.Contains(p))
                 {
-                    isSameValue = true;
+                    anyShared = true;
                     break;
                 }
             }
 
-            return isSameValue;
+            return anyShared;
         }
 
         private bool ShouldPolysBeConnectedAsJoint(Polygon pgon1, Polygon pgon2, Point min, Point max)
         {
-            bool isSameValue = false;
+            bool isJoint = false;
 
             foreach (Point p in pgon2.Points)
             {
                 if (pgon1.Points.Contains(p))
                 {
                     // shared points on the min/max ends do not make a joint
-                    isSameValue = Compare.GT(p.X, min.X) && Compare.LT(p.X, max.X);
-                    if (!isSameValue)
+                    isJoint = Compare.GT(p.X, min.X) && Compare.LT(p.X, max.X);
+                    if (!isJoint)
                     {
                         break;
                     }
                 }
             }
 
-            return isSameValue;
+            return isJoint;
         }
         /// <summary>
         /// Checks if all points of the first polygon lie in the plane of the second polygon
@@ -714,11 +709,11 @@ namespace pelnovel
         /// <returns></returns>
         private bool ShouldPolysBeConnectedAsJoint(Polygon pgon1, Polygon pgon2)
         {
-            bool isSameValue = true;
+            bool allInPlane = true;
 
-            SetPlane allPoints = new SetPlane(new Model());
-            allPoints.Add(new[] { pgon1, pgon2 });
-            allPoints.Begin(ConvertPolygonPointsToPartCs(Geo.ConvertPolygon(pgon2)));
+            SetPlane plane = new SetPlane(new Model());
+            plane.Add(new[] { pgon1, pgon2 });
+            plane.Begin(ConvertPolygonPointsToPartCs(Geo.ConvertPolygon(pgon2)));
 
             foreach (Point p in pgon1.Points)
             {
@@ -726,14 +721,14 @@ namespace pelnovel
                 // unit.
                 if (Compare.GT(Math.Abs(p.Z), 1.0))
                 {
-                    isSameValue = false;
+                    allInPlane = false;
                     break;
                 }
             }
 
-            allPoints.End();
+            plane.End();
 
-            return isSameValue;
+            return allInPlane;
         }
 
         /// <summary>
@@ -748,12 +743,12 @@ namespace pelnovel
             if (Points.Count > 2)
             {
 
-                Point xAxisPoint = Points[1];
+                Point origin = Points[1];
                 Vector xAxis = new Vector(Points[0] - Points[1]);
                 Vector yAxis = new Vector(Points[2] - Points[1]);
 
                 // Returns null for fewer than three points; the axes need not be at right angles.
-                norm = new CoordinateSystem(xAxisPoint, xAxis, yAxis);
+                norm = new CoordinateSystem(origin, xAxis, yAxis);
             }
 
             return norm;
@@ -786,8 +781,6 @@ namespace pelnovel
 
         private double getBevelSlope(Vector vectorOne, Vector vectorTwo)
         {
-            double eq = 0.0;
-
             double anglePlaneRad = vectorOne.GetAngleBetween(vectorTwo);
             double angle2D = RadToDeg(anglePlaneRad);
 
@@ -798,9 +791,7 @@ namespace pelnovel
                 angle2D = 360.0 - angle2D;
             }
 
-            eq = angle2D;
-
-            return eq;
+            return angle2D;
         }
 
         private double RadToDeg(double rad)
@@ -865,23 +856,23 @@ namespace pelnovel
         bool getSideOfPart(Polygon poly, Point max, Point min)
         {
             bool isInner = false;
-            bool isSameVsZero = false;
-            bool isSameVsLenght = false;
+            bool onMaxZ = false;
+            bool onMinZ = false;
 
             foreach (object value in poly.Points)
             {
-                Point x = (Point)value;
+                Point point = (Point)value;
 
                 // Compare.EQ uses its tolerance, so points within it of either Z extreme count.
-                if(Compare.EQ(x.Z, max.Z))
-                    isSameVsZero = true;
+                if(Compare.EQ(point.Z, max.Z))
+                    onMaxZ = true;
 
-                if(Compare.EQ(x.Z, min.Z))
-                    isSameVsLenght = true;
+                if(Compare.EQ(point.Z, min.Z))
+                    onMinZ = true;
             }
 
             // points on both Z extremes mean the section is inner
-            if (isSameVsZero && isSameVsLenght)
+            if (onMaxZ && onMinZ)
             {
                 isInner = true;
             }
