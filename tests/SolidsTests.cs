@@ -10,7 +10,7 @@ using LorbeVik;
 using Xunit;
 
 /// <summary>
-/// Issue 3: the plug-in's geometry rules (PlateConverter) run on the parts' solids: sections,
+/// The plug-in's geometry rules (PlateConverter) run on the parts' solids: sections,
 /// distances between solids and polygons, and the cut end points of a fitted beam.
 /// </summary>
 public class SolidsTests
