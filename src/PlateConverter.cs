@@ -107,21 +107,21 @@ internal partial class PlateConverter
                 // gets index 0.
                 CurrentBeamIndex++;
 
-                bool bFirstType = ToBeamCoordinates(beam, ref basePoint);
+                bool runsAlongZ = ToBeamCoordinates(beam, ref basePoint);
 
                 if (BeamItems[i].IsParametric)
                 {
-                    int arrayLength = ClassifyProfileDimensions(((Part)beam).Profile.ProfileString);
+                    int profileMode = ClassifyProfileDimensions(((Part)beam).Profile.ProfileString);
                     // The profile prefix is removed first so that only the dimension part of the
                     // profile string is parsed.
-                    List<double> weldingAllowances = ParseDimensionValues(((Part)beam).Profile.ProfileString.Remove(0, BeamItems[i].ProfilePrefix.Length));
-                    createdParts = CreateProfileParts(beam, weldingAllowances, basePoint, arrayLength, ptMin, ptMax, bFirstType, BeamItems[i].ProfileType, csl);
+                    List<double> dimensions = ParseDimensionValues(((Part)beam).Profile.ProfileString.Remove(0, BeamItems[i].ProfilePrefix.Length));
+                    createdParts = CreateProfileParts(beam, dimensions, basePoint, profileMode, ptMin, ptMax, runsAlongZ, BeamItems[i].ProfileType, csl);
                 }
                 else
                 {
-                    List<double> weldingAllowances = ReadProfileParameters(((Part)beam).Profile.ProfileString);
+                    List<double> dimensions = ReadProfileParameters(((Part)beam).Profile.ProfileString);
                     // Profiles from the library always pass 5 as the dimension count.
-                    createdParts = CreateProfileParts(beam, weldingAllowances, basePoint, 5, ptMin, ptMax, bFirstType, BeamItems[i].ProfileType, csl);
+                    createdParts = CreateProfileParts(beam, dimensions, basePoint, 5, ptMin, ptMax, runsAlongZ, BeamItems[i].ProfileType, csl);
                 }
 
                 if (createdParts != null && createdParts.Count > 0)
@@ -149,11 +149,11 @@ internal partial class PlateConverter
     }
 
     /***********************************************************************************************************/
-    public double GetDistanceToPolygon(g3.Point lowestPoint, List<g3.Point> lstBeamPts, List<List<g3.Point>> voidPts, Model model)
+    public double GetDistanceToPolygon(g3.Point point, List<g3.Point> polygon, List<List<g3.Point>> voidPts, Model model)
     {
         // Fewer than three points do not form an area, so the distance is reported as zero instead
         // of being measured.
-        if (lstBeamPts.Count < 3)
+        if (polygon.Count < MinPolygonPointCount)
         {
             return 0.0;
         }
@@ -161,51 +161,50 @@ internal partial class PlateConverter
         pelnovel.SetPlane sp = new pelnovel.SetPlane(model);
         if (voidPts != null)
         {
-            foreach (List<g3.Point> voidIntersectPts in voidPts)
+            foreach (List<g3.Point> voidPolygon in voidPts)
             {
-                sp.AddList(voidIntersectPts);
+                sp.AddList(voidPolygon);
             }
         }
-        sp.AddList(lstBeamPts);
-        sp.AddPoints(lowestPoint);
+        sp.AddList(polygon);
+        sp.AddPoints(point);
 
-        g3.CoordinateSystem cffps = pelnovel.Geo.GetCoordinateSystemFromPolygon(lstBeamPts);
-        sp.Begin(cffps);
+        sp.Begin(pelnovel.Geo.GetCoordinateSystemFromPolygon(polygon));
 
         double dist = 0.0;
 
-        //Check if lowestPoint is inside the cross-section
+        //Check if point is inside the cross-section
         bool inVoid = false;
         // A point inside a void is handled like a point outside the section, so its distance is
         // taken to the nearest edge.
         for (int i = 0; voidPts != null && i < voidPts.Count && inVoid == false; i++)
         {
-            inVoid = pelnovel.Geo.IsPointInsidePolygon2D(voidPts[i], lowestPoint);
+            inVoid = pelnovel.Geo.IsPointInsidePolygon2D(voidPts[i], point);
         }
 
 
-        if (inVoid == false && pelnovel.Geo.IsPointInsidePolygon2D(lstBeamPts, lowestPoint))
+        if (inVoid == false && pelnovel.Geo.IsPointInsidePolygon2D(polygon, point))
         {
             // Inside the section the local Z of the point after sp.Begin is taken as the distance,
             // meaning its height above the polygon plane.
-            dist = lowestPoint.Z;
+            dist = point.Z;
         }
         else
         {
             //when point is outside the cross-section
             dist = double.MaxValue;
-            for (int i = 0; i < lstBeamPts.Count; i++)
+            for (int i = 0; i < polygon.Count; i++)
             {
                 //take two points from cross-section polygon
                 int ii = (i + 1);
-                if (ii >= lstBeamPts.Count)
+                if (ii >= polygon.Count)
                 {
                     ii = 0;
                 }
 
                 //calculate the distance between point and polygon path(cross-section outer path) 
-                g3.Point lpt = pelnovel.Geo.GetClosestPointBetweenPointAndLineSegment3D(lowestPoint, lstBeamPts[i], lstBeamPts[ii], false);
-                dist = Math.Min(dist, pelnovel.Geo.GetDistanceBeetveenTwoPoints3D(lpt, lowestPoint));
+                g3.Point lpt = pelnovel.Geo.GetClosestPointBetweenPointAndLineSegment3D(point, polygon[i], polygon[ii], false);
+                dist = Math.Min(dist, pelnovel.Geo.GetDistanceBeetveenTwoPoints3D(lpt, point));
             }
 
             // The void edges count too, so a point over a void gets its distance to the void's edge.
@@ -221,8 +220,8 @@ internal partial class PlateConverter
                     }
 
                     //calculate the distance between point and void polygon path(cross-section's void path) 
-                    g3.Point lpt = pelnovel.Geo.GetClosestPointBetweenPointAndLineSegment3D(lowestPoint, voidPts[v][i], voidPts[v][ii], false);
-                    dist = Math.Min(dist, pelnovel.Geo.GetDistanceBeetveenTwoPoints3D(lpt, lowestPoint));
+                    g3.Point lpt = pelnovel.Geo.GetClosestPointBetweenPointAndLineSegment3D(point, voidPts[v][i], voidPts[v][ii], false);
+                    dist = Math.Min(dist, pelnovel.Geo.GetDistanceBeetveenTwoPoints3D(lpt, point));
                 }
             }
         }
@@ -320,20 +319,20 @@ internal partial class PlateConverter
         while (faceEnumerator.MoveNext())
         {
             LoopEnumerator loops = faceEnumerator.Current.GetLoopEnumerator();
-            List<List<g3.Point>> xsectionVertexes = new List<List<g3.Point>>();
+            List<List<g3.Point>> faceLoops = new List<List<g3.Point>>();
 
             while (loops.MoveNext())
             {
-                VertexEnumerator loopVertex = loops.Current.GetVertexEnumerator();
-                List<g3.Point> oVertex = new List<g3.Point>();
+                VertexEnumerator vertices = loops.Current.GetVertexEnumerator();
+                List<g3.Point> loopPoints = new List<g3.Point>();
 
-                while (loopVertex.MoveNext())
+                while (vertices.MoveNext())
                 {
-                    oVertex.Add(loopVertex.Current);
+                    loopPoints.Add(vertices.Current);
                 }
-                xsectionVertexes.Add(oVertex);
+                faceLoops.Add(loopPoints);
             }
-            lstAllLoops.Add(xsectionVertexes);
+            lstAllLoops.Add(faceLoops);
         }
 
         return lstAllLoops;
@@ -348,30 +347,29 @@ internal partial class PlateConverter
 
         double closestDistance = Double.MaxValue;
 
-        foreach (List<List<g3.Point>> w in bFaces)
+        foreach (List<List<g3.Point>> loops in bFaces)
         {
-            List<List<g3.Point>> outP = w;
-            List<g3.Point> lstPolygonPts = outP[0];
+            List<g3.Point> lstPolygonPts = loops[0];
 
             // For each face the outer loop is the last one that contains a vertex of the loop
             // chosen so far, starting from the first loop; the test needs only one vertex inside,
             // not the whole loop.
-            for (int o = 1; o < outP.Count; o++)
+            for (int o = 1; o < loops.Count; o++)
             {
-                if (IsPolygonInsidePolygon(lstPolygonPts, outP[o], model))
+                if (IsPolygonInsidePolygon(lstPolygonPts, loops[o], model))
                 {
-                    lstPolygonPts = outP[o];
+                    lstPolygonPts = loops[o];
                 }
             }
 
-            foreach (List<List<g3.Point>> vo in bFacesB)
+            foreach (List<List<g3.Point>> loopsB in bFacesB)
             {
-                List<g3.Point> lstPolygonPtsB = vo[0];
-                for (int o = 1; o < vo.Count; o++)
+                List<g3.Point> lstPolygonPtsB = loopsB[0];
+                for (int o = 1; o < loopsB.Count; o++)
                 {
-                    if (IsPolygonInsidePolygon(lstPolygonPtsB, vo[o], model))
+                    if (IsPolygonInsidePolygon(lstPolygonPtsB, loopsB[o], model))
                     {
-                        lstPolygonPtsB = vo[o];
+                        lstPolygonPtsB = loopsB[o];
                     }
                 }
 
@@ -435,21 +433,21 @@ internal partial class PlateConverter
     }
 
     /***********************************************************************************************************/
-    public bool IsPolygonInsidePolygon(List<g3.Point> lstOpen, List<g3.Point> lstClose, Model model)
+    public bool IsPolygonInsidePolygon(List<g3.Point> lstInner, List<g3.Point> lstOuter, Model model)
     {
         bool bRetval = false;
 
         pelnovel.SetPlane sp = new pelnovel.SetPlane(model);
 
-        sp.AddList(lstOpen);
-        sp.AddList(lstClose);
+        sp.AddList(lstInner);
+        sp.AddList(lstOuter);
 
-        sp.Begin(pelnovel.Geo.GetCoordinateSystemFromPolygon(lstClose));
+        sp.Begin(pelnovel.Geo.GetCoordinateSystemFromPolygon(lstOuter));
 
         //check whether a point of the first polygon lies inside the second one
-        for (int i = 0; !bRetval && i < lstOpen.Count; i++)
+        for (int i = 0; !bRetval && i < lstInner.Count; i++)
         {
-            bRetval = pelnovel.Geo.IsPointInsidePolygon2D(lstClose, lstOpen[i]);
+            bRetval = pelnovel.Geo.IsPointInsidePolygon2D(lstOuter, lstInner[i]);
         }
 
         sp.End();
@@ -457,7 +455,7 @@ internal partial class PlateConverter
     }
 
     /***********************************************************************************************************/
-    public g3.Point IntersectRayWithPolygonPlane(g3.Point origin, g3.Vector normal, List<g3.Point> lstPolygon)
+    public g3.Point IntersectRayWithPolygonPlane(g3.Point origin, g3.Vector direction, List<g3.Point> lstPolygon)
     {
         if (lstPolygon.Count > 2)
         {
@@ -482,7 +480,7 @@ internal partial class PlateConverter
             center.Z /= lstPolygon.Count;
 
             //Determine the distance
-            double denominator = polygonN.Dot(normal);
+            double denominator = polygonN.Dot(direction);
 
             //Ray parallel to the plane, avoid division by zero
             if (Math.Abs(denominator) <= 0.0)
@@ -496,7 +494,7 @@ internal partial class PlateConverter
             if (distanceOfPolygonFromOrigin > 0.0)
             {
                 // return the intersection point of the ray with the polygon's plane
-                return new g3.Point(origin + (normal * distanceOfPolygonFromOrigin));
+                return new g3.Point(origin + (direction * distanceOfPolygonFromOrigin));
             }
         }
         return null;
@@ -525,16 +523,16 @@ internal partial class PlateConverter
     }
 
     /***********************************************************************************************************/
-    public ArrayList GetPlaneIntersections(Part part, g3.Point origin, g3.Point plane_normal_1, g3.Point plane_normal_2, Model model, List<List<g3.Point>> voidPolygons)
+    public ArrayList GetPlaneIntersections(Part part, g3.Point origin, g3.Point planePoint1, g3.Point planePoint2, Model model, List<List<g3.Point>> voidPolygons)
     {
         // Tried in order: the void planes as given, then the plane shifted five times by a growing
         // offset of 0.25 on each axis, then the part solid, then the solid with the plane shifted. The first
         // result holding a polygon of at least three points is returned.
         double extraNormalOffset = 0.25;
 
-        pelnovel.Intersect.PlaneSolidIntersect xRay = new pelnovel.Intersect.PlaneSolidIntersect(model);
+        pelnovel.Intersect.PlaneSolidIntersect intersect = new pelnovel.Intersect.PlaneSolidIntersect(model);
 
-        ArrayList goPolyline = xRay.PlaneIntersect(voidPolygons, origin, plane_normal_1, plane_normal_2);
+        ArrayList goPolyline = intersect.PlaneIntersect(voidPolygons, origin, planePoint1, planePoint2);
 
         //if we have points 
         if (goPolyline.Count > 0)
@@ -548,11 +546,11 @@ internal partial class PlateConverter
 
         goPolyline.Clear();
         g3.Vector dirOffset = new g3.Vector(extraNormalOffset, extraNormalOffset, extraNormalOffset);
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < IntersectionProbeCount; i++)
         {
             // The origin and both plane points are shifted by the same vector, so the plane moves
             // but keeps its orientation.
-            goPolyline = xRay.PlaneIntersect(voidPolygons, origin + dirOffset, plane_normal_1 + dirOffset, plane_normal_2 + dirOffset);
+            goPolyline = intersect.PlaneIntersect(voidPolygons, origin + dirOffset, planePoint1 + dirOffset, planePoint2 + dirOffset);
             //got polygon
             if (goPolyline.Count != 0 && HasPolygonWithMoreThanTwoPoints(goPolyline))
             {
@@ -569,11 +567,11 @@ internal partial class PlateConverter
         }
 
         goPolyline.Clear();
-        Solid sld = part.GetSolid();
+        Solid solid = part.GetSolid();
 
         ArrayList lst;
 
-        IEnumerator sldEnumerator = sld.IntersectAllFaces(origin, plane_normal_1, plane_normal_2);
+        IEnumerator sldEnumerator = solid.IntersectAllFaces(origin, planePoint1, planePoint2);
         while (sldEnumerator.MoveNext())
         {
             lst = sldEnumerator.Current as ArrayList;
@@ -591,9 +589,9 @@ internal partial class PlateConverter
         dirOffset = new g3.Vector(extraNormalOffset, extraNormalOffset, extraNormalOffset);
         // This retry shifts the plane as the first one does and stops on any result, even one
         // without a three point polygon.
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < IntersectionProbeCount; i++)
         {
-            sldEnumerator = sld.IntersectAllFaces(origin + dirOffset, plane_normal_1 + dirOffset, plane_normal_2 + dirOffset);
+            sldEnumerator = solid.IntersectAllFaces(origin + dirOffset, planePoint1 + dirOffset, planePoint2 + dirOffset);
             while (sldEnumerator.MoveNext())
             {
                 lst = sldEnumerator.Current as ArrayList;
