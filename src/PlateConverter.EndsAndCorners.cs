@@ -23,87 +23,81 @@ internal partial class PlateConverter
     /// </summary>
     private static List<Point> GetCutEndPoints(Beam beam, Model activeModel)
     {
-        var ansRes = new List<Point>();
+        var endPoints = new List<Point>();
         // The temporary copy takes the original's ID, then Select() loads the original's data into
         // it before it is inserted as a new part.
-        var kopySubL = Activator.CreateInstance(beam.GetType()) as Beam;
-        var Indeti = kopySubL.Identifier;
-        var bInd = beam.Identifier.ID;
-        Indeti.ID = bInd;
-        kopySubL.Select();
+        var tempCopy = Activator.CreateInstance(beam.GetType()) as Beam;
+        tempCopy.Identifier.ID = beam.Identifier.ID;
+        tempCopy.Select();
 
         var setplane = new pelnovel.SetPlane(activeModel);
-        if (kopySubL.Insert())
+        if (tempCopy.Insert())
         {
-            var cit = beam.GetChildren();
-            while (cit.MoveNext())
+            var children = beam.GetChildren();
+            while (children.MoveNext())
             {
-                if (cit.Current is CutPlane || cit.Current is Fitting || cit.Current is BooleanPart)
+                if (children.Current is CutPlane || children.Current is Fitting || children.Current is BooleanPart)
                 {
-                    var cit1 = cit.Current.GetCoordinateSystem();
-                    setplane.Begin(cit1);
+                    setplane.Begin(children.Current.GetCoordinateSystem());
                     // Fetches the children again so the matching cut is read while the work plane
                     // set from its coordinate system is active.
-                    var termE1 = beam.GetChildren();
+                    var childrenAgain = beam.GetChildren();
 
-                    var termE = cit.Current;
-                    var termAin = false;
+                    var child = children.Current;
+                    var found = false;
                     // The loop stops at the first child whose GUID matches the current cut.
-                    while (termE1.MoveNext() && !termAin)
+                    while (childrenAgain.MoveNext() && !found)
                     {
-                        if (termE1.Current.Identifier.GUID == termE.Identifier.GUID)
+                        if (childrenAgain.Current.Identifier.GUID == child.Identifier.GUID)
                         {
-                            termE = termE1.Current;
-                            termAin = true;
+                            child = childrenAgain.Current;
+                            found = true;
                         }
                     }
 
-                    var ter1 = termE as CutPlane;
-                    if (ter1 != null)
+                    var cutPlane = child as CutPlane;
+                    if (cutPlane != null)
                     {
-                        var cloneOfAbscutPlane = ter1;
                         // Moves the cut onto the temporary copy so the copy's solid shows the cut
                         // end.
-                        cloneOfAbscutPlane.Father = kopySubL;
-                        cloneOfAbscutPlane.Insert();
+                        cutPlane.Father = tempCopy;
+                        cutPlane.Insert();
                     }
-                    var ter2 = termE as Fitting;
-                    if (ter2 != null)
+                    var fitting = child as Fitting;
+                    if (fitting != null)
                     {
-                        var cloneOfAbsFitting = ter2;
-                        cloneOfAbsFitting.Father = kopySubL;
-                        cloneOfAbsFitting.Insert();
+                        fitting.Father = tempCopy;
+                        fitting.Insert();
                     }
-                    var ter3 = termE as BooleanPart;
-                    if (ter3 != null)
+                    var booleanPart = child as BooleanPart;
+                    if (booleanPart != null)
                     {
-                        var cloneOfBoolPart = ter3;
-                        var ccloneOfBoolPart = cloneOfBoolPart.OperativePart;
+                        var operativePart = booleanPart.OperativePart;
 
                         // The operative part gets a class from the string table before it is
                         // inserted as a standalone part, so its solid can be read.
-                        ccloneOfBoolPart.Class = StringResolver.GetString(117983);
-                        ccloneOfBoolPart.Insert();
-                        cloneOfBoolPart.OperativePart = ccloneOfBoolPart;
-                        var ccsolid = ccloneOfBoolPart.GetSolid();
+                        operativePart.Class = StringResolver.GetString(117983);
+                        operativePart.Insert();
+                        booleanPart.OperativePart = operativePart;
+                        var operativeSolid = operativePart.GetSolid();
 
-                        var minMaxPointCloneOfBoolPart = new AABB(ccsolid.MinimumPoint, ccsolid.MaximumPoint);
+                        var operativeBox = new AABB(operativeSolid.MinimumPoint, operativeSolid.MaximumPoint);
 
                         // Only BOOLEAN_CUT parts whose bounding box overlaps the beam's bounding
                         // box are inserted on the temporary copy, as its cuts and fittings are.
-                        if (cloneOfBoolPart.Type == BooleanPart.BooleanTypeEnum.BOOLEAN_CUT)
+                        if (booleanPart.Type == BooleanPart.BooleanTypeEnum.BOOLEAN_CUT)
                         {
-                            var minMaxPointFather = new AABB(beam.GetSolid().MinimumPoint,
+                            var beamBox = new AABB(beam.GetSolid().MinimumPoint,
                                                              beam.GetSolid().MaximumPoint);
 
-                            if (minMaxPointFather.Collide(minMaxPointCloneOfBoolPart))
+                            if (beamBox.Collide(operativeBox))
                             {
-                                cloneOfBoolPart.Father = kopySubL;
-                                cloneOfBoolPart.Insert();
+                                booleanPart.Father = tempCopy;
+                                booleanPart.Insert();
                             }
                         }
                         // The standalone operative part is removed whatever its type.
-                        ccloneOfBoolPart.Delete();
+                        operativePart.Delete();
                     }
 
 
@@ -112,32 +106,32 @@ internal partial class PlateConverter
             }
             // The cut solid's bounding-box corners are projected onto the centre line. The
             // projection nearer the start point comes first in the result.
-            var sol = kopySubL.GetSolid();
+            var cutSolid = tempCopy.GetSolid();
             var l = beam.GetCenterLine(true).Cast<Point>().ToList();
-            var intersection1 = pelnovel.Geo.GetClosestPointBetweenPointAndLineSegment3D(sol.MinimumPoint, l[0],
+            var intersection1 = pelnovel.Geo.GetClosestPointBetweenPointAndLineSegment3D(cutSolid.MinimumPoint, l[0],
                                                                                 l[1], true);
-            var intersection2 = pelnovel.Geo.GetClosestPointBetweenPointAndLineSegment3D(sol.MaximumPoint, l[0],
+            var intersection2 = pelnovel.Geo.GetClosestPointBetweenPointAndLineSegment3D(cutSolid.MaximumPoint, l[0],
                                                                                 l[1], true);
 
             if (pelnovel.Compare.LT(pelnovel.Geo.GetDistanceBeetveenTwoPoints3D(intersection1, l[0]),
                                    pelnovel.Geo.GetDistanceBeetveenTwoPoints3D(intersection1, l[1])))
             {
-                ansRes = new List<Point> {intersection1, intersection2};
+                endPoints = new List<Point> {intersection1, intersection2};
             }
             else
             {
-                ansRes = new List<Point> {intersection2, intersection1};
+                endPoints = new List<Point> {intersection2, intersection1};
             }
 
             // Deletes the temporary copy after its solid is measured, so only the original stays
             // in the model.
-            kopySubL.Delete();
+            tempCopy.Delete();
         }
         else
         {
-            ansRes = beam.GetCenterLine(true).Cast<Point>().ToList();
+            endPoints = beam.GetCenterLine(true).Cast<Point>().ToList();
         }
-        return ansRes;
+        return endPoints;
     }
 
     static int PositiveModulo(int value, int modulus)
