@@ -49,9 +49,9 @@ internal partial class PlateConverter
     List<LineSegment> lsList = new List<LineSegment>();
     // Segments join consecutive contour points; the last point is not joined back to the first, so
     // an N-point contour gives N-1 segments.
-    for (int sgit = 0; sgit < partPositions.Count - 1; sgit++)
+    for (int i = 0; i < partPositions.Count - 1; i++)
     {
-      LineSegment segment = new LineSegment(partPositions[sgit], partPositions[sgit + 1]);
+      LineSegment segment = new LineSegment(partPositions[i], partPositions[i + 1]);
       lsList.Add(segment);
     }
 
@@ -78,14 +78,14 @@ internal partial class PlateConverter
         {//Pokus o získání ořezu
           // The cut is copied onto the temporary beam through a temporary operative part, which is
           // deleted once the boolean is inserted.
-          BooleanPart me1 = (BooleanPart)item; //+ Zkopíruji ořez z nařezávaného profilu na profil pro ořez
-          if (me1.Type == BooleanPart.BooleanTypeEnum.BOOLEAN_CUT)
+          BooleanPart booleanPart = (BooleanPart)item; //+ Zkopíruji ořez z nařezávaného profilu na profil pro ořez
+          if (booleanPart.Type == BooleanPart.BooleanTypeEnum.BOOLEAN_CUT)
           {
             SetPlane su = new SetPlane(model);
             T3D.CoordinateSystem cs = item.GetCoordinateSystem();
             su.Begin(cs);
             var booleans = beam.GetBooleans();
-            ModelObject oppart = me1;
+            ModelObject oppart = booleanPart;
             bool end = false;
             while (booleans.MoveNext() && !end)
             {
@@ -98,9 +98,9 @@ internal partial class PlateConverter
             Part copy = ((BooleanPart)oppart).OperativePart;
             copy.Class = StringResolver.GetString(117983);
             copy.Insert();
-            me1.OperativePart = copy;
-            me1.Father = temp_beam;
-            me1.Insert();
+            booleanPart.OperativePart = copy;
+            booleanPart.Father = temp_beam;
+            booleanPart.Insert();
             copy.Delete();
 
             su.End();
@@ -114,14 +114,14 @@ internal partial class PlateConverter
 
           // Centre of the temporary solid's bounding box, transformed into the fitting plane to
           // decide which side it lies on.
-          T3D.Point highestPointPL = Geo.GetCenterPoint3D(temp_beam.GetSolid().MinimumPoint, temp_beam.GetSolid().MaximumPoint);
+          T3D.Point centerPoint = Geo.GetCenterPoint3D(temp_beam.GetSolid().MinimumPoint, temp_beam.GetSolid().MaximumPoint);
 
           SetPlane su = new SetPlane(model);
-          su.AddPoints(highestPointPL);
+          su.AddPoints(centerPoint);
           su.Begin(plane.Origin, plane.AxisX, plane.AxisY);
           // If the centre lies on the positive side, the Y axis is flipped so the cut plane keeps
           // the temporary beam's material on the same side as the fitting keeps.
-          if (Compare.GT(highestPointPL.Z, 0)) plane.AxisY *= -1;
+          if (Compare.GT(centerPoint.Z, 0)) plane.AxisY *= -1;
           su.End();
           su.RemoveAllPoints();
           tempcutplane.Plane = plane;
@@ -141,24 +141,24 @@ internal partial class PlateConverter
 
       foreach (var item in mos.Where(x => x is BooleanPart))
       {
-        var item1 = (BooleanPart)item;
+        var booleanPart = (BooleanPart)item;
 
-        if (item1.Type != BooleanPart.BooleanTypeEnum.BOOLEAN_CUT)
+        if (booleanPart.Type != BooleanPart.BooleanTypeEnum.BOOLEAN_CUT)
         {
-          Solid booleanSolid = item1.OperativePart.GetSolid();
+          Solid booleanSolid = booleanPart.OperativePart.GetSolid();
 
           SetPlane setPlane2 = new SetPlane(model);
-          setPlane2.Begin(item1.OperativePart.GetCoordinateSystem());
-          AABB am = new AABB(booleanSolid.MinimumPoint, booleanSolid.MaximumPoint);
-          double cz = Math.Abs(am.MaxPoint.Z - am.MinPoint.Z);
-          double cy = Math.Abs(am.MaxPoint.Y - am.MinPoint.Y);
+          setPlane2.Begin(booleanPart.OperativePart.GetCoordinateSystem());
+          AABB box = new AABB(booleanSolid.MinimumPoint, booleanSolid.MaximumPoint);
+          double cz = Math.Abs(box.MaxPoint.Z - box.MinPoint.Z);
+          double cy = Math.Abs(box.MaxPoint.Y - box.MinPoint.Y);
           setPlane2.End();
           if (Compare.EQ(cz, temp_profile_width) || Compare.EQ(cy, temp_profile_width))
           {
             // A non-cut boolean whose depth or height equals the temporary profile width and that
             // lies within 2 of this segment's solid is treated as parallel to the profile; its
             // GUID is kept for the second pass.
-            if (Compare.LE(GetMinimumSolidDistance(booleanSolid, tempSolid, model), 2)) GUIDs.Add($"{item1.OperativePart.Identifier.GUID}");
+            if (Compare.LE(GetMinimumSolidDistance(booleanSolid, tempSolid, model), 2)) GUIDs.Add($"{booleanPart.OperativePart.Identifier.GUID}");
           }
         }
       }
@@ -168,10 +168,10 @@ internal partial class PlateConverter
       #endregion
       //Vybere existující body na stojině
       List<T3D.Point> outpoints = new List<T3D.Point>();
-      Intersect.PlaneSolidIntersect pypi = new Intersect.PlaneSolidIntersect(model);
+      Intersect.PlaneSolidIntersect intersect = new Intersect.PlaneSolidIntersect(model);
       // The third point keeps the segment's Y and Z but takes X from the first outline point, so
       // the cut plane contains the segment and runs along the beam axis.
-      List<List<T3D.Point>> interpoints = pypi.PlaneIntersect(temp_beam, segment.Point1, segment.Point2,
+      List<List<T3D.Point>> interpoints = intersect.PlaneIntersect(temp_beam, segment.Point1, segment.Point2,
         new T3D.Point(ends[0].X, segment.Point1.Y, segment.Point1.Z), Solid.SolidCreationTypeEnum.NORMAL).
                 ToArray().
                 Select(x => ((ArrayList)x).Cast<T3D.Point>().ToList()).
@@ -188,35 +188,35 @@ internal partial class PlateConverter
       temp_beam.Delete();
     }
 
-    List<ModelObject> compObjtemp = new List<ModelObject>();
-    List<CoordinateSystem> mos2 = new List<CoordinateSystem>();
+    List<ModelObject> parallelParts = new List<ModelObject>();
+    List<CoordinateSystem> parallelPartSystems = new List<CoordinateSystem>();
 
     // Only the first two distinct GUIDs are used; further matches are ignored.
     for (int z = 0; z < GUIDs.Count && z < 2; z++)
     {
       var item = model.SelectModelObject(new Identifier(GUIDs[z]));
-      compObjtemp.Add(item);
-      mos2.Add(item.GetCoordinateSystem());
+      parallelParts.Add(item);
+      parallelPartSystems.Add(item.GetCoordinateSystem());
     }
 
-    for (int i = 0; i < compObjtemp.Count; i++)
+    for (int i = 0; i < parallelParts.Count; i++)
     {
-      if (compObjtemp[i] != null)
+      if (parallelParts[i] != null)
       {
         Part comp = default(Part);
         // For an add boolean the new instance takes the type of its operative part, otherwise the
         // type of the selected object itself; Select then loads it by ID.
-        if (compObjtemp[i] is BooleanPart &&
-          ((BooleanPart)compObjtemp[i]).Type == BooleanPart.BooleanTypeEnum.BOOLEAN_ADD) comp =
-            Activator.CreateInstance(((BooleanPart)compObjtemp[i]).OperativePart.GetType()) as Part;
+        if (parallelParts[i] is BooleanPart &&
+          ((BooleanPart)parallelParts[i]).Type == BooleanPart.BooleanTypeEnum.BOOLEAN_ADD) comp =
+            Activator.CreateInstance(((BooleanPart)parallelParts[i]).OperativePart.GetType()) as Part;
         else comp =
-          Activator.CreateInstance(compObjtemp[i].GetType()) as Part;
-        comp.Identifier.ID = compObjtemp[i].Identifier.ID;
+          Activator.CreateInstance(parallelParts[i].GetType()) as Part;
+        comp.Identifier.ID = parallelParts[i].Identifier.ID;
         comp.Select();
         comp.Class = StringResolver.GetString(117983);
         comp.Insert();
         SetPlane set1 = new SetPlane(model);
-        set1.Begin(mos2[i]);
+        set1.Begin(parallelPartSystems[i]);
         List<T3D.Point> outpoints = null;
         mos = new List<ModelObject>();
         foreach (ModelObject item in beam.GetBooleans())
@@ -250,9 +250,9 @@ internal partial class PlateConverter
           }
           setPlane2.End();
         }
-        Intersect.PlaneSolidIntersect pypi = new Intersect.PlaneSolidIntersect(model);
+        Intersect.PlaneSolidIntersect intersect = new Intersect.PlaneSolidIntersect(model);
         // Intersects the copied part at the local plane Z = 0 of that part's coordinate system.
-        ArrayList points = pypi.PlaneIntersect(comp, new T3D.Point(0, 0, 0), new T3D.Point(10, 0, 0), new T3D.Point(0, 10, 0), Solid.SolidCreationTypeEnum.NORMAL);
+        ArrayList points = intersect.PlaneIntersect(comp, new T3D.Point(0, 0, 0), new T3D.Point(10, 0, 0), new T3D.Point(0, 10, 0), Solid.SolidCreationTypeEnum.NORMAL);
 
 
         UI.DrawPolygon(new List<T3D.Point>() { new T3D.Point(0, 0, 0),
@@ -443,18 +443,18 @@ internal partial class PlateConverter
 
     foreach (Tekla.Structures.Catalogs.ProfileItemParameter item in profile.aProfileItemParameters)
     {
-      var i = item.Symbol;
-      if (i == StringResolver.GetString(117895))
+      var symbol = item.Symbol;
+      if (symbol == StringResolver.GetString(117895))
         temp_width = item.Value;
-      else if (i == StringResolver.GetString(130983) || i == StringResolver.GetString(130977))
+      else if (symbol == StringResolver.GetString(130983) || symbol == StringResolver.GetString(130977))
         temp_height = item.Value;
-      else if (i == StringResolver.GetString(130986) || i == StringResolver.GetString(38776))
+      else if (symbol == StringResolver.GetString(130986) || symbol == StringResolver.GetString(38776))
         temp_tw = item.Value;
-      else if (i == StringResolver.GetString(38768))
+      else if (symbol == StringResolver.GetString(38768))
         temp_t = item.Value;
-      else if (i == StringResolver.GetString(130985))
+      else if (symbol == StringResolver.GetString(130985))
         temp_tf = item.Value;
-      else if (i == StringResolver.GetString(130988))
+      else if (symbol == StringResolver.GetString(130988))
         temp_r = item.Value;
 
 
@@ -472,15 +472,15 @@ internal partial class PlateConverter
   /// Classifies the profile string by separators: 3 '-' and 2 '*' gives 2, 2 '-' and 1 '*' gives 1,
   /// 3 '-' and 1 '*' gives 3, anything else 4.
   /// </summary>
-  private int ClassifyProfileDimensions(string thick)
+  private int ClassifyProfileDimensions(string profileString)
   {
     int method = 0;
-    int d = CountCharOccurrences(thick, '-');
-    int q = CountCharOccurrences(thick, '*');
+    int dashCount = CountCharOccurrences(profileString, '-');
+    int starCount = CountCharOccurrences(profileString, '*');
 
-    if (d == 3 && q == 2) method = 2;
-    else if (d == 2 && q == 1) method = 1;
-    else if (d == 3 && q == 1) method = 3;
+    if (dashCount == 3 && starCount == 2) method = 2;
+    else if (dashCount == 2 && starCount == 1) method = 1;
+    else if (dashCount == 3 && starCount == 1) method = 3;
     else method =
       4;
     return method;
@@ -506,11 +506,11 @@ internal partial class PlateConverter
     return radius;
 
   }
-  private int CountCharOccurrences(string w, char v)
+  private int CountCharOccurrences(string text, char character)
   {
     int count = 0;
-    foreach (var ch in w)
-      if (ch == v)
+    foreach (var ch in text)
+      if (ch == character)
         ++count;
 
     return count;
