@@ -153,9 +153,7 @@ internal partial class PlateConverter
         {
             case 0:
                 {
-                    var startPoint = start + new Point(startOffset, 0, 0);
-
-                    beam.StartPoint = startPoint;
+                    beam.StartPoint = start + new Point(startOffset, 0, 0);
                     beam.EndPoint = end + new Point(endOffset, 0, 0);
                     break;
                 }
@@ -276,10 +274,7 @@ internal partial class PlateConverter
     /// </summary>
     private bool IsRectangularMatch(double startValue, double endValue, ref bool isInside)
     {
-        double valueStart = startValue;
-        double valueEnd = endValue;
-
-        if (valueStart != valueEnd)
+        if (startValue != endValue)
         {
             isInside = false;
         }
@@ -300,7 +295,7 @@ internal partial class PlateConverter
     }
 
     /// <summary>
-    /// Builds one plate per section slice found by the plane intersection, plus two more at ±vzd1
+    /// Builds one plate per section slice found by the plane intersection, plus two more at ±sideOffset
     /// in local Y. Each plate gets the length of the beam in local X.
     /// </summary>
     private List<Beam> CreateBeamsAlongSection(Beam beam, List<double> dimensions, Point origin)
@@ -325,13 +320,13 @@ internal partial class PlateConverter
 
         var count = newPoints.Count();
 
-        // For example, dimensions[0] 200 and dimensions[2] 10 give vzd1 = 90, so the two added
+        // For example, dimensions[0] 200 and dimensions[2] 10 give sideOffset = 90, so the two added
         // plates sit at Y = ±90.
-        var vzd1 = dimensions[0] / 2 - dimensions[2] / 2;
+        var sideOffset = dimensions[0] / 2 - dimensions[2] / 2;
         newPoints.Add(
-            new List<Point> { new Point(0, vzd1, 0) });
+            new List<Point> { new Point(0, sideOffset, 0) });
         newPoints.Add(
-            new List<Point> { new Point(0, -vzd1, 0) });
+            new List<Point> { new Point(0, -sideOffset, 0) });
 
         foreach (var item1 in newPoints)
         {
