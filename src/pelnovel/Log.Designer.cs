@@ -55,7 +55,7 @@ namespace pelnovel
             this.comboBoxLogFormNumericFormat.Name = "comboBoxLogFormNumericFormat";
             this.comboBoxLogFormNumericFormat.Size = new System.Drawing.Size(126, 21);
             this.comboBoxLogFormNumericFormat.TabIndex = 31;
-            this.comboBoxLogFormNumericFormat.SelectedIndexChanged += new System.EventHandler(this.NumericFormatChanged);
+            this.comboBoxLogFormNumericFormat.SelectedIndexChanged += new System.EventHandler(this.FileModeChanged);
             // 
             // label3
             // 
@@ -88,7 +88,7 @@ namespace pelnovel
             this.comboBoxLogFormCultureInfo.Name = "comboBoxLogFormCultureInfo";
             this.comboBoxLogFormCultureInfo.Size = new System.Drawing.Size(126, 21);
             this.comboBoxLogFormCultureInfo.TabIndex = 28;
-            this.comboBoxLogFormCultureInfo.SelectedIndexChanged += new System.EventHandler(this.LogFormCultureInfoChanged);
+            this.comboBoxLogFormCultureInfo.SelectedIndexChanged += new System.EventHandler(this.EventTypeFilterChanged);
             // 
             // comboBoxLogFormFile
             // 
@@ -101,7 +101,7 @@ namespace pelnovel
             this.comboBoxLogFormFile.Name = "comboBoxLogFormFile";
             this.comboBoxLogFormFile.Size = new System.Drawing.Size(126, 21);
             this.comboBoxLogFormFile.TabIndex = 27;
-            this.comboBoxLogFormFile.SelectedIndexChanged += new System.EventHandler(this.CultureInfoChanged);
+            this.comboBoxLogFormFile.SelectedIndexChanged += new System.EventHandler(this.LogVisibilityChanged);
             // 
             // label1
             // 

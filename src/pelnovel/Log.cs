@@ -476,7 +476,7 @@ namespace pelnovel
 		}
 
 		//Called when log form visibility selection changes
-		private void CultureInfoChanged(object sender, EventArgs e)
+		private void LogVisibilityChanged(object sender, EventArgs e)
 		{
 			if (_allowChanges)
 			{ 
@@ -505,7 +505,7 @@ namespace pelnovel
 		}
 
 		//Called when displayed event type selection changes
-		private void LogFormCultureInfoChanged(object sender, EventArgs e)
+		private void EventTypeFilterChanged(object sender, EventArgs e)
 		{
 			if (_allowChanges)
 			{ 
@@ -535,7 +535,7 @@ namespace pelnovel
 		}
 
 		//Called when log file write mode selection changes
-		private void NumericFormatChanged(object sender, EventArgs e)
+		private void FileModeChanged(object sender, EventArgs e)
 		{
 			if (_allowChanges)
 			{ 
