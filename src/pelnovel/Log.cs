@@ -487,7 +487,7 @@ namespace pelnovel
 				// When the stored string is well formed only field 0 is replaced, so the other two
 				// settings survive; otherwise a new string is built with the other fields left
 				// empty, e.g. "1;;".
-				if (parsedText.Length == 3)
+				if (parsedText.Length == SaveLoadEntriesCount)
 				{
 					parsedText[0] = comboBoxLogFormFile.SelectedIndex.ToString();
 					ConstructTextBoxSaveLoad(parsedText);
@@ -516,7 +516,7 @@ namespace pelnovel
 				// Field 1 is the event type filter; its index is cast straight to EventType, so
 				// the combo item order must stay All, info, error, warning to match the enum
 				// values 0 to 3.
-				if (parsedText.Length == 3)
+				if (parsedText.Length == SaveLoadEntriesCount)
 				{
 					parsedText[1] = comboBoxLogFormCultureInfo.SelectedIndex.ToString();
 					ConstructTextBoxSaveLoad(parsedText);
@@ -543,7 +543,7 @@ namespace pelnovel
 
 				string[] parsedText = textBoxSaveLoad.Text.Split(';');
 
-				if (parsedText.Length == 3)
+				if (parsedText.Length == SaveLoadEntriesCount)
 				{
 					// Field 2 is the file write mode: 0 overwrites, any other value appends when
 					// the file already exists.
@@ -592,7 +592,7 @@ namespace pelnovel
 		{
 			int numberOfEntries = parsedText.Length;
 
-			if (numberOfEntries == 3)
+			if (numberOfEntries == SaveLoadEntriesCount)
 			{
 				// An empty or non-numeric field, as in "1;;" built by the handlers above, reads as
 				// the default 0.
@@ -860,7 +860,7 @@ namespace pelnovel
 				}
 				// Row 0 holds headers and row i holds event i-1; the width of 7 covers every
 				// EventProperties value, and unused cells stay null.
-				object[,] logArray = new object[_logEvents.Count + 1, 7];
+				object[,] logArray = new object[_logEvents.Count + 1, ExcelColumnsCount];
 
 				WriteColumnHeaderIntoExcel(_columnsOrder, logArray);
 
@@ -891,7 +891,7 @@ namespace pelnovel
 				Excel.Range excelRangeTop = sheet.Cells[firstRow, 1];
 				// The target range is exactly the array size, rows Count+1 by 7 columns, so Value2
 				// writes everything in one call.
-				Excel.Range excelRangeBottom = sheet.Cells[_logEvents.Count + firstRow, 7];
+				Excel.Range excelRangeBottom = sheet.Cells[_logEvents.Count + firstRow, ExcelColumnsCount];
 				sheet.Range[excelRangeTop, excelRangeBottom].Value2 = logArray;
 
 				//Set simple autofit, this has to be after cells are filled. Otherwise it does nothing.
