@@ -439,9 +439,9 @@ namespace pelnovel
 		{
 			// The Excel ProgID being registered is taken as the test for whether Excel is
 			// installed; a runtime without ProgIDs (Mono throws NotImplementedException) has no Excel.
-			Type oExcelType = null;
-			try { oExcelType = Type.GetTypeFromProgID("Excel.Application"); } catch (NotImplementedException) { }
-			if (oExcelType == null)
+			Type excelType = null;
+			try { excelType = Type.GetTypeFromProgID("Excel.Application"); } catch (NotImplementedException) { }
+			if (excelType == null)
 			{
 				//Here save as csv file, there is not Excel installed
 				SaveToCSV();
@@ -613,10 +613,10 @@ namespace pelnovel
 		private void SetLogVisibility()
 		{
 			// Index 1 of this combo box means the log window is shown; every other index hides it.
-			int value = comboBoxLogFormFile.SelectedIndex;
+			int visibilityIndex = comboBoxLogFormFile.SelectedIndex;
 
 			//If is visible
-			if (value == 1)
+			if (visibilityIndex == 1)
 			{
 				// The log window is docked to the right edge of the parent form each time it is
 				// shown, not kept where the user moved it.
