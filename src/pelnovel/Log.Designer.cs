@@ -7,11 +7,11 @@ namespace pelnovel
         /// </summary>
         private System.ComponentModel.IContainer components = null;
         private System.Windows.Forms.ComboBox comboBoxLogFormNumericFormat;
-        private System.Windows.Forms.Label label3;
-        private System.Windows.Forms.Label label2;
+        private System.Windows.Forms.Label labelFileMode;
+        private System.Windows.Forms.Label labelEventType;
         private System.Windows.Forms.ComboBox comboBoxLogFormCultureInfo;
         private System.Windows.Forms.ComboBox comboBoxLogFormFile;
-        private System.Windows.Forms.Label label1;
+        private System.Windows.Forms.Label labelLogVisibility;
         private System.Windows.Forms.TextBox textBoxSaveLoad;
 
         /// <summary> 
@@ -36,11 +36,11 @@ namespace pelnovel
         private void InitializeComponent()
         {
             this.comboBoxLogFormNumericFormat = new System.Windows.Forms.ComboBox();
-            this.label3 = new System.Windows.Forms.Label();
-            this.label2 = new System.Windows.Forms.Label();
+            this.labelFileMode = new System.Windows.Forms.Label();
+            this.labelEventType = new System.Windows.Forms.Label();
             this.comboBoxLogFormCultureInfo = new System.Windows.Forms.ComboBox();
             this.comboBoxLogFormFile = new System.Windows.Forms.ComboBox();
-            this.label1 = new System.Windows.Forms.Label();
+            this.labelLogVisibility = new System.Windows.Forms.Label();
             this.textBoxSaveLoad = new System.Windows.Forms.TextBox();
             this.SuspendLayout();
             // 
@@ -57,23 +57,23 @@ namespace pelnovel
             this.comboBoxLogFormNumericFormat.TabIndex = 31;
             this.comboBoxLogFormNumericFormat.SelectedIndexChanged += new System.EventHandler(this.FileModeChanged);
             // 
-            // label3
+            // labelFileMode
             // 
-            this.label3.AutoSize = true;
-            this.label3.Location = new System.Drawing.Point(3, 66);
-            this.label3.Name = "label3";
-            this.label3.Size = new System.Drawing.Size(113, 13);
-            this.label3.TabIndex = 30;
-            this.label3.Text = "Log Form Numeric Format";
+            this.labelFileMode.AutoSize = true;
+            this.labelFileMode.Location = new System.Drawing.Point(3, 66);
+            this.labelFileMode.Name = "label3";
+            this.labelFileMode.Size = new System.Drawing.Size(113, 13);
+            this.labelFileMode.TabIndex = 30;
+            this.labelFileMode.Text = "Log Form Numeric Format";
             // 
-            // label2
+            // labelEventType
             // 
-            this.label2.AutoSize = true;
-            this.label2.Location = new System.Drawing.Point(3, 39);
-            this.label2.Name = "label2";
-            this.label2.Size = new System.Drawing.Size(120, 13);
-            this.label2.TabIndex = 29;
-            this.label2.Text = "Log Form Selected Culture";
+            this.labelEventType.AutoSize = true;
+            this.labelEventType.Location = new System.Drawing.Point(3, 39);
+            this.labelEventType.Name = "label2";
+            this.labelEventType.Size = new System.Drawing.Size(120, 13);
+            this.labelEventType.TabIndex = 29;
+            this.labelEventType.Text = "Log Form Selected Culture";
             // 
             // comboBoxLogFormCultureInfo
             // 
@@ -103,14 +103,14 @@ namespace pelnovel
             this.comboBoxLogFormFile.TabIndex = 27;
             this.comboBoxLogFormFile.SelectedIndexChanged += new System.EventHandler(this.LogVisibilityChanged);
             // 
-            // label1
+            // labelLogVisibility
             // 
-            this.label1.AutoSize = true;
-            this.label1.Location = new System.Drawing.Point(3, 12);
-            this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(76, 13);
-            this.label1.TabIndex = 26;
-            this.label1.Text = "Log Form Numeric and Culture Format";
+            this.labelLogVisibility.AutoSize = true;
+            this.labelLogVisibility.Location = new System.Drawing.Point(3, 12);
+            this.labelLogVisibility.Name = "label1";
+            this.labelLogVisibility.Size = new System.Drawing.Size(76, 13);
+            this.labelLogVisibility.TabIndex = 26;
+            this.labelLogVisibility.Text = "Log Form Numeric and Culture Format";
             // 
             // textBoxSaveLoad
             // 
@@ -127,11 +127,11 @@ namespace pelnovel
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.Controls.Add(this.textBoxSaveLoad);
             this.Controls.Add(this.comboBoxLogFormNumericFormat);
-            this.Controls.Add(this.label3);
-            this.Controls.Add(this.label2);
+            this.Controls.Add(this.labelFileMode);
+            this.Controls.Add(this.labelEventType);
             this.Controls.Add(this.comboBoxLogFormCultureInfo);
             this.Controls.Add(this.comboBoxLogFormFile);
-            this.Controls.Add(this.label1);
+            this.Controls.Add(this.labelLogVisibility);
             this.MaximumSize = new System.Drawing.Size(320, 93);
             this.MinimumSize = new System.Drawing.Size(320, 93);
             this.Name = "Log";
