@@ -50,8 +50,7 @@ namespace pelnovel
         /// </summary>
         public void AddLogFormText()
         {
-            int eventsCount = logEvents.Count;
-            if (eventsCount > 0)
+            if (logEvents.Count > 0)
             {
                 this.SuspendLayout();
                 LogEvent logEvent = logEvents[logEvents.Count - 1];
@@ -169,7 +168,6 @@ namespace pelnovel
             // Colours only the last row, so it must be called right after that row is added.
             DataGridViewRow row = dataGridView.Rows[dataGridView.Rows.Count - 1];
             DataGridViewCellStyle cellStyle = row.DefaultCellStyle;
-            Color noColor = Color.White;
 
             // Stops one short of the last column, which is always painted blue below.
             for (int i = 0; i < dataGridView.ColumnCount - 1; i++)
@@ -196,7 +194,7 @@ namespace pelnovel
             row.Cells[dataGridView.ColumnCount - 1].Style.SelectionForeColor = Color.Blue;
             // A white selection background leaves the severity text readable; the selected row is
             // marked by the frame drawn in RowPostPaint instead.
-            cellStyle.SelectionBackColor = noColor;
+            cellStyle.SelectionBackColor = Color.White;
         }
         private void dataGridView_RowPostPaint(object sender, DataGridViewRowPostPaintEventArgs e)
         {
@@ -240,8 +238,7 @@ namespace pelnovel
 
         private void dataGridView_RowsAdded(object sender, DataGridViewRowsAddedEventArgs e)
         {
-            DataGridView pDataGridView = dataGridView;
-            pDataGridView.SuspendLayout();
+            dataGridView.SuspendLayout();
             // Scrolls so the newest row is the first displayed one, keeping the latest event in
             // view.
             dataGridView.FirstDisplayedScrollingRowIndex = dataGridView.Rows.Count - 1;
@@ -318,14 +315,13 @@ namespace pelnovel
                         continue;
                     }
                     
-                    Part nextPart = (modelObject as Boolean).Father as Part;      
+                    Part currPart = boolean.Father as Part;      
                                                                                  
-                    if (nextPart == null)
+                    if (currPart == null)
                     {
                         continue;
                     }
 
-                    Part currPart = (modelObject as Boolean).Father as Part;
                     if (partsList.Contains(currPart))
                     {
                         continue;
