@@ -18,7 +18,7 @@ namespace pelnovel
     /// </summary>
     public class LogForm : Form
     {
-        Rectangle selectedCellRect;
+        Rectangle selectedRowFrame;
         private Model model;
         private CSLocalization logLocalization;
         private List<LogEvent> logEvents;
@@ -42,7 +42,7 @@ namespace pelnovel
             this.logLocalization = logLocalization; 
             this.logEvents = logEvents;
             this.allowedTypes = allowedTypes;
-            selectedCellRect = new Rectangle();
+            selectedRowFrame = new Rectangle();
         }
 
         /// <summary>
@@ -212,12 +212,12 @@ namespace pelnovel
                 int total_width = GetTotalWidthFromColumns(e.RowIndex);
                 int row_height = e.RowBounds.Height - pen_width;
 
-                selectedCellRect.X = padding;
-                selectedCellRect.Y = row_top;
-                selectedCellRect.Width = total_width;
-                selectedCellRect.Height = row_height;
+                selectedRowFrame.X = padding;
+                selectedRowFrame.Y = row_top;
+                selectedRowFrame.Width = total_width;
+                selectedRowFrame.Height = row_height;
 
-                e.Graphics.DrawRectangle(blackPen, selectedCellRect);
+                e.Graphics.DrawRectangle(blackPen, selectedRowFrame);
                 blackPen.Dispose();
             }
         }
@@ -249,7 +249,7 @@ namespace pelnovel
         {
             // Repaints the area of the last drawn frame so no part of the old frame stays behind
             // after a resize.
-            dataGridView.Invalidate(selectedCellRect);
+            dataGridView.Invalidate(selectedRowFrame);
         }
 
         private void dataGridView_SelectionChanged(object sender, EventArgs e)
@@ -266,7 +266,7 @@ namespace pelnovel
             {
                 // Tracks GUIDs already queued so that one object selected in several rows is
                 // selected only once.
-                List<string> guidsFurter = new List<string>();
+                List<string> queuedGuids = new List<string>();
 
                 Model myModel = new Model();
                 ModelObjectSelector objectSelector = new ModelObjectSelector();
@@ -284,12 +284,12 @@ namespace pelnovel
                         continue;
                     }
 
-                    if (guidsFurter.Contains(currGuid))                                  // IF ADDED, SKIP IT
+                    if (queuedGuids.Contains(currGuid))                                  // IF ADDED, SKIP IT
                     {
                         continue;
                     }
 
-                    guidsFurter.Add(currGuid);                                           // ADD SELECTED GUIDS WITHOUT DUPLICATES TO COLLECTION
+                    queuedGuids.Add(currGuid);                                           // ADD SELECTED GUIDS WITHOUT DUPLICATES TO COLLECTION
                     arrayListToSelect.Add(myModel.SelectModelObject(new Tekla.Structures.Identifier(currGuid)));      // ADD GUID TO EMPTY CONTAINER FOR LATER PROCESS
                 }
 
@@ -297,11 +297,11 @@ namespace pelnovel
                 if (arrayListToSelect.Count > 0)
                 {
                     objectSelector.Select(arrayListToSelect);
-                    ZoomToBeams(arrayListToSelect);
+                    ZoomToCutParts(arrayListToSelect);
                 }
             }
 
-            private static void ZoomToBeams(System.Collections.ArrayList arrayList)
+            private static void ZoomToCutParts(System.Collections.ArrayList arrayList)
             {
                 List<Part> partsList = new List<Part>();
 
