@@ -17,7 +17,7 @@ namespace pelnovel
         /// Each pair is passed to GetText as its two arguments to produce the button and checkbox
         /// captions.
         /// </summary>
-        private string[] ok = { StringResolver.GetString(130023), StringResolver.GetString(130031) };
+        private string[] okButtonText = { StringResolver.GetString(130023), StringResolver.GetString(130031) };
         private string[] showCheckBoxText = { StringResolver.GetString(130002), StringResolver.GetString(129998) };
 
         public MessageBoxDialog()
@@ -27,7 +27,7 @@ namespace pelnovel
 
             localization = new CSLocalization("");
             //---set startup properties
-            ok_button.Text = localization.GetText(ok[0], ok[1]);
+            ok_button.Text = localization.GetText(okButtonText[0], okButtonText[1]);
             showCheckBox.Text = localization.GetText(showCheckBoxText[0], showCheckBoxText[1]);
             // TopMost keeps the dialog above the main application window.
             this.TopMost = true;
