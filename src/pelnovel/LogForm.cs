@@ -402,9 +402,9 @@ namespace pelnovel
             this.guidColumn = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.eventColumn = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.parentGuidColumn = new System.Windows.Forms.DataGridViewTextBoxColumn();
-            this.parentName = new System.Windows.Forms.DataGridViewTextBoxColumn();
-            this.parentProfile = new System.Windows.Forms.DataGridViewTextBoxColumn();
-            this.summaryText = new System.Windows.Forms.DataGridViewTextBoxColumn();
+            this.parentNameColumn = new System.Windows.Forms.DataGridViewTextBoxColumn();
+            this.parentProfileColumn = new System.Windows.Forms.DataGridViewTextBoxColumn();
+            this.summaryColumn = new System.Windows.Forms.DataGridViewTextBoxColumn();
             ((System.ComponentModel.ISupportInitialize)(this.dataGridView)).BeginInit();
             this.SuspendLayout();
             // 
@@ -426,9 +426,9 @@ namespace pelnovel
             this.guidColumn,
             this.eventColumn,
             this.parentGuidColumn,
-            this.parentName,
-            this.parentProfile,
-            this.summaryText});
+            this.parentNameColumn,
+            this.parentProfileColumn,
+            this.summaryColumn});
             this.dataGridView.Dock = System.Windows.Forms.DockStyle.Fill;
             this.dataGridView.Location = new System.Drawing.Point(0, 0);
             this.dataGridView.Name = StringResolver.GetString(129601);
@@ -477,32 +477,32 @@ namespace pelnovel
             this.parentGuidColumn.ReadOnly = true;
             this.parentGuidColumn.Visible = false;
             // 
-            // parentName
+            // parentNameColumn
             // 
-            this.parentName.AutoSizeMode = System.Windows.Forms.DataGridViewAutoSizeColumnMode.AllCellsExceptHeader;
-            this.parentName.HeaderText = StringResolver.GetString(129578);
-            this.parentName.MinimumWidth = 20;
-            this.parentName.Name = StringResolver.GetString(129578);
-            this.parentName.ReadOnly = true;
-            this.parentName.Visible = false;
+            this.parentNameColumn.AutoSizeMode = System.Windows.Forms.DataGridViewAutoSizeColumnMode.AllCellsExceptHeader;
+            this.parentNameColumn.HeaderText = StringResolver.GetString(129578);
+            this.parentNameColumn.MinimumWidth = 20;
+            this.parentNameColumn.Name = StringResolver.GetString(129578);
+            this.parentNameColumn.ReadOnly = true;
+            this.parentNameColumn.Visible = false;
             // 
-            // parentProfile
+            // parentProfileColumn
             // 
-            this.parentProfile.AutoSizeMode = System.Windows.Forms.DataGridViewAutoSizeColumnMode.AllCellsExceptHeader;
-            this.parentProfile.HeaderText = StringResolver.GetString(129553);
-            this.parentProfile.MinimumWidth = 35;
-            this.parentProfile.Name = StringResolver.GetString(129553);
-            this.parentProfile.ReadOnly = true;
-            this.parentProfile.Visible = false;
+            this.parentProfileColumn.AutoSizeMode = System.Windows.Forms.DataGridViewAutoSizeColumnMode.AllCellsExceptHeader;
+            this.parentProfileColumn.HeaderText = StringResolver.GetString(129553);
+            this.parentProfileColumn.MinimumWidth = 35;
+            this.parentProfileColumn.Name = StringResolver.GetString(129553);
+            this.parentProfileColumn.ReadOnly = true;
+            this.parentProfileColumn.Visible = false;
             // 
-            // summaryText
+            // summaryColumn
             // 
-            this.summaryText.AutoSizeMode = System.Windows.Forms.DataGridViewAutoSizeColumnMode.AllCellsExceptHeader;
-            this.summaryText.HeaderText = StringResolver.GetString(129539);
-            this.summaryText.MinimumWidth = 10;
-            this.summaryText.Name = StringResolver.GetString(129539);
-            this.summaryText.ReadOnly = true;
-            this.summaryText.Visible = false;
+            this.summaryColumn.AutoSizeMode = System.Windows.Forms.DataGridViewAutoSizeColumnMode.AllCellsExceptHeader;
+            this.summaryColumn.HeaderText = StringResolver.GetString(129539);
+            this.summaryColumn.MinimumWidth = 10;
+            this.summaryColumn.Name = StringResolver.GetString(129539);
+            this.summaryColumn.ReadOnly = true;
+            this.summaryColumn.Visible = false;
             // 
             // LogForm
             // 
@@ -530,8 +530,8 @@ namespace pelnovel
         private DataGridViewTextBoxColumn guidColumn;
         private DataGridViewTextBoxColumn eventColumn;
         private DataGridViewTextBoxColumn parentGuidColumn;
-        private DataGridViewTextBoxColumn parentName;
-        private DataGridViewTextBoxColumn parentProfile;
-        private DataGridViewTextBoxColumn summaryText;
+        private DataGridViewTextBoxColumn parentNameColumn;
+        private DataGridViewTextBoxColumn parentProfileColumn;
+        private DataGridViewTextBoxColumn summaryColumn;
     }
 }
