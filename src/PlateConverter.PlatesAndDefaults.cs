@@ -149,13 +149,13 @@ internal partial class PlateConverter
 			// four, or otherwise (two to four points).
 			if(polyBeam.Contour.ContourPoints.Count == 3)
 			{
-				switch ((PlacingMode2)pluginData.placing)
+				switch ((PlacingMode)pluginData.placing)
 				{
-					case PlacingMode2.SingleProfile:
+					case PlacingMode.FrontPlaced:
 						polyBeam.Position.Depth = Tekla.Structures.Model.Position.DepthEnum.FRONT;
 						polyBeam.Position.Plane = Tekla.Structures.Model.Position.PlaneEnum.MIDDLE;
 						break;
-					case PlacingMode2.MultipleProfiles:
+					case PlacingMode.BackPlaced:
 						polyBeam.Position.Depth = Tekla.Structures.Model.Position.DepthEnum.BEHIND;
 						polyBeam.Position.Plane = Tekla.Structures.Model.Position.PlaneEnum.MIDDLE;
 						break;
@@ -168,13 +168,13 @@ internal partial class PlateConverter
 			}
 			else if(polyBeam.Contour.ContourPoints.Count > 4)
 			{
-				switch ((PlacingMode2)pluginData.placing)
+				switch ((PlacingMode)pluginData.placing)
 				{
-					case PlacingMode2.SingleProfile:
+					case PlacingMode.FrontPlaced:
 						polyBeam.Position.Depth = Tekla.Structures.Model.Position.DepthEnum.BEHIND;
 						polyBeam.Position.Plane = Tekla.Structures.Model.Position.PlaneEnum.MIDDLE;
 						break;
-					case PlacingMode2.MultipleProfiles:
+					case PlacingMode.BackPlaced:
 						polyBeam.Position.Depth = Tekla.Structures.Model.Position.DepthEnum.FRONT;
 						polyBeam.Position.Plane = Tekla.Structures.Model.Position.PlaneEnum.MIDDLE;
 						break;
@@ -187,13 +187,13 @@ internal partial class PlateConverter
 			}
 			else
 			{
-				switch ((PlacingMode2)pluginData.placing)
+				switch ((PlacingMode)pluginData.placing)
 				{
-				case PlacingMode2.SingleProfile:
+				case PlacingMode.FrontPlaced:
 					polyBeam.Position.Depth = Tekla.Structures.Model.Position.DepthEnum.MIDDLE;
 					polyBeam.Position.Plane = Tekla.Structures.Model.Position.PlaneEnum.RIGHT;
 					break;
-				case PlacingMode2.MultipleProfiles:
+				case PlacingMode.BackPlaced:
 					polyBeam.Position.Depth = Tekla.Structures.Model.Position.DepthEnum.MIDDLE;
 					polyBeam.Position.Plane = Tekla.Structures.Model.Position.PlaneEnum.LEFT;
 					break;
