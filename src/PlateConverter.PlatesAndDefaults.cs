@@ -23,7 +23,7 @@ internal partial class PlateConverter
 		PolyBeam polyBeamToAdd = new PolyBeam();
 		foreach (Point point in pointList)
 		{
-			bool isAdded = polyBeamToAdd.AddContourPoint(new ContourPoint(point, null));
+			polyBeamToAdd.AddContourPoint(new ContourPoint(point, null));
 		}
 		polyBeamToAdd.Profile.ProfileString = profileString;
 		polyBeamToAdd.Name = UseStringOrDefault(pluginData.name, part.Name);
@@ -108,10 +108,10 @@ internal partial class PlateConverter
 		setPlane.End();
 		return intersectPoints;
 	}
-	private void CreatePlates(List<List<Point>> allPolylinesForAllObjects, List<string> divisions, ref List<Part> parts, Beam part, double wallSize, double wallHeight)
+	private void CreatePlates(List<List<Point>> allPolylinesForAllObjects, List<string> profileSizes, ref List<Part> parts, Beam part, double wallSize, double wallHeight)
 	{
 		// Stops at the shorter of the two lists, so a polyline with no matching size is skipped.
-		for (int n = 0; n < allPolylinesForAllObjects.Count && n < divisions.Count; n++)
+		for (int n = 0; n < allPolylinesForAllObjects.Count && n < profileSizes.Count; n++)
 		{
 			PolyBeam polyBeam = new PolyBeam();
 			double z = 0.0;
@@ -142,7 +142,7 @@ internal partial class PlateConverter
 				item.Z += z;
 				polyBeam.AddContourPoint(new ContourPoint(item, null));
 			}
-			polyBeam.Profile.ProfileString = pluginData.platePrefix + divisions[n];
+			polyBeam.Profile.ProfileString = pluginData.platePrefix + profileSizes[n];
 			CopyPartProperties(polyBeam, part);
 			
 			// The placement rule depends on the contour's point count: three points, more than
@@ -223,7 +223,7 @@ internal partial class PlateConverter
 		// dot-separated profile string.
 		return (width.ToString().Replace(',', '.') + "x" + height.ToString()).Replace(',', '.');
 	}
-	private bool TryBuildPolygons(Beam beam, List<double> beamBBox, ref Polygon faceFront, ref Polygon faceTop, ref Polygon faceBottom)
+	private bool TryBuildPolygons(Beam beam, List<double> profileDims, ref Polygon firstSide, ref Polygon midline, ref Polygon secondSide)
 	{
 		List<Point> intersectionList = new List<Point>();
 		pelnovel.SetPlane setPlane = new pelnovel.SetPlane(model);
@@ -236,19 +236,19 @@ internal partial class PlateConverter
 		List<List<Point>> planeIntersection = inter.PlaneIntersectList(beam, new Point((pipePoints[0].X + pipePoints[1].X) / 2, 0, 1000), new Point((pipePoints[0].X + pipePoints[1].X) / 2, 0, 0), new Point((pipePoints[0].X + pipePoints[1].X) / 2, 1000, 0), Solid.SolidCreationTypeEnum.NORMAL);
 		
 		// Заносим в Polygon битое сечение
-		Polygon brokedPolygon = new Polygon();
+		Polygon section = new Polygon();
 		// Only a section that cuts into exactly one closed loop is processed. Any other count
 		// returns false.
 		if(planeIntersection.Count == 1)
 		{
 			for (int i = 0; i < planeIntersection[0].Count; i++)
 			{
-				brokedPolygon.Points.Add(planeIntersection[0][i]);
+				section.Points.Add(planeIntersection[0][i]);
 			}
-			faceFront = new Polygon();
-			faceBottom = new Polygon();
-			faceTop = new Polygon();
-			RemoveCollinearPoints(ref brokedPolygon);
+			firstSide = new Polygon();
+			secondSide = new Polygon();
+			midline = new Polygon();
+			RemoveCollinearPoints(ref section);
 			double thickness = 0;
 			// The thickness comes from the last entry in BeamItems, not from the beam passed in.
 			for (int i = 0; i < BeamItems.Count; i++)
@@ -258,7 +258,7 @@ internal partial class PlateConverter
 			
 			// A zero thickness means the catalog gave no usable wall value, so splitting is
 			// skipped.
-			if (!pelnovel.Compare.EQ(thickness, 0) && SplitPolygonInHalves(beam, brokedPolygon, ref faceFront, ref faceBottom, ref faceTop, thickness))
+			if (!pelnovel.Compare.EQ(thickness, 0) && SplitPolygonInHalves(beam, section, ref firstSide, ref secondSide, ref midline, thickness))
 			{
 				// End is called on every return path so the work plane set by Begin is always
 				// restored.
@@ -292,12 +292,12 @@ internal partial class PlateConverter
 		double coef = p1ToP2Dist / line1Dist;
 		return new Point(pointToCenter.X - (line1X * coef), pointToCenter.Y - (line1Y * coef));
 	}
-	private List<BeamItem> SelectBeams(Identifier beams)
+	private List<BeamItem> SelectBeams(Identifier partId)
 	{
 		List<BeamItem> beamItemList = new List<BeamItem>();
 		Tekla.Structures.Model.UI.ModelObjectSelector modelObjectSelector = new Tekla.Structures.Model.UI.ModelObjectSelector();
 		List<ModelObject> modelObjectList = new List<ModelObject>();
-		modelObjectList.Add(model.SelectModelObject(beams));
+		modelObjectList.Add(model.SelectModelObject(partId));
 		// The plugin filter is applied only when InvertSide is set.
 		if(InvertSide)
 		{
@@ -553,25 +553,25 @@ internal partial class PlateConverter
 		List<Point> pList = new List<Point>();
 		// Parallel segments at zero distance overlap along a stretch, so the overlap ends are
 		// returned. Otherwise only a single crossing point is returned.
-		bool skewLine = ArePointsEquidistantFromSegment(point, point2, point3, point4);
-		bool isZero = skewLine && pelnovel.Compare.EQ(pelnovel.Geo.GetDistanceBetweenTwoLineSegments3D(point, point2, point3, point4, false), 0);
-		if (isZero)
+		bool parallel = ArePointsEquidistantFromSegment(point, point2, point3, point4);
+		bool collinear = parallel && pelnovel.Compare.EQ(pelnovel.Geo.GetDistanceBetweenTwoLineSegments3D(point, point2, point3, point4, false), 0);
+		if (collinear)
 		{
-			Point fpp1 = ClampPointToBox(point, point3, point4);
-			Point fpp2 = ClampPointToBox(point2, point3, point4);
+			Point overlapStart = ClampPointToBox(point, point3, point4);
+			Point overlapEnd = ClampPointToBox(point2, point3, point4);
 			// An overlap of zero length is dropped, so touching end points give an empty list.
-			if (pelnovel.Compare.GT(pelnovel.Geo.GetDistanceBeetveenTwoPoints3D(fpp1, fpp2), 0))
+			if (pelnovel.Compare.GT(pelnovel.Geo.GetDistanceBeetveenTwoPoints3D(overlapStart, overlapEnd), 0))
 			{
-				pList.Add(fpp1);
-				pList.Add(fpp2);
+				pList.Add(overlapStart);
+				pList.Add(overlapEnd);
 			}
 		}
 		else
 		{
-			List<Point> pt = pelnovel.Geo.GetClosestPointsBetweenTwoLineSegments3D(point, point2, point3, point4, false).ToList<Point>();
-			if (pelnovel.Compare.EQ(pelnovel.Geo.GetDistanceBeetveenTwoPoints3D(pt.First<Point>(), pt.Last<Point>()), 0))
+			List<Point> closest = pelnovel.Geo.GetClosestPointsBetweenTwoLineSegments3D(point, point2, point3, point4, false).ToList<Point>();
+			if (pelnovel.Compare.EQ(pelnovel.Geo.GetDistanceBeetveenTwoPoints3D(closest.First<Point>(), closest.Last<Point>()), 0))
 			{
-				pList.Add(pt.First<Point>());
+				pList.Add(closest.First<Point>());
 			}
 		}
 		return pList;
@@ -580,29 +580,29 @@ internal partial class PlateConverter
 	{
 		// Returns true only when the start and end share both X and Y, meaning the beam runs along
 		// Z.
-		bool xAxisIntersect = false;
+		bool alongZ = false;
 		if (pelnovel.Compare.EQ(beam.StartPoint.X, beam.EndPoint.X))
 		{
 			if (pelnovel.Compare.EQ(beam.StartPoint.Y, beam.EndPoint.Y))
 			{
-				xAxisIntersect = true;
+				alongZ = true;
 			}
 		}
 		// The current work plane is saved and restored after the transforms.
-		TransformationPlane tp = model.GetWorkPlaneHandler().GetCurrentTransformationPlane();
-		TransformationPlane tpOut = new TransformationPlane();
-		bool mdfFlag = model.GetWorkPlaneHandler().SetCurrentTransformationPlane(tpOut);
+		TransformationPlane savedPlane = model.GetWorkPlaneHandler().GetCurrentTransformationPlane();
+		TransformationPlane globalPlane = new TransformationPlane();
+		model.GetWorkPlaneHandler().SetCurrentTransformationPlane(globalPlane);
 		Matrix matrix = MatrixFactory.FromCoordinateSystem(beam.GetCoordinateSystem());
 		point = matrix.Transform(point);
 		matrix = MatrixFactory.ToCoordinateSystem(beam.GetCoordinateSystem());
 		point = matrix.Transform(point);
-		model.GetWorkPlaneHandler().SetCurrentTransformationPlane(tp);
-		return xAxisIntersect;
+		model.GetWorkPlaneHandler().SetCurrentTransformationPlane(savedPlane);
+		return alongZ;
 	}
-	private bool SplitPolygonInHalves(Part part, Polygon polygon, ref Polygon faceFront, ref Polygon faceTop, ref Polygon faceBottom, double thickness)
+	private bool SplitPolygonInHalves(Part part, Polygon polygon, ref Polygon firstSide, ref Polygon secondSide, ref Polygon midline, double thickness)
 	{
-		int[] arr = new int[20];
-		int indCount = 0;
+		int[] thicknessEdges = new int[20];
+		int edgeCount = 0;
 		bool result = true;
 		// At least five corners are needed before two opposite sides can be paired into a midline.
 		if (polygon.Points.Count < 5)
@@ -615,21 +615,21 @@ internal partial class PlateConverter
 		{
 			if (pelnovel.Compare.EQ(Distance.PointToPoint(polygon.Points[i] as Point, polygon.Points[(i + 1) % polygon.Points.Count] as Point), thickness))
 			{
-				arr[indCount++] = i;
+				thicknessEdges[edgeCount++] = i;
 			}
 		}
-		if (indCount != 2)
+		if (edgeCount != 2)
 		{
 			return false;
 		}
-		int left = arr[0];
-		int right = arr[0] + 1;
+		int left = thicknessEdges[0];
+		int right = thicknessEdges[0] + 1;
 		// Walk from the first thickness edge in both directions, collecting one side of the wall
 		// into each face. Adding the count before the modulo keeps negative indices in range.
 		for (int i = 0; i < polygon.Points.Count / 2; i++)
 		{
-			faceFront.Points.Add(polygon.Points[(left + polygon.Points.Count) % polygon.Points.Count]);
-			faceTop.Points.Add(polygon.Points[(right + polygon.Points.Count) % polygon.Points.Count]);
+			firstSide.Points.Add(polygon.Points[(left + polygon.Points.Count) % polygon.Points.Count]);
+			secondSide.Points.Add(polygon.Points[(right + polygon.Points.Count) % polygon.Points.Count]);
 			left--;
 			right++;
 		}
@@ -638,10 +638,10 @@ internal partial class PlateConverter
 		for (int i = 0; i < polygon.Points.Count / 2; i++)
 		{
 			Point centerPoint = new Point();
-			centerPoint.X = ((faceFront.Points[i] as Point).X + (faceTop.Points[i] as Point).X) / 2;
-			centerPoint.Y = ((faceFront.Points[i] as Point).Y + (faceTop.Points[i] as Point).Y) / 2;
-			centerPoint.Z = ((faceFront.Points[i] as Point).Z + (faceTop.Points[i] as Point).Z) / 2;
-			faceBottom.Points.Add(centerPoint);
+			centerPoint.X = ((firstSide.Points[i] as Point).X + (secondSide.Points[i] as Point).X) / 2;
+			centerPoint.Y = ((firstSide.Points[i] as Point).Y + (secondSide.Points[i] as Point).Y) / 2;
+			centerPoint.Z = ((firstSide.Points[i] as Point).Z + (secondSide.Points[i] as Point).Z) / 2;
+			midline.Points.Add(centerPoint);
 		}
 		return result;
 	}
