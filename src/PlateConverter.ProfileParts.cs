@@ -39,16 +39,16 @@ partial class PlateConverter
             spProfL2 = string.Empty,
             spProfL3 = string.Empty,
             spProfL4 = string.Empty,
-            ban2prot = string.Empty;
+            bentProfile = string.Empty;
         bool flag23calc = false;
-        CutPlane bancutp = null;
+        CutPlane webCut = null;
         Fitting fit = null, fit2 = null;
         bool doCreateP43 = true;
         bool doCreateP33 = true;
         bool doCreateP23 = true;
         bool doCreateP53 = true;
         bool doCreateP63 = true;
-        bool boardForPositives = false;
+        bool dimsKnown = false;
 
         double spHt = 0;
         double spWd = 0;
@@ -57,21 +57,21 @@ partial class PlateConverter
 
         // Half the member's length along local X. Bent-plate corner points use it as their X so
         // the section is drawn at mid-length; for a member 6000 long this is 3000.
-        double hypotenusa = Distance.PointToPoint(beam.EndPoint, beam.StartPoint) / 2;
+        double halfLength = Distance.PointToPoint(beam.EndPoint, beam.StartPoint) / 2;
         double cornerOverlap = 0;
         double cornerOverlapPlHt = 0;
         double plateZOffset = 0;
         bool calculateOverlap;
-        Polygon sidePlate = new Polygon(),
-                ban34 = new Polygon(),
-                tempPoly = new Polygon(),
-                ban23 = new Polygon();
+        Polygon firstSide = new Polygon(),
+                secondSide = new Polygon(),
+                midline = new Polygon(),
+                placedOutline = new Polygon();
         double spThk = 0;
         Vector uppervector = new Vector(0, 0, 1000);
         Point p22;
         List<Beam> rectBeamList = new List<Beam>();
-        List<List<Point>> ban23Collection = new List<List<Point>>();
-        List<string> ban2protCollection = new List<string>();
+        List<List<Point>> bentOutlines = new List<List<Point>>();
+        List<string> bentProfiles = new List<string>();
         // Only the thickness found for the last item in BeamItems is kept, since each pass
         // overwrites spThk; with an empty list spThk stays 0.
         for (int i = 0; i < BeamItems.Count; i++)
@@ -126,17 +126,17 @@ partial class PlateConverter
             IsRectangularMatch(spWdTemp, spWdTempS, ref calculateOverlap);
             if (calculateOverlap)
             {
-                bend1 = new Point(hypotenusa, insPt.Y + spHt / 2, insPt.Z - plHtTemp / 2 + spWdTemp / 2);
-                bend2 = new Point(hypotenusa, insPt.Y - spHt / 2 + spWdTemp / 2, insPt.Z - plHtTemp / 2 + spWdTemp / 2);
-                bend3 = new Point(hypotenusa, insPt.Y - spHt / 2 + spWdTemp / 2, insPt.Z + plHtTemp / 2);
-                ban2prot = FormatSize(System.Math.Abs(sectionEnd.X - otherEnd.X), spWdTemp);
+                bend1 = new Point(halfLength, insPt.Y + spHt / 2, insPt.Z - plHtTemp / 2 + spWdTemp / 2);
+                bend2 = new Point(halfLength, insPt.Y - spHt / 2 + spWdTemp / 2, insPt.Z - plHtTemp / 2 + spWdTemp / 2);
+                bend3 = new Point(halfLength, insPt.Y - spHt / 2 + spWdTemp / 2, insPt.Z + plHtTemp / 2);
+                bentProfile = FormatSize(System.Math.Abs(sectionEnd.X - otherEnd.X), spWdTemp);
 
                 // The bend points are shifted in X by the insertion point and in Y so that the
                 // section sits beside the insertion point instead of on it. spWdS is still 0 in
                 // this branch, so only bend3's distance takes part in the shift.
                 Point orig = new Point(insPt.X, System.Math.Abs(bend3.Y - insPt.Y) + spWdS / 2, 0);
-                ban23Collection.Add(new List<Point>() { bend1 + orig, bend2 + orig, bend3 + orig });
-                ban2protCollection.Add(ban2prot);
+                bentOutlines.Add(new List<Point>() { bend1 + orig, bend2 + orig, bend3 + orig });
+                bentProfiles.Add(bentProfile);
             }
             else if (!calculateOverlap)
             {
@@ -185,15 +185,15 @@ partial class PlateConverter
             {
                 // The four bend points go flange tip, corner, corner, flange tip, so the bent
                 // plate follows the channel's U shape in order.
-                bend4 = new Point(hypotenusa, insPt.Y + spHt / 2 - spWdS / 2, insPt.Z + plHtTemp / 2);
-                bend3 = new Point(hypotenusa, bend4.Y, insPt.Z - plHtTemp / 2 + spWd / 2);
-                bend2 = new Point(hypotenusa, insPt.Y - spHt / 2 + spWdS / 2, bend3.Z);
-                bend1 = new Point(hypotenusa, bend2.Y, bend4.Z);
-                ban2prot = FormatSize(System.Math.Abs(sectionEnd.X - otherEnd.X), spWdS);
+                bend4 = new Point(halfLength, insPt.Y + spHt / 2 - spWdS / 2, insPt.Z + plHtTemp / 2);
+                bend3 = new Point(halfLength, bend4.Y, insPt.Z - plHtTemp / 2 + spWd / 2);
+                bend2 = new Point(halfLength, insPt.Y - spHt / 2 + spWdS / 2, bend3.Z);
+                bend1 = new Point(halfLength, bend2.Y, bend4.Z);
+                bentProfile = FormatSize(System.Math.Abs(sectionEnd.X - otherEnd.X), spWdS);
 
                 Point orig = new Point(insPt.X, System.Math.Abs(bend3.Y - insPt.Y) + spWdS / 2, 0);
-                ban23Collection.Add(new List<Point>() { bend1 + orig, bend2 + orig, bend3 + orig, bend4 + orig });
-                ban2protCollection.Add(ban2prot);
+                bentOutlines.Add(new List<Point>() { bend1 + orig, bend2 + orig, bend3 + orig, bend4 + orig });
+                bentProfiles.Add(bentProfile);
             }
             else
             {
@@ -238,23 +238,23 @@ partial class PlateConverter
             // rectangularType 1 makes four flat walls. Any other value adds nothing here.
             if (pluginData.rectangularType == 0)
             {
-                bend4 = new Point(hypotenusa, insPt.Y + spHt / 2 - spWdS / 2, insPt.Z);
-                bend3 = new Point(hypotenusa, bend4.Y, insPt.Z - plHtTemp / 2 + spWdS / 2);
-                bend2 = new Point(hypotenusa, insPt.Y - spHt / 2 + spWdS / 2, bend3.Z);
-                bend1 = new Point(hypotenusa, bend2.Y, bend4.Z);
-                ban2prot = FormatSize(System.Math.Abs(sectionEnd.X - otherEnd.X), spWdS);
+                bend4 = new Point(halfLength, insPt.Y + spHt / 2 - spWdS / 2, insPt.Z);
+                bend3 = new Point(halfLength, bend4.Y, insPt.Z - plHtTemp / 2 + spWdS / 2);
+                bend2 = new Point(halfLength, insPt.Y - spHt / 2 + spWdS / 2, bend3.Z);
+                bend1 = new Point(halfLength, bend2.Y, bend4.Z);
+                bentProfile = FormatSize(System.Math.Abs(sectionEnd.X - otherEnd.X), spWdS);
 
-                Point tmpP22 = new Point(hypotenusa, insPt.Y + spHt / 2 - spWdS / 2, insPt.Z);
-                Point tmpP32 = new Point(hypotenusa, bend4.Y, insPt.Z + plHtTemp / 2 - spWdS / 2);
-                Point tmpP24 = new Point(hypotenusa, insPt.Y - spHt / 2 + spWdS / 2, tmpP32.Z);
-                Point tmpP33 = new Point(hypotenusa, bend2.Y, tmpP22.Z);
+                Point tmpP22 = new Point(halfLength, insPt.Y + spHt / 2 - spWdS / 2, insPt.Z);
+                Point tmpP32 = new Point(halfLength, bend4.Y, insPt.Z + plHtTemp / 2 - spWdS / 2);
+                Point tmpP24 = new Point(halfLength, insPt.Y - spHt / 2 + spWdS / 2, tmpP32.Z);
+                Point tmpP33 = new Point(halfLength, bend2.Y, tmpP22.Z);
                 // The first half is the top U and the second is the bottom U; both use the same
-                // profile text, so ban2prot is added twice to keep the two collections
+                // profile text, so bentProfile is added twice to keep the two collections
                 // index-aligned.
-                ban23Collection.Add(new List<Point>() { tmpP33, tmpP24, tmpP32, tmpP22 });
-                ban23Collection.Add(new List<Point>() { bend1, bend2, bend3, bend4 });
-                ban2protCollection.Add(ban2prot);
-                ban2protCollection.Add(ban2prot);
+                bentOutlines.Add(new List<Point>() { tmpP33, tmpP24, tmpP32, tmpP22 });
+                bentOutlines.Add(new List<Point>() { bend1, bend2, bend3, bend4 });
+                bentProfiles.Add(bentProfile);
+                bentProfiles.Add(bentProfile);
             }
             else if (pluginData.rectangularType == 1)
             {
@@ -265,16 +265,16 @@ partial class PlateConverter
                 // Tube walls run from X 0 to the full member length instead of between the section
                 // ends.
                 p43 = new Point(0, insPt.Y - spHt / 2 + spWdS / 2, insPt.Z);
-                p44 = new Point(hypotenusa * 2, insPt.Y - spHt / 2 + spWdS / 2, insPt.Z);
+                p44 = new Point(halfLength * 2, insPt.Y - spHt / 2 + spWdS / 2, insPt.Z);
                 partProf = BuildPlateName(plHtTemp + cornerOverlapPlHt, spWdS);
                 p63 = new Point(0, insPt.Y, insPt.Z - plHtTemp / 2 + spWdS / 2);
-                p64 = new Point(hypotenusa * 2, insPt.Y, insPt.Z - plHtTemp / 2 + spWdS / 2);
+                p64 = new Point(halfLength * 2, insPt.Y, insPt.Z - plHtTemp / 2 + spWdS / 2);
                 spProfL4 = BuildPlateName(spHt + cornerOverlap, spWdS);
                 p23 = new Point(0, insPt.Y + spHt / 2 - spWdS / 2, insPt.Z);
-                p24 = new Point(hypotenusa * 2, insPt.Y + spHt / 2 - spWdS / 2, insPt.Z);
+                p24 = new Point(halfLength * 2, insPt.Y + spHt / 2 - spWdS / 2, insPt.Z);
                 spProfL2 = BuildPlateName(plHtTemp + cornerOverlapPlHt, spWdS);
                 p53 = new Point(0, insPt.Y, insPt.Z + plHtTemp / 2 - spWdS / 2);
-                p54 = new Point(hypotenusa * 2, insPt.Y, insPt.Z + plHtTemp / 2 - spWdS / 2);
+                p54 = new Point(halfLength * 2, insPt.Y, insPt.Z + plHtTemp / 2 - spWdS / 2);
                 spProfL3 = BuildPlateName(spHt + cornerOverlap, spWdS);
                 flag23calc = true;
             }
@@ -287,9 +287,9 @@ partial class PlateConverter
                 plHtTemp = plDimsList[1];
                 spWdS = plDimsList[2];
                 spWd = spWdS;
-                // boardForPositives is set only for 3 or 4 dimensions, so any other count creates
+                // dimsKnown is set only for 3 or 4 dimensions, so any other count creates
                 // nothing in this branch.
-                boardForPositives = true;
+                dimsKnown = true;
             }
             else if (plDimsList.Count == 4)
             {
@@ -297,23 +297,23 @@ partial class PlateConverter
                 plHtTemp = plDimsList[1];
                 spWdS = plDimsList[2];
                 spWd = plDimsList[3];
-                boardForPositives = true;
+                dimsKnown = true;
             }
 
             calculateOverlap = false;
             IsRectangularMatch(spWd, spWdS, ref calculateOverlap);
-            if (boardForPositives)
+            if (dimsKnown)
             {
                 if (calculateOverlap)
                 {
-                    bend4 = new Point(hypotenusa, insPt.Y + spHt / 2 - spWdS / 2, insPt.Z + plHtTemp / 2);
-                    bend3 = new Point(hypotenusa, bend4.Y, insPt.Z - plHtTemp / 2 + spWd / 2);
-                    bend2 = new Point(hypotenusa, insPt.Y - spHt / 2 + spWdS / 2, bend3.Z);
-                    bend1 = new Point(hypotenusa, bend2.Y, bend4.Z);
-                    ban2prot = FormatSize(System.Math.Abs(sectionEnd.X - otherEnd.X), spWdS);
+                    bend4 = new Point(halfLength, insPt.Y + spHt / 2 - spWdS / 2, insPt.Z + plHtTemp / 2);
+                    bend3 = new Point(halfLength, bend4.Y, insPt.Z - plHtTemp / 2 + spWd / 2);
+                    bend2 = new Point(halfLength, insPt.Y - spHt / 2 + spWdS / 2, bend3.Z);
+                    bend1 = new Point(halfLength, bend2.Y, bend4.Z);
+                    bentProfile = FormatSize(System.Math.Abs(sectionEnd.X - otherEnd.X), spWdS);
 
-                    ban23Collection.Add(new List<Point>() { bend1, bend2, bend3, bend4 });
-                    ban2protCollection.Add(ban2prot);
+                    bentOutlines.Add(new List<Point>() { bend1, bend2, bend3, bend4 });
+                    bentProfiles.Add(bentProfile);
                 }
                 else if (!calculateOverlap)
                 {
@@ -435,7 +435,7 @@ partial class PlateConverter
                         // the web once the web exists.
                         q33.Y = q33.Y + plDimsList[0] - 2 * plDimsList[3] - spWdGrOff / 2;
                         q34.Y = q34.Y + plDimsList[1] - 2 * plDimsList[3] - spWdGrOff / 2;
-                        bancutp = CreateCutPlane(q33, q34);
+                        webCut = CreateCutPlane(q33, q34);
                         p23 = new Point(q33);
                         p23.Y = p23.Y + plDimsList[3] / 2;
                         p24 = new Point(q34);
@@ -483,7 +483,7 @@ partial class PlateConverter
                         Point q34 = new Point(p34);
                         q33.Y = q33.Y + plDimsList[0] - plDimsList[5] - plDimsList[3] - spWdGrOff / 2;
                         q34.Y = q34.Y + plDimsList[1] - plDimsList[5] - plDimsList[3] - spWdGrOff / 2;
-                        bancutp = CreateCutPlane(q33, q34);
+                        webCut = CreateCutPlane(q33, q34);
                         p23 = new Point(q33);
                         p23.Y = p23.Y + plDimsList[3] / 2;
                         p24 = new Point(q34);
@@ -508,18 +508,16 @@ partial class PlateConverter
             {
                 // Any other section is taken from its outline polygon. If no polygon can be built,
                 // nothing is created in this branch.
-                bool outrectPoly1 = TryBuildPolygons(beam, plDimsList, ref sidePlate, ref tempPoly, ref ban34);
-
-                if (outrectPoly1)
+                if (TryBuildPolygons(beam, plDimsList, ref firstSide, ref midline, ref secondSide))
                 {
-                    var ss23 = new SetPlane(model);
-                    SelectPolygonByPlacing(ref ban23, ref sidePlate, ref tempPoly, ref ban34);
+                    var workPlane = new SetPlane(model);
+                    SelectPolygonByPlacing(ref placedOutline, ref firstSide, ref midline, ref secondSide);
 
                     if (pluginData.rectangularType == 0 && pluginData.bentPlate == 1)
                     {
                         // In this mode the bend points are gathered into one empty list during the
                         // segment loop below, then made into one bent plate in CreatePlates.
-                        ban23Collection.Add(new List<Point>());
+                        bentOutlines.Add(new List<Point>());
                     }
 
                     double spThicknessUda = 0;
@@ -565,15 +563,15 @@ partial class PlateConverter
                     {
                         // One plate or bend point pair per polygon edge from point i to point i+1.
                         // The closing edge from the last point back to the first is not included.
-                        for (int i = 0; i < ban23.Points.Count - 1; i++)
+                        for (int i = 0; i < placedOutline.Points.Count - 1; i++)
                         {
-                            p42b = new Point(hypotenusa, insPt.Y + (ban23.Points[i] as Point).Y, insPt.Z + (ban23.Points[i] as Point).Z);
-                            p43a = new Point(hypotenusa, insPt.Y + (ban23.Points[i + 1] as Point).Y, insPt.Z + (ban23.Points[i + 1] as Point).Z);
+                            p42b = new Point(halfLength, insPt.Y + (placedOutline.Points[i] as Point).Y, insPt.Z + (placedOutline.Points[i] as Point).Z);
+                            p43a = new Point(halfLength, insPt.Y + (placedOutline.Points[i + 1] as Point).Y, insPt.Z + (placedOutline.Points[i + 1] as Point).Z);
                             // The third point that fixes the work plane is the next polygon
                             // vertex. On the last edge the previous vertex is used instead so that
                             // the index stays valid.
-                            if (i != ban23.Points.Count - 2) p22 = new Point(hypotenusa, insPt.Y + (ban23.Points[(i + 2) % ban23.Points.Count] as Point).Y, insPt.Z + (ban23.Points[(i + 2) % ban23.Points.Count] as Point).Z);
-                            else p22 = new Point(hypotenusa, insPt.Y + (ban23.Points[(i - 1) % ban23.Points.Count] as Point).Y, insPt.Z + (ban23.Points[(i - 1) % ban23.Points.Count] as Point).Z);
+                            if (i != placedOutline.Points.Count - 2) p22 = new Point(halfLength, insPt.Y + (placedOutline.Points[(i + 2) % placedOutline.Points.Count] as Point).Y, insPt.Z + (placedOutline.Points[(i + 2) % placedOutline.Points.Count] as Point).Z);
+                            else p22 = new Point(halfLength, insPt.Y + (placedOutline.Points[(i - 1) % placedOutline.Points.Count] as Point).Y, insPt.Z + (placedOutline.Points[(i - 1) % placedOutline.Points.Count] as Point).Z);
 
                             // Shifts the three points in X so that p42b lands halfway between the
                             // section ends, measured from insPt.
@@ -583,10 +581,10 @@ partial class PlateConverter
                             p43a = new Point(p43a.X - modX, p43a.Y, p43a.Z);
 
                             uppervector = new Vector(p42b.X + 1000, p42b.Y, p42b.Z);
-                            ss23.AddPoints(new Point[] { p42b });
-                            ss23.AddPoints(new Point[] { p43a });
-                            ss23.AddPoints(new Point[] { uppervector });
-                            ss23.Begin(p42b, p43a, p22);
+                            workPlane.AddPoints(new Point[] { p42b });
+                            workPlane.AddPoints(new Point[] { p43a });
+                            workPlane.AddPoints(new Point[] { uppervector });
+                            workPlane.Begin(p42b, p43a, p22);
 
                             double angle = Geo.GetAngle3D(p43a, p42b, p22);
 
@@ -606,8 +604,8 @@ partial class PlateConverter
                             {
                                 // Points are added only once, so the shared corners of
                                 // neighbouring edges do not repeat in the bent-plate outline.
-                                if (!ban23Collection[0].Contains(p42b)) ban23Collection[0].Add(p42b);
-                                if (!ban23Collection[0].Contains(p43a)) ban23Collection[0].Add(p43a);
+                                if (!bentOutlines[0].Contains(p42b)) bentOutlines[0].Add(p42b);
+                                if (!bentOutlines[0].Contains(p43a)) bentOutlines[0].Add(p43a);
                             }
                             else
                             {
@@ -629,15 +627,15 @@ partial class PlateConverter
                             }
                             // Each edge's work plane is started in this loop and ended within the
                             // same pass, so all planes are balanced.
-                            ss23.End();
+                            workPlane.End();
                         }
                     }
                     if (pluginData.bentPlate == 0)
                     {
                         CoordinateSystem cs = new CoordinateSystem(insPt, new Vector(1000, 0, 0), new Vector(0, 1000, 0));
-                        ss23.Begin(cs);
+                        workPlane.Begin(cs);
 
-                        List<ContourPlate> ansiBoard = new List<ContourPlate>();
+                        List<ContourPlate> contourPlates = new List<ContourPlate>();
                         for (int j = 0; j < plate23PointCollection.Count; j++)
                         {
                             List<Point> tmpPly1 = plate23PointCollection[j];
@@ -738,29 +736,29 @@ partial class PlateConverter
                                 }
                             }
 
-                            ContourPlate argh = new ContourPlate();
+                            ContourPlate contourPlate = new ContourPlate();
                             foreach (Point point in tmpPly1)
                             {
-                                argh.AddContourPoint(new ContourPoint(point, null));
+                                contourPlate.AddContourPoint(new ContourPoint(point, null));
                             }
                             // The thickness is written with a decimal point whatever the culture's
                             // separator is.
-                            argh.Profile.ProfileString = StringResolver.GetString(130978) + spThk.ToString().Replace(',', '.');
-                            CopyPartProperties(argh, beam);
-                            argh.Insert();
-                            ansiBoard.Add(argh);
+                            contourPlate.Profile.ProfileString = StringResolver.GetString(130978) + spThk.ToString().Replace(',', '.');
+                            CopyPartProperties(contourPlate, beam);
+                            contourPlate.Insert();
+                            contourPlates.Add(contourPlate);
                         }
                         // CreateBentPlates joins the inserted contour plates and adds the results
                         // to outputList.
-                        CreateBentPlates(ref ansiBoard, ref outputList, spThicknessUda);
-                        ss23.End();
+                        CreateBentPlates(ref contourPlates, ref outputList, spThicknessUda);
+                        workPlane.End();
                     }
                     else if (pluginData.rectangularType == 0 && pluginData.bentPlate == 1)
                     {
                         List<Point> ptss = GetBeamOutlinePoints(beam, model, false);
                         // One bent plate profile is recorded for the single point list added
-                        // earlier, so ban23Collection and ban2protCollection stay the same length.
-                        ban2protCollection.Add(FormatSize(Geo.GetDistanceBeetveenTwoPoints3D(ptss.First(), ptss.Last()), spThk));
+                        // earlier, so bentOutlines and bentProfiles stay the same length.
+                        bentProfiles.Add(FormatSize(Geo.GetDistanceBeetveenTwoPoints3D(ptss.First(), ptss.Last()), spThk));
                     }
                     else
                     {
@@ -802,10 +800,10 @@ partial class PlateConverter
                     {
                         // The cut plane needs an inserted father, so it is added only after plate
                         // 33 exists.
-                        if (bancutp != null)
+                        if (webCut != null)
                         {
-                            bancutp.Father = pt33;
-                            bancutp.Insert();
+                            webCut.Father = pt33;
+                            webCut.Insert();
                         }
                         outputList.Add(pt33);
                     }
@@ -858,9 +856,9 @@ partial class PlateConverter
             }
         }
 
-        // Runs for every branch. Empty collections give no plates, but the ban23 and profile lists
+        // Runs for every branch. Empty collections give no plates, but the outline and profile lists
         // must match index by index.
-        CreatePlates(ban23Collection, ban2protCollection, ref outputList, beam, spHt, plHtTemp);
+        CreatePlates(bentOutlines, bentProfiles, ref outputList, beam, spHt, plHtTemp);
 
         // Welding needs at least two parts.
         if (outputList.Count > 1)
