@@ -19,16 +19,14 @@ using LorbeVik;
             if (count > 0)
             {
                 Tekla.Structures.Geometry3d.CoordinateSystem coordinateSystem = new Tekla.Structures.Geometry3d.CoordinateSystem(origin, new Tekla.Structures.Geometry3d.Vector(1000.0, 0.0, 0.0), new Tekla.Structures.Geometry3d.Vector(0.0, 1000.0, 0.0));
-                System.Collections.Generic.List<System.Tuple<Tekla.Structures.Model.CutPlane, Tekla.Structures.Geometry3d.CoordinateSystem>> list = new System.Collections.Generic.List<System.Tuple<Tekla.Structures.Model.CutPlane, Tekla.Structures.Geometry3d.CoordinateSystem>>();
-                System.Collections.Generic.List<System.Tuple<Tekla.Structures.Model.BooleanPart, Tekla.Structures.Geometry3d.CoordinateSystem>> list2 = new System.Collections.Generic.List<System.Tuple<Tekla.Structures.Model.BooleanPart, Tekla.Structures.Geometry3d.CoordinateSystem>>();
-                System.Collections.Generic.List<System.Tuple<Tekla.Structures.Model.BoltGroup, Tekla.Structures.Geometry3d.CoordinateSystem>> list3 = new System.Collections.Generic.List<System.Tuple<Tekla.Structures.Model.BoltGroup, Tekla.Structures.Geometry3d.CoordinateSystem>>();
-                System.Collections.Generic.List<System.Tuple<Tekla.Structures.Model.Fitting, Tekla.Structures.Geometry3d.CoordinateSystem>> list4 = new System.Collections.Generic.List<System.Tuple<Tekla.Structures.Model.Fitting, Tekla.Structures.Geometry3d.CoordinateSystem>>();
-                System.Collections.Generic.List<System.Tuple<Tekla.Structures.Model.Weld, Tekla.Structures.Geometry3d.CoordinateSystem>> list5 = new System.Collections.Generic.List<System.Tuple<Tekla.Structures.Model.Weld, Tekla.Structures.Geometry3d.CoordinateSystem>>();
-                System.Collections.Generic.List<string> list6 = new System.Collections.Generic.List<string>();
+                System.Collections.Generic.List<System.Tuple<Tekla.Structures.Model.CutPlane, Tekla.Structures.Geometry3d.CoordinateSystem>> savedCuts = new System.Collections.Generic.List<System.Tuple<Tekla.Structures.Model.CutPlane, Tekla.Structures.Geometry3d.CoordinateSystem>>();
+                System.Collections.Generic.List<System.Tuple<Tekla.Structures.Model.BooleanPart, Tekla.Structures.Geometry3d.CoordinateSystem>> savedBooleans = new System.Collections.Generic.List<System.Tuple<Tekla.Structures.Model.BooleanPart, Tekla.Structures.Geometry3d.CoordinateSystem>>();
+                System.Collections.Generic.List<System.Tuple<Tekla.Structures.Model.BoltGroup, Tekla.Structures.Geometry3d.CoordinateSystem>> savedBoltGroups = new System.Collections.Generic.List<System.Tuple<Tekla.Structures.Model.BoltGroup, Tekla.Structures.Geometry3d.CoordinateSystem>>();
+                System.Collections.Generic.List<System.Tuple<Tekla.Structures.Model.Fitting, Tekla.Structures.Geometry3d.CoordinateSystem>> savedFittings = new System.Collections.Generic.List<System.Tuple<Tekla.Structures.Model.Fitting, Tekla.Structures.Geometry3d.CoordinateSystem>>();
+                System.Collections.Generic.List<System.Tuple<Tekla.Structures.Model.Weld, Tekla.Structures.Geometry3d.CoordinateSystem>> savedWelds = new System.Collections.Generic.List<System.Tuple<Tekla.Structures.Model.Weld, Tekla.Structures.Geometry3d.CoordinateSystem>>();
+                System.Collections.Generic.List<string> addedBooleanGuids = new System.Collections.Generic.List<string>();
                 SetPlane setPlane = new SetPlane(this.model);
-                SetPlane setPlane2 = setPlane;
-                Tekla.Structures.Geometry3d.CoordinateSystem coordinateSystem2 = beam.GetCoordinateSystem();
-                setPlane2.Begin(coordinateSystem2);
+                setPlane.Begin(beam.GetCoordinateSystem());
                 // When this condition holds, a second plane is pushed with its origin on the first
                 // beam outline point. Every object below is then read relative to that origin. The
                 // matching End at the close of the loops must check the same condition, or the
@@ -64,15 +62,15 @@ using LorbeVik;
                     setPlane.End();
                     if (children.Current is Tekla.Structures.Model.CutPlane)
                     {
-                        list.Add(new System.Tuple<Tekla.Structures.Model.CutPlane, Tekla.Structures.Geometry3d.CoordinateSystem>(current as Tekla.Structures.Model.CutPlane, coordinateSystem3));
+                        savedCuts.Add(new System.Tuple<Tekla.Structures.Model.CutPlane, Tekla.Structures.Geometry3d.CoordinateSystem>(current as Tekla.Structures.Model.CutPlane, coordinateSystem3));
                     }
                     else if (children.Current is Tekla.Structures.Model.BooleanPart)
                     {
-                        list2.Add(new System.Tuple<Tekla.Structures.Model.BooleanPart, Tekla.Structures.Geometry3d.CoordinateSystem>(current as Tekla.Structures.Model.BooleanPart, coordinateSystem3));
+                        savedBooleans.Add(new System.Tuple<Tekla.Structures.Model.BooleanPart, Tekla.Structures.Geometry3d.CoordinateSystem>(current as Tekla.Structures.Model.BooleanPart, coordinateSystem3));
                     }
                     else if (children.Current is Tekla.Structures.Model.Fitting)
                     {
-                        list4.Add(new System.Tuple<Tekla.Structures.Model.Fitting, Tekla.Structures.Geometry3d.CoordinateSystem>(current as Tekla.Structures.Model.Fitting, coordinateSystem3));
+                        savedFittings.Add(new System.Tuple<Tekla.Structures.Model.Fitting, Tekla.Structures.Geometry3d.CoordinateSystem>(current as Tekla.Structures.Model.Fitting, coordinateSystem3));
                     }
                 }
                 while (bolts.MoveNext())
@@ -93,7 +91,7 @@ using LorbeVik;
                     setPlane.End();
                     if (bolts.Current is Tekla.Structures.Model.BoltGroup)
                     {
-                        list3.Add(new System.Tuple<Tekla.Structures.Model.BoltGroup, Tekla.Structures.Geometry3d.CoordinateSystem>(current2 as Tekla.Structures.Model.BoltGroup, coordinateSystem3));
+                        savedBoltGroups.Add(new System.Tuple<Tekla.Structures.Model.BoltGroup, Tekla.Structures.Geometry3d.CoordinateSystem>(current2 as Tekla.Structures.Model.BoltGroup, coordinateSystem3));
                     }
                 }
                 while (welds.MoveNext())
@@ -114,7 +112,7 @@ using LorbeVik;
                     setPlane.End();
                     if (welds.Current is Tekla.Structures.Model.Weld)
                     {
-                        list5.Add(new System.Tuple<Tekla.Structures.Model.Weld, Tekla.Structures.Geometry3d.CoordinateSystem>(current3 as Tekla.Structures.Model.Weld, coordinateSystem3));
+                        savedWelds.Add(new System.Tuple<Tekla.Structures.Model.Weld, Tekla.Structures.Geometry3d.CoordinateSystem>(current3 as Tekla.Structures.Model.Weld, coordinateSystem3));
                     }
                 }
                 // This pops the extra plane pushed under the same condition above. It must stay
@@ -135,14 +133,14 @@ using LorbeVik;
                 {
                     foreach (Tekla.Structures.Model.Part part2 in parts)
                     {
-                        foreach (System.Tuple<Tekla.Structures.Model.CutPlane, Tekla.Structures.Geometry3d.CoordinateSystem> current4 in list)
+                        foreach (System.Tuple<Tekla.Structures.Model.CutPlane, Tekla.Structures.Geometry3d.CoordinateSystem> current4 in savedCuts)
                         {
                             setPlane.Begin(current4.Item2);
                             current4.Item1.Father = part2;
                             current4.Item1.Insert();
                             setPlane.End();
                         }
-                        foreach (System.Tuple<Tekla.Structures.Model.Fitting, Tekla.Structures.Geometry3d.CoordinateSystem> current5 in list4)
+                        foreach (System.Tuple<Tekla.Structures.Model.Fitting, Tekla.Structures.Geometry3d.CoordinateSystem> current5 in savedFittings)
                         {
                             setPlane.Begin(current5.Item2);
                             Tekla.Structures.Model.Plane plane = current5.Item1.Plane;
@@ -172,7 +170,7 @@ using LorbeVik;
                             cutPlane.Insert();
                             setPlane.End();
                         }
-                        foreach (System.Tuple<Tekla.Structures.Model.BooleanPart, Tekla.Structures.Geometry3d.CoordinateSystem> current6 in list2)
+                        foreach (System.Tuple<Tekla.Structures.Model.BooleanPart, Tekla.Structures.Geometry3d.CoordinateSystem> current6 in savedBooleans)
                         {
                             setPlane.Begin(current6.Item2);
                             // The three Begin calls and two End calls leave one plane level
@@ -207,26 +205,24 @@ using LorbeVik;
                             }
                             else if (current6.Item1.Type == Tekla.Structures.Model.BooleanPart.BooleanTypeEnum.BOOLEAN_ADD && this.pluginData.bentPlate == 1)
                             {
-                                int num5 = -1;
-                                double num6 = double.MaxValue;
-                                List<string> list7_l1 = list6;
-                                Guid guid2 = current6.Item1.Identifier.GUID;
-                                bool flag4 = !list7_l1.Contains(guid2.ToString());
+                                int nearestIndex = -1;
+                                double nearestDistance = double.MaxValue;
+                                bool notYetAdded = !addedBooleanGuids.Contains(current6.Item1.Identifier.GUID.ToString());
                                 // The non-short-circuit & is harmless here because both operands
                                 // are plain bools. The loop is skipped entirely when the GUID is
-                                // already recorded, leaving num5 at -1.
-                                for (int i = 0; i < parts.Count & flag4; i++)
+                                // already recorded, leaving nearestIndex at -1.
+                                for (int i = 0; i < parts.Count & notYetAdded; i++)
                                 {
-                                    double num7 = this.GetMinimumSolidDistance(solid, parts[i].GetSolid(), this.model);
-                                    if (Compare.LT(num7, num6))
+                                    double distance = this.GetMinimumSolidDistance(solid, parts[i].GetSolid(), this.model);
+                                    if (Compare.LT(distance, nearestDistance))
                                     {
-                                        num6 = num7;
-                                        num5 = i;
+                                        nearestDistance = distance;
+                                        nearestIndex = i;
                                     }
                                 }
-                                if (num5 >= 0)
+                                if (nearestIndex >= 0)
                                 {
-                                    current6.Item1.Father = parts[num5];
+                                    current6.Item1.Father = parts[nearestIndex];
                                     current6.Item1.Insert();
                                     foreach (Tekla.Structures.Model.ModelObject current7 in children3)
                                     {
@@ -254,9 +250,7 @@ using LorbeVik;
                                             ((Tekla.Structures.Model.Fitting)current7).Insert();
                                         }
                                     }
-                                    List<string> list8_l1 = list6;
-                                    Guid guid3 = current6.Item1.Identifier.GUID;
-                                    list8_l1.Add(guid3.ToString());
+                                    addedBooleanGuids.Add(current6.Item1.Identifier.GUID.ToString());
                                 }
                             }
                             // The operative part was inserted only to measure its solid. It is
@@ -271,8 +265,8 @@ using LorbeVik;
                 // before the weld.
                 if (this.pluginData.copyWeldedParts == 0)
                 {
-                    bool flag5 = false;
-                    foreach (System.Tuple<Tekla.Structures.Model.Weld, Tekla.Structures.Geometry3d.CoordinateSystem> current8 in list5)
+                    bool anyPlate = false;
+                    foreach (System.Tuple<Tekla.Structures.Model.Weld, Tekla.Structures.Geometry3d.CoordinateSystem> current8 in savedWelds)
                     {
                         setPlane.Begin(current8.Item2);
                         Tekla.Structures.Model.Part part4 = (Tekla.Structures.Model.Part)current8.Item1.SecondaryObject;
@@ -283,12 +277,12 @@ using LorbeVik;
                         {
                             current8.Item1.MainObject = part5;
                             current8.Item1.SecondaryObject = part4;
-                            flag5 = true;
+                            anyPlate = true;
                         }
                         setPlane3.End();
-                        // flag5 is never reset, so once any plate exists it stays true for all
+                        // anyPlate is never reset, so once any plate exists it stays true for all
                         // later welds.
-                        if (flag5)
+                        if (anyPlate)
                         {
                             part4.Insert();
                             current8.Item1.Insert();
@@ -298,7 +292,7 @@ using LorbeVik;
                 }
                 if (this.pluginData.copyHoles == 0)
                 {
-                    foreach (System.Tuple<Tekla.Structures.Model.BoltGroup, Tekla.Structures.Geometry3d.CoordinateSystem> current9 in list3)
+                    foreach (System.Tuple<Tekla.Structures.Model.BoltGroup, Tekla.Structures.Geometry3d.CoordinateSystem> current9 in savedBoltGroups)
                     {
                         setPlane.Begin(current9.Item2);
                         ArrayList boltPositions = current9.Item1.BoltPositions;
@@ -321,17 +315,17 @@ using LorbeVik;
                             // hits nearest to the start point receives the group.
                             point2.Z += 50000.0;
                             point.Z -= 1.0;
-                            bool flag7 = false;
-                            double num8 = 0.0;
-                            num8 = double.MaxValue;
+                            bool hit = false;
+                            double nearestDistance = 0.0;
+                            nearestDistance = double.MaxValue;
                             foreach (Tekla.Structures.Model.Part part6 in parts)
                             {
                                 LineSolidIntersect lineSolidIntersect = new LineSolidIntersect(new Tekla.Structures.Model.Model());
                                 List<Tekla.Structures.Geometry3d.Point> list9 = lineSolidIntersect.LineIntersect(part6, point, point2, Tekla.Structures.Model.Solid.SolidCreationTypeEnum.NORMAL);
                                 if (list9.Count > 0)
                                 {
-                                    double num2 = Tekla.Structures.Geometry3d.Distance.PointToPoint(point, list9[0]);
-                                    if (Compare.LT(num2, num8))
+                                    double distance = Tekla.Structures.Geometry3d.Distance.PointToPoint(point, list9[0]);
+                                    if (Compare.LT(distance, nearestDistance))
                                     {
                                         // Earlier candidates are dropped so that only the nearest
                                         // hit part stays on the group, as both the part bolted to
@@ -339,13 +333,13 @@ using LorbeVik;
                                         current9.Item1.OtherPartsToBolt.RemoveRange(0, current9.Item1.OtherPartsToBolt.Count);
                                         current9.Item1.PartToBoltTo = part6;
                                         current9.Item1.PartToBeBolted = part6;
-                                        num8 = num2;
-                                        flag7 = true;
+                                        nearestDistance = distance;
+                                        hit = true;
                                     }
                                 }
                             }
                             setPlane3.End();
-                            if (flag7)
+                            if (hit)
                             {
                                 // Bolt is cleared before Insert, so only the holes are carried
                                 // over to the chosen plate.
@@ -368,19 +362,19 @@ using LorbeVik;
         /// </summary>
         private void CopyPartPrefixes(Tekla.Structures.Model.Beam target, Tekla.Structures.Model.Beam source)
         {
-            if (this.pluginData.copyOrEmptyPartPrefix == 0)
+            if (this.pluginData.copyOrEmptyPartPrefix == (int)PrefixMode.KeepPrefix)
             {
                 target.PartNumber.Prefix = this.UseStringOrDefault(this.pluginData.partPref, source.PartNumber.Prefix);
             }
-            else if (this.pluginData.copyOrEmptyPartPrefix == 1)
+            else if (this.pluginData.copyOrEmptyPartPrefix == (int)PrefixMode.ClearPrefix)
             {
                 target.PartNumber.Prefix = string.Empty;
             }
-            if (this.pluginData.copyOrEmptyAssemblyPrefix == 0)
+            if (this.pluginData.copyOrEmptyAssemblyPrefix == (int)AssemblyPrefixMode.KeepAssemblyPrefix)
             {
                 target.AssemblyNumber.Prefix = this.UseStringOrDefault(this.pluginData.assemblyPref, source.AssemblyNumber.Prefix);
             }
-            else if (this.pluginData.copyOrEmptyAssemblyPrefix == 1)
+            else if (this.pluginData.copyOrEmptyAssemblyPrefix == (int)AssemblyPrefixMode.ClearAssemblyPrefix)
             {
                 target.AssemblyNumber.Prefix = string.Empty;
             }
