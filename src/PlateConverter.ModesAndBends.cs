@@ -131,28 +131,28 @@ partial class PlateConverter
         
     }
 
-    private void CopyPartProperties(Part plate, Part polyBeam)
+    private void CopyPartProperties(Part plate, Part source)
     {
-        plate.Name = UseStringOrDefault(pluginData.name, polyBeam.Name);
+        plate.Name = UseStringOrDefault(pluginData.name, source.Name);
 
-        plate.Material.MaterialString = UseStringOrDefault(pluginData.material, polyBeam.Material.MaterialString);
+        plate.Material.MaterialString = UseStringOrDefault(pluginData.material, source.Material.MaterialString);
 
-        plate.Class = UseStringOrDefault(pluginData.classString, polyBeam.Class);
+        plate.Class = UseStringOrDefault(pluginData.classString, source.Class);
 
 
         // A prefix mode other than these two leaves the plate's prefix untouched. Start numbers
         // are copied regardless of mode.
         if (pluginData.copyOrEmptyPartPrefix == (int)PrefixMode.KeepPrefix)
-            plate.PartNumber.Prefix = UseStringOrDefault(pluginData.partPref, polyBeam.PartNumber.Prefix);
+            plate.PartNumber.Prefix = UseStringOrDefault(pluginData.partPref, source.PartNumber.Prefix);
         else if (pluginData.copyOrEmptyPartPrefix == (int)PrefixMode.ClearPrefix)
             plate.PartNumber.Prefix = string.Empty; 
-        plate.PartNumber.StartNumber = UseIntOrDefault(pluginData.partStNum, polyBeam.PartNumber.StartNumber);
+        plate.PartNumber.StartNumber = UseIntOrDefault(pluginData.partStNum, source.PartNumber.StartNumber);
 
         if (pluginData.copyOrEmptyAssemblyPrefix == (int)AssemblyPrefixMode.KeepAssemblyPrefix)
-            plate.AssemblyNumber.Prefix = UseStringOrDefault(pluginData.assemblyPref, polyBeam.AssemblyNumber.Prefix);
+            plate.AssemblyNumber.Prefix = UseStringOrDefault(pluginData.assemblyPref, source.AssemblyNumber.Prefix);
         else if (pluginData.copyOrEmptyAssemblyPrefix == (int)AssemblyPrefixMode.ClearAssemblyPrefix)
             plate.AssemblyNumber.Prefix = string.Empty;         
-        plate.AssemblyNumber.StartNumber = UseIntOrDefault(pluginData.assemblyStNum, polyBeam.AssemblyNumber.StartNumber);
+        plate.AssemblyNumber.StartNumber = UseIntOrDefault(pluginData.assemblyStNum, source.AssemblyNumber.StartNumber);
     }
     /// <summary>
     /// CenterPlaced and any unknown value leave the plane unchanged.
@@ -242,8 +242,7 @@ partial class PlateConverter
             double x3 = pRad.X + Math.Cos((a * Math.PI / 180) - Math.PI / 2) * diag;
             double y3 = pRad.Y + Math.Sin((a * Math.PI / 180) - Math.PI / 2) * diag;
 
-            Point p22 = new Point(x3, y3);
-            res.Add(p22);
+            res.Add(new Point(x3, y3));
         }
         // Keeps whichever ±90 pair lies nearer the corner, so the middle points sit on the arc
         // side facing p1.
