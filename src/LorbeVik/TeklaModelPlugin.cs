@@ -60,10 +60,10 @@ namespace LorbeVik
 			try
 			{
 				var point = picker.PickPoint(Localization.GetText("albl_Pick_position"));
-				var profiles = picker.PickObject(Picker.PickObjectEnum.PICK_ONE_PART, Localization.GetText("albl_Pick_part"));
+				var part = picker.PickObject(Picker.PickObjectEnum.PICK_ONE_PART, Localization.GetText("albl_Pick_part"));
 
 				inputs.Add(new InputDefinition(point));
-				inputs.Add(new InputDefinition(profiles.Identifier));
+				inputs.Add(new InputDefinition(part.Identifier));
 
 				return inputs;
 			}
@@ -89,8 +89,8 @@ namespace LorbeVik
 						// The last two flags depend only on the input count, being true for more
 						// than three inputs and for more than two; with the two inputs defined
 						// here both are false.
-						PlateConverter comp = new PlateConverter(_Data, (Point)Input[0].GetInput(), (Identifier)Input[1].GetInput(), Input.Count > 3, Input.Count > 2);
-						comp.ConvertBeamsToPlates(Localization);
+						PlateConverter converter = new PlateConverter(_Data, (Point)Input[0].GetInput(), (Identifier)Input[1].GetInput(), Input.Count > 3, Input.Count > 2);
+						converter.ConvertBeamsToPlates(Localization);
 					}
 				}
 				catch
