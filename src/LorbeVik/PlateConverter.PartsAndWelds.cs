@@ -433,8 +433,7 @@ using LorbeVik;
         {
             if (this.pluginData.createAsm == 0)
             {
-                int count = parts.Count;
-                if (count > 1)
+                if (parts.Count > 1)
                 {
                     this.CreateWeld(parts[0], parts[1]);
                     if (parts.Count == 3)
@@ -544,8 +543,7 @@ using LorbeVik;
                 // false.
                 try
                 {
-                    System.Collections.Generic.List<Tekla.Structures.Model.ModelObject> list_l1 = boltGroup.OtherPartsToBolt;
-                    using (System.Collections.Generic.List<Tekla.Structures.Model.ModelObject>.Enumerator enumerator = list_l1.GetEnumerator())
+                    using (System.Collections.Generic.List<Tekla.Structures.Model.ModelObject>.Enumerator enumerator = boltGroup.OtherPartsToBolt.GetEnumerator())
                     {
                         while (enumerator.MoveNext())
                         {
