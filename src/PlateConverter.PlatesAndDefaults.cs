@@ -305,9 +305,9 @@ internal partial class PlateConverter
 		}
 		// Only beams become items; any other picked part (a contour plate, say) is left out. Every
 		// beam passes the profile test, as the branches for other sections need.
-		foreach (ModelObject i in modelObjectList.OfType<Beam>())
+		foreach (Beam beam in modelObjectList.OfType<Beam>())
 		{
-			BeamItem item = new BeamItem(i as Beam);
+			BeamItem item = new BeamItem(beam);
 			if ((item.ProfileType == ProfileItem.ProfileItemTypeEnum.PROFILE_I && item.IsParametric == true)
 			    || item.ProfileType == ProfileItem.ProfileItemTypeEnum.PROFILE_I
 			    || item.ProfileType == ProfileItem.ProfileItemTypeEnum.PROFILE_T
