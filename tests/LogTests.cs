@@ -73,15 +73,15 @@ public class LogTests
             Log log = OpenLog(form, "1;0;0");
             AddThree(log);
 
-            Field<ComboBox>(log, "comboBoxLogFormCultureInfo").SelectedIndex = (int)Log.EventType.ERROR;
+            Field<ComboBox>(log, "comboBoxEventType").SelectedIndex = (int)Log.EventType.ERROR;
             Assert.Equal(new[] { "Error:failed:Red" }, Rows(log));
             Assert.Equal("1;2;0", log.SaveLoadProperty);
 
-            Field<ComboBox>(log, "comboBoxLogFormFile").SelectedIndex = 0;
+            Field<ComboBox>(log, "comboBoxLogVisibility").SelectedIndex = 0;
             Assert.False(Field<LogForm>(log, "_logForm").Visible);
             Assert.Equal("0;2;0", log.SaveLoadProperty);
 
-            Field<ComboBox>(log, "comboBoxLogFormCultureInfo").SelectedIndex = 0;
+            Field<ComboBox>(log, "comboBoxEventType").SelectedIndex = 0;
             log.ClearLogText(true);
             Assert.Single(Rows(log));
             log.ClearLogText();
@@ -95,7 +95,7 @@ public class LogTests
         using (Form form = new Form())
         {
             Log log = OpenLog(form, "1;3;1");
-            ComboBox[] combos = { Field<ComboBox>(log, "comboBoxLogFormFile"), Field<ComboBox>(log, "comboBoxLogFormCultureInfo"), Field<ComboBox>(log, "comboBoxLogFormNumericFormat") };
+            ComboBox[] combos = { Field<ComboBox>(log, "comboBoxLogVisibility"), Field<ComboBox>(log, "comboBoxEventType"), Field<ComboBox>(log, "comboBoxFileMode") };
             Func<string> indices = () => string.Join(";", combos.Select(c => c.SelectedIndex));
             Assert.Equal("1;3;1", indices());
             Assert.True(Field<LogForm>(log, "_logForm").Visible);

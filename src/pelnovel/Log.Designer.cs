@@ -6,11 +6,11 @@ namespace pelnovel
         /// Required designer variable.
         /// </summary>
         private System.ComponentModel.IContainer components = null;
-        private System.Windows.Forms.ComboBox comboBoxLogFormNumericFormat;
+        private System.Windows.Forms.ComboBox comboBoxFileMode;
         private System.Windows.Forms.Label labelFileMode;
         private System.Windows.Forms.Label labelEventType;
-        private System.Windows.Forms.ComboBox comboBoxLogFormCultureInfo;
-        private System.Windows.Forms.ComboBox comboBoxLogFormFile;
+        private System.Windows.Forms.ComboBox comboBoxEventType;
+        private System.Windows.Forms.ComboBox comboBoxLogVisibility;
         private System.Windows.Forms.Label labelLogVisibility;
         private System.Windows.Forms.TextBox textBoxSaveLoad;
 
@@ -35,27 +35,27 @@ namespace pelnovel
         /// </summary>
         private void InitializeComponent()
         {
-            this.comboBoxLogFormNumericFormat = new System.Windows.Forms.ComboBox();
+            this.comboBoxFileMode = new System.Windows.Forms.ComboBox();
             this.labelFileMode = new System.Windows.Forms.Label();
             this.labelEventType = new System.Windows.Forms.Label();
-            this.comboBoxLogFormCultureInfo = new System.Windows.Forms.ComboBox();
-            this.comboBoxLogFormFile = new System.Windows.Forms.ComboBox();
+            this.comboBoxEventType = new System.Windows.Forms.ComboBox();
+            this.comboBoxLogVisibility = new System.Windows.Forms.ComboBox();
             this.labelLogVisibility = new System.Windows.Forms.Label();
             this.textBoxSaveLoad = new System.Windows.Forms.TextBox();
             this.SuspendLayout();
             // 
-            // comboBoxLogFormNumericFormat
+            // comboBoxFileMode
             // 
-            this.comboBoxLogFormNumericFormat.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
-            this.comboBoxLogFormNumericFormat.FormattingEnabled = true;
-            this.comboBoxLogFormNumericFormat.Items.AddRange(new object[] {
+            this.comboBoxFileMode.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+            this.comboBoxFileMode.FormattingEnabled = true;
+            this.comboBoxFileMode.Items.AddRange(new object[] {
             "Follow Tool Culture",
             "Follow TS Culture"});
-            this.comboBoxLogFormNumericFormat.Location = new System.Drawing.Point(187, 63);
-            this.comboBoxLogFormNumericFormat.Name = "comboBoxLogFormNumericFormat";
-            this.comboBoxLogFormNumericFormat.Size = new System.Drawing.Size(126, 21);
-            this.comboBoxLogFormNumericFormat.TabIndex = 31;
-            this.comboBoxLogFormNumericFormat.SelectedIndexChanged += new System.EventHandler(this.FileModeChanged);
+            this.comboBoxFileMode.Location = new System.Drawing.Point(187, 63);
+            this.comboBoxFileMode.Name = "comboBoxLogFormNumericFormat";
+            this.comboBoxFileMode.Size = new System.Drawing.Size(126, 21);
+            this.comboBoxFileMode.TabIndex = 31;
+            this.comboBoxFileMode.SelectedIndexChanged += new System.EventHandler(this.FileModeChanged);
             // 
             // labelFileMode
             // 
@@ -75,33 +75,33 @@ namespace pelnovel
             this.labelEventType.TabIndex = 29;
             this.labelEventType.Text = "Log Form Selected Culture";
             // 
-            // comboBoxLogFormCultureInfo
+            // comboBoxEventType
             // 
-            this.comboBoxLogFormCultureInfo.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
-            this.comboBoxLogFormCultureInfo.FormattingEnabled = true;
-            this.comboBoxLogFormCultureInfo.Items.AddRange(new object[] {
+            this.comboBoxEventType.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+            this.comboBoxEventType.FormattingEnabled = true;
+            this.comboBoxEventType.Items.AddRange(new object[] {
             "All",
             pelnovel.Properties.Resources.LogInfoMessage,
             pelnovel.Properties.Resources.LogErrorMessage,
             pelnovel.Properties.Resources.LogWarningMessage});
-            this.comboBoxLogFormCultureInfo.Location = new System.Drawing.Point(187, 36);
-            this.comboBoxLogFormCultureInfo.Name = "comboBoxLogFormCultureInfo";
-            this.comboBoxLogFormCultureInfo.Size = new System.Drawing.Size(126, 21);
-            this.comboBoxLogFormCultureInfo.TabIndex = 28;
-            this.comboBoxLogFormCultureInfo.SelectedIndexChanged += new System.EventHandler(this.EventTypeFilterChanged);
+            this.comboBoxEventType.Location = new System.Drawing.Point(187, 36);
+            this.comboBoxEventType.Name = "comboBoxLogFormCultureInfo";
+            this.comboBoxEventType.Size = new System.Drawing.Size(126, 21);
+            this.comboBoxEventType.TabIndex = 28;
+            this.comboBoxEventType.SelectedIndexChanged += new System.EventHandler(this.EventTypeFilterChanged);
             // 
-            // comboBoxLogFormFile
+            // comboBoxLogVisibility
             // 
-            this.comboBoxLogFormFile.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
-            this.comboBoxLogFormFile.FormattingEnabled = true;
-            this.comboBoxLogFormFile.Items.AddRange(new object[] {
+            this.comboBoxLogVisibility.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+            this.comboBoxLogVisibility.FormattingEnabled = true;
+            this.comboBoxLogVisibility.Items.AddRange(new object[] {
             "Follow TS Culture",
             "Follow Tool Culture"});
-            this.comboBoxLogFormFile.Location = new System.Drawing.Point(187, 9);
-            this.comboBoxLogFormFile.Name = "comboBoxLogFormFile";
-            this.comboBoxLogFormFile.Size = new System.Drawing.Size(126, 21);
-            this.comboBoxLogFormFile.TabIndex = 27;
-            this.comboBoxLogFormFile.SelectedIndexChanged += new System.EventHandler(this.LogVisibilityChanged);
+            this.comboBoxLogVisibility.Location = new System.Drawing.Point(187, 9);
+            this.comboBoxLogVisibility.Name = "comboBoxLogFormFile";
+            this.comboBoxLogVisibility.Size = new System.Drawing.Size(126, 21);
+            this.comboBoxLogVisibility.TabIndex = 27;
+            this.comboBoxLogVisibility.SelectedIndexChanged += new System.EventHandler(this.LogVisibilityChanged);
             // 
             // labelLogVisibility
             // 
@@ -126,11 +126,11 @@ namespace pelnovel
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.Controls.Add(this.textBoxSaveLoad);
-            this.Controls.Add(this.comboBoxLogFormNumericFormat);
+            this.Controls.Add(this.comboBoxFileMode);
             this.Controls.Add(this.labelFileMode);
             this.Controls.Add(this.labelEventType);
-            this.Controls.Add(this.comboBoxLogFormCultureInfo);
-            this.Controls.Add(this.comboBoxLogFormFile);
+            this.Controls.Add(this.comboBoxEventType);
+            this.Controls.Add(this.comboBoxLogVisibility);
             this.Controls.Add(this.labelLogVisibility);
             this.MaximumSize = new System.Drawing.Size(320, 93);
             this.MinimumSize = new System.Drawing.Size(320, 93);

@@ -338,7 +338,7 @@ namespace pelnovel
 			_logEvents = new List<LogEvent>();
 			// _logEvents is handed to the form by reference, so events added later are visible to
 			// it without being passed again.
-			_logForm = new LogForm(_model, _localization, _logEvents, (EventType)comboBoxLogFormCultureInfo.SelectedIndex);
+			_logForm = new LogForm(_model, _localization, _logEvents, (EventType)comboBoxEventType.SelectedIndex);
 
 			_logForm.SetColumnsVisibility(_columnsVisibility);
 			_logForm.Text = toolLocalization.GetText(LogFormCaption);
@@ -489,12 +489,12 @@ namespace pelnovel
 				// empty, e.g. "1;;".
 				if (parsedText.Length == SaveLoadEntriesCount)
 				{
-					parsedText[0] = comboBoxLogFormFile.SelectedIndex.ToString();
+					parsedText[0] = comboBoxLogVisibility.SelectedIndex.ToString();
 					ConstructTextBoxSaveLoad(parsedText);
 				}
 				else
 				{
-					textBoxSaveLoad.Text = comboBoxLogFormFile.SelectedIndex.ToString() + ";;";
+					textBoxSaveLoad.Text = comboBoxLogVisibility.SelectedIndex.ToString() + ";;";
 				}
 
 				_allowChanges = true;
@@ -518,19 +518,19 @@ namespace pelnovel
 				// values 0 to 3.
 				if (parsedText.Length == SaveLoadEntriesCount)
 				{
-					parsedText[1] = comboBoxLogFormCultureInfo.SelectedIndex.ToString();
+					parsedText[1] = comboBoxEventType.SelectedIndex.ToString();
 					ConstructTextBoxSaveLoad(parsedText);
 				}
 				else
 				{
-					textBoxSaveLoad.Text = ";" + comboBoxLogFormCultureInfo.SelectedIndex.ToString() + ";";
+					textBoxSaveLoad.Text = ";" + comboBoxEventType.SelectedIndex.ToString() + ";";
 				}
 
 				_allowChanges = true;
 			}
 			// The filter is pushed to the log form on every selection change, including ones made
 			// while parsing the saved string, and the rows shown are rebuilt with it.
-			_logForm.SetAllowedTypes = (EventType)comboBoxLogFormCultureInfo.SelectedIndex;
+			_logForm.SetAllowedTypes = (EventType)comboBoxEventType.SelectedIndex;
 			_logForm.RefreshLogFormText();
 		}
 
@@ -547,19 +547,19 @@ namespace pelnovel
 				{
 					// Field 2 is the file write mode: 0 overwrites, any other value appends when
 					// the file already exists.
-					parsedText[2] = comboBoxLogFormNumericFormat.SelectedIndex.ToString();
+					parsedText[2] = comboBoxFileMode.SelectedIndex.ToString();
 					ConstructTextBoxSaveLoad(parsedText);
 				}
 				else
 				{
 					// With a malformed string the mode is stored alone as ";;mode", keeping three
 					// fields so later handlers take the well-formed branch.
-					textBoxSaveLoad.Text = ";;" + comboBoxLogFormNumericFormat.SelectedIndex.ToString();
+					textBoxSaveLoad.Text = ";;" + comboBoxFileMode.SelectedIndex.ToString();
 				}
 
 				_allowChanges = true;
 			}
-			_logFileMode = comboBoxLogFormNumericFormat.SelectedIndex;
+			_logFileMode = comboBoxFileMode.SelectedIndex;
 		}
 
 		/// <summary>
@@ -597,23 +597,23 @@ namespace pelnovel
 				// An empty or non-numeric field, as in "1;;" built by the handlers above, reads as
 				// the default 0.
 				int index;
-				comboBoxLogFormFile.SelectedIndex = int.TryParse(parsedText[0], out index) ? index : 0;
-				comboBoxLogFormCultureInfo.SelectedIndex = int.TryParse(parsedText[1], out index) ? index : 0;
-				comboBoxLogFormNumericFormat.SelectedIndex = int.TryParse(parsedText[2], out index) ? index : 0;
+				comboBoxLogVisibility.SelectedIndex = int.TryParse(parsedText[0], out index) ? index : 0;
+				comboBoxEventType.SelectedIndex = int.TryParse(parsedText[1], out index) ? index : 0;
+				comboBoxFileMode.SelectedIndex = int.TryParse(parsedText[2], out index) ? index : 0;
 			}
 			else
 			{
 				//Set deafult values if count is different from 3
-				comboBoxLogFormFile.SelectedIndex = 0;
-				comboBoxLogFormCultureInfo.SelectedIndex = 0;
-				comboBoxLogFormNumericFormat.SelectedIndex = 0;
+				comboBoxLogVisibility.SelectedIndex = 0;
+				comboBoxEventType.SelectedIndex = 0;
+				comboBoxFileMode.SelectedIndex = 0;
 			}
 		}
 
 		private void SetLogVisibility()
 		{
 			// Index 1 of this combo box means the log window is shown; every other index hides it.
-			int visibilityIndex = comboBoxLogFormFile.SelectedIndex;
+			int visibilityIndex = comboBoxLogVisibility.SelectedIndex;
 
 			//If is visible
 			if (visibilityIndex == 1)
