@@ -291,12 +291,12 @@ internal partial class PlateConverter
   /// <param name="TopBentPlate"></param>
   private void SelectPolygonByPlacing(ref Polygon plate, ref Polygon LeftBentPlate, ref Polygon RightBentPlate, ref Polygon TopBentPlate)
   {
-    switch (pluginData.placing)
+    switch ((PlacingMode)pluginData.placing)
     {
       // Modes other than 0, 1 and 2 leave plate unchanged.
-      case 0: plate = RightBentPlate; break;
-      case 1: plate = LeftBentPlate; break;
-      case 2: plate = TopBentPlate; break;
+      case PlacingMode.Unplaced: plate = RightBentPlate; break;
+      case PlacingMode.FrontPlaced: plate = LeftBentPlate; break;
+      case PlacingMode.BackPlaced: plate = TopBentPlate; break;
     }
 
 

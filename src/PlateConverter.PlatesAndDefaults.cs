@@ -298,8 +298,8 @@ internal partial class PlateConverter
 		Tekla.Structures.Model.UI.ModelObjectSelector modelObjectSelector = new Tekla.Structures.Model.UI.ModelObjectSelector();
 		List<ModelObject> modelObjectList = new List<ModelObject>();
 		modelObjectList.Add(model.SelectModelObject(partId));
-		// The plugin filter is applied only when InvertSide is set.
-		if(InvertSide)
+		// The plugin filter is applied only when ApplyFilter is set.
+		if(ApplyFilter)
 		{
 			pelnovel.Filter.ModelObjectsByFilterFromPlugin(modelObjectList, pluginData.filterData);
 		}

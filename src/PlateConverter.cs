@@ -38,13 +38,13 @@ internal partial class PlateConverter
     private bool UseOffsetPoint;
     private g3.Point ReferencePoint;
     private List<BeamItem> BeamItems;
-    private bool InvertSide;
+    private bool ApplyFilter;
     private static List<Tuple<int, List<g3.Point>>> PointCache;
     private int CurrentBeamIndex = -1;
 
     /***********************************************************************************************************/
     //Constructor, constructs object PlateConverter
-    public PlateConverter(PluginData _data, g3.Point _point, Tekla.Structures.Identifier beamGuid, bool useOffsetPoint, bool invertSide)
+    public PlateConverter(PluginData _data, g3.Point _point, Tekla.Structures.Identifier beamGuid, bool useOffsetPoint, bool applyFilter)
     {
         model = new Model();
 
@@ -61,7 +61,7 @@ internal partial class PlateConverter
         ReferencePoint = _point;
         BeamItems = SelectBeams(beamGuid);
         UseOffsetPoint = useOffsetPoint;
-        InvertSide = invertSide;
+        ApplyFilter = applyFilter;
     }
 
     /***********************************************************************************************************/
